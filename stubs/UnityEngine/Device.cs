@@ -1,0 +1,238 @@
+// Stands in for Unity's device side: Input fed by the host, Screen, SystemInfo, on-screen keyboard, PlayerPrefs in a file, WWW over HttpClient, Resources placeholders, the Android bridge.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public int fingerId { get; internal set; }
+		public Vector2 position { get; internal set; }
+		public Vector2 deltaPosition { get; internal set; }
+		public float deltaTime { get; internal set; }
+		public int tapCount { get; internal set; }
+		public TouchPhase phase { get; internal set; }
+	}
+
+	// One finger / the left mouse button, driven by the host (EngineHost.Touch, Press, Release).
+	public static class Input
+	{
+		internal static Queue<Vector3> taps = new Queue<Vector3>();
+		internal static bool held, wasHeld, tapping;
+		internal static Vector3 pos;
+		static bool down, up;
+		internal static void NextFrame()
+		{
+			if (tapping) { held = tapping = false; }
+			else if (!held && taps.Count > 0) { pos = taps.Dequeue(); held = tapping = true; }
+			down = held && !wasHeld;
+			up = !held && wasHeld;
+			wasHeld = held;
+		}
+		public static Vector3 mousePosition => pos;
+		public static bool GetMouseButton(int button) => button == 0 && held;
+		public static bool GetMouseButtonDown(int button) => button == 0 && down;
+		public static bool GetMouseButtonUp(int button) => button == 0 && up;
+		public static int touchCount => held || up ? 1 : 0;
+		public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
+		public static Touch GetTouch(int index) => new Touch { position = pos, tapCount = 1, deltaTime = Time.deltaTime, phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : TouchPhase.Stationary };
+		public static Vector3 acceleration { get; set; } = new Vector3(0, 0, -1);
+		public static bool multiTouchEnabled { get; set; }
+		public static bool anyKey => held;
+	}
+
+	public static class Screen
+	{
+		public static int width => 800;
+		public static int height => 480;
+		public static float dpi => 240;
+		public static int sleepTimeout { get; set; }
+		public static bool fullScreen { get; set; } = true;
+	}
+	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+
+	public static class SystemInfo
+	{
+		public static string deviceUniqueIdentifier => "stand-in-device";
+		public static string deviceModel => "Stand-in Android Device";
+		public static string deviceName => "stand-in";
+		public static string operatingSystem => "Android OS 4.4.2 / API-19";
+		public static int systemMemorySize => 2048;
+	}
+
+	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+
+	public class TouchScreenKeyboard
+	{
+		internal static TouchScreenKeyboard open;
+		public string text { get; set; }
+		public bool active { get; set; }
+		public bool done { get; private set; }
+		public bool wasCanceled { get; private set; }
+		public static bool hideInput { get; set; }
+		public static bool isSupported => true;
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
+			=> open = new TouchScreenKeyboard { text = text, active = true };
+		internal static void Finish(string text, bool cancel)
+		{
+			if (open == null) return;
+			if (!cancel) open.text = text;
+			open.done = true;
+			open.wasCanceled = cancel;
+			open.active = false;
+			open = null;
+		}
+	}
+
+	// Kept as JSON in the file EngineHost.PlayerPrefsPath (env UNITY_PLAYERPREFS, else under the temp folder).
+	public static class PlayerPrefs
+	{
+		internal static string path = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS") ?? Path.Combine(Path.GetTempPath(), "unity-standin", "playerprefs.json");
+		static Dictionary<string, string> prefs;
+		static Dictionary<string, string> Prefs { get { if (prefs == null) Load(); return prefs; } }
+		internal static void Load() => prefs = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
+		static void Set(string key, string v) { Prefs[key] = v; Save(); }
+		static string Get(string key, char kind) => Prefs.TryGetValue(key, out var v) && v[0] == kind ? v.Substring(2) : null;
+		public static void SetInt(string key, int value) => Set(key, "i:" + value);
+		public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
+		public static void SetString(string key, string value) => Set(key, "s:" + value);
+		public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string s ? int.Parse(s) : defaultValue;
+		public static float GetFloat(string key, float defaultValue = 0) => Get(key, 'f') is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
+		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
+		public static bool HasKey(string key) => Prefs.ContainsKey(key);
+		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
+		public static void DeleteAll() { Prefs.Clear(); Save(); }
+		public static void Save()
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+			File.WriteAllText(path, JsonSerializer.Serialize(Prefs));
+		}
+	}
+
+	public class WWWForm
+	{
+		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+		public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
+		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
+		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? ""))));
+		public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
+	}
+
+	// Real HTTP on a background task; a coroutine that yields it resumes once isDone.
+	public class WWW : IDisposable
+	{
+		static readonly HttpClient http = new HttpClient();
+		volatile bool finished;
+		byte[] body = new byte[0];
+		public string url { get; }
+		public string error { get; private set; }
+		public bool isDone => finished;
+		public float progress => finished ? 1 : 0;
+		public byte[] bytes => body;
+		public string text => Encoding.UTF8.GetString(body);
+		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
+		public Texture2D texture => new Texture2D(2, 2);
+		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			url = Route(url);
+			if (url == null) { error = "no network"; finished = true; return; }
+			var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+			if (postData != null)
+			{
+				req.Content = new ByteArrayContent(postData);
+				req.Content.Headers.TryAddWithoutValidation("Content-Type", headers != null && headers.TryGetValue("Content-Type", out var ct) ? ct : "application/x-www-form-urlencoded");
+			}
+			if (headers != null) foreach (var h in headers.Where(h => h.Key != "Content-Type")) req.Headers.TryAddWithoutValidation(h.Key, h.Value);
+			Task.Run(async () =>
+			{
+				try
+				{
+					var res = await http.SendAsync(req);
+					body = await res.Content.ReadAsByteArrayAsync();
+					foreach (var h in res.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
+					if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + res.ReasonPhrase;
+				}
+				catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
+				finished = true;
+			});
+		}
+		// The device reaches only this machine: Settings/Hosts.txt, shipped with the game, maps each address the game names
+		// ("from to" a line) onto the stand-ins on 127.0.0.1; any other address answers as if there were no network.
+		static Dictionary<string, string> hosts;
+		static string Route(string url)
+		{
+			if (hosts == null)
+			{
+				var map = new Dictionary<string, string>();
+				var file = System.IO.Path.Combine(AppContext.BaseDirectory, "Settings", "Hosts.txt");
+				if (System.IO.File.Exists(file))
+					foreach (var line in System.IO.File.ReadAllLines(file))
+					{
+						var f = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+						if (f.Length == 2 && !f[0].StartsWith("#")) map[f[0]] = f[1];
+					}
+				hosts = map;
+			}
+			foreach (var h in hosts)
+				if (url.StartsWith(h.Key, StringComparison.OrdinalIgnoreCase)) { url = h.Value + url.Substring(h.Key.Length); break; }
+			return Uri.TryCreate(url, UriKind.Absolute, out var u) && u.IsLoopback ? url : null;
+		}
+		public static string EscapeURL(string s) => Uri.EscapeDataString(s);
+		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
+		public void Dispose() { }
+	}
+
+	// Missing art: a blank placeholder of the asked type (a prefab outside the scene for GameObject), or what the host registered.
+	public static class Resources
+	{
+		public static Object Load(string path) => Load(path, typeof(Object));
+		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (Engine.resources.TryGetValue(path, out var r) && systemTypeInstance.IsInstanceOfType(r)) return r;
+			var t = systemTypeInstance;
+			if (t == typeof(Object) || t == typeof(GameObject)) return EngineHost.Prefab(path);
+			if (typeof(Component).IsAssignableFrom(t)) return EngineHost.Prefab(path).AddComponent(t);
+			if (typeof(Texture).IsAssignableFrom(t)) return new Texture2D(2, 2) { name = path };
+			var o = (Object)Activator.CreateInstance(t);
+			o.name = path;
+			return o;
+		}
+		public static void UnloadAsset(Object assetToUnload) { }
+		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1 };
+	}
+
+	// The device side of the Android bridge: calls do nothing and answer the default (an object for object answers).
+	public class AndroidJavaObject : IDisposable
+	{
+		readonly string className;
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
+		public void Call(string methodName, params object[] args) => Debug.Log("[java] " + className + "." + methodName);
+		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Answer<T>(); }
+		public void CallStatic(string methodName, params object[] args) => Call(methodName, args);
+		public T CallStatic<T>(string methodName, params object[] args) => Call<T>(methodName, args);
+		public T Get<T>(string fieldName) => Answer<T>();
+		public T GetStatic<T>(string fieldName) => Answer<T>();
+		public void Set<T>(string fieldName, T val) { }
+		public void SetStatic<T>(string fieldName, T val) { }
+		public void Dispose() { }
+	}
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}
+
