@@ -1,0 +1,138 @@
+// Stand-in for EZGUI 1.x (Above and Beyond Software): sprites, SpriteText, UIButton input and UIScrollList as the scripts use them.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public struct POINTER_INFO
+{
+	public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, MOVE, MOVE_OFF, RELEASE_OFF, DRAG }
+
+	public INPUT_EVENT evt;
+	public RaycastHit hitInfo;
+}
+
+public delegate void EZInputDelegate(ref POINTER_INFO ptr);
+
+public class SpriteRoot : MonoBehaviour
+{
+	// Whether the sprite is cut to a clipping rect (a scroll list's view).
+	public bool Clipped { get; set; }
+
+	public void Unclip() { Clipped = false; }
+}
+
+public class PackedSprite : SpriteRoot
+{
+	// Index of the animation last started; the art itself is not drawn.
+	public int curAnimIndex;
+
+	public void DoAnim(int index) { curAnimIndex = index; }
+}
+
+public class SpriteText : MonoBehaviour
+{
+	public string text = "";
+	public Color FontColor { get; set; } = Color.white;
+	public float FontSize { get; set; }
+
+	public string Text
+	{
+		get { return text; }
+		set { text = value; }
+	}
+}
+
+public class UIButton : SpriteRoot
+{
+	public MonoBehaviour scriptWithMethodToInvoke;
+	public string methodToInvoke = "";
+	EZInputDelegate inputDelegate;
+
+	public void SetInputDelegate(EZInputDelegate del) { inputDelegate = del; }
+
+	// What a finger tap does: the input delegate gets a TAP with the hit on this button's collider, then
+	// methodToInvoke (no argument) is called on scriptWithMethodToInvoke.
+	public void Tap()
+	{
+		POINTER_INFO ptr = new POINTER_INFO();
+		ptr.evt = POINTER_INFO.INPUT_EVENT.TAP;
+		Collider c = GetComponent<Collider>();
+		if (c != null) c.Raycast(new Ray(c.bounds.center, Vector3.forward), out ptr.hitInfo, float.PositiveInfinity);
+		if (inputDelegate != null) inputDelegate(ref ptr);
+		if (scriptWithMethodToInvoke == null || string.IsNullOrEmpty(methodToInvoke)) return;
+		for (System.Type t = scriptWithMethodToInvoke.GetType(); t != null; t = t.BaseType)
+		{
+			MethodInfo m = t.GetMethod(methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+			if (m != null) { m.Invoke(scriptWithMethodToInvoke, null); return; }
+		}
+	}
+}
+
+public class UIListItemContainer : MonoBehaviour
+{
+}
+
+// Items are the UIListItemContainer children of the list's transform, laid out downward itemSpacing apart.
+public class UIScrollList : MonoBehaviour
+{
+	public float itemSpacing;
+	public float scrollPosition;
+	List<UIListItemContainer> items;
+
+	List<UIListItemContainer> Items
+	{
+		get
+		{
+			if (items == null)
+			{
+				items = new List<UIListItemContainer>();
+				foreach (Transform c in transform)
+					if (c.GetComponent<UIListItemContainer>() != null) items.Add(c.GetComponent<UIListItemContainer>());
+			}
+			return items;
+		}
+	}
+
+	public int Count { get { return Items.Count; } }
+
+	public void InsertItem(UIListItemContainer item, int position)
+	{
+		item.transform.parent = transform;
+		item.gameObject.SetActive(true);
+		Items.Insert(Mathf.Clamp(position, 0, Items.Count), item);
+		PositionItems();
+	}
+
+	// Without destroy the item is taken out of the list and deactivated.
+	public void RemoveItem(int index, bool destroy)
+	{
+		UIListItemContainer item = Items[index];
+		Items.RemoveAt(index);
+		if (destroy) Destroy(item.gameObject);
+		else
+		{
+			item.transform.parent = null;
+			item.gameObject.SetActive(false);
+		}
+		PositionItems();
+	}
+
+	// pos 0 shows the first item, 1 the last.
+	public void ScrollListTo(float pos)
+	{
+		scrollPosition = Mathf.Clamp01(pos);
+		PositionItems();
+	}
+
+	public void ForceUpdate() { PositionItems(); }
+
+	void PositionItems()
+	{
+		float top = scrollPosition * Mathf.Max(0, Items.Count - 1) * itemSpacing;
+		for (int i = 0; i < Items.Count; i++)
+		{
+			Vector3 p = Items[i].transform.localPosition;
+			Items[i].transform.localPosition = new Vector3(p.x, top - i * itemSpacing, p.z);
+		}
+	}
+}
