@@ -911,6 +911,18 @@ public class CSBtnManager : MonoBehaviour {
 		StartCoroutine("DoScreenShot");
 	}
 	
+	// Reads the drawn screen as the share capture does and shows it on MatSC1.
+	System.Collections.IEnumerator DoScreenShot()
+	{
+		yield return new WaitForEndOfFrame();
+		width = Screen.width;
+		height = Screen.height;
+		Texture2D tex = new Texture2D(width, height);
+		tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+		tex.Apply();
+		MatSC1.mainTexture = tex;
+	}
+	
 	void ClickMenuToStoreBtn()
 	{
 		if(isBtnNotWork)

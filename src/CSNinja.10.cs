@@ -43,8 +43,8 @@ public enum RotateState
 
 public enum NinjaName
 { 
-    AJMD = 0,	//athene
-	XiaoShimei,	//zero day
+    XiaoHei = 0, AJMD,	//athene
+	TieJia, XiaoShimei, monkey, Sigui,	//zero day
 	Baifa,		//white hair
 	Heibai,
     Nr_DWMS,

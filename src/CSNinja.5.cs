@@ -47,9 +47,9 @@ public partial class CSNinja : MonoBehaviour
 				this.flPreMoveRate = PublicHolder.Instance.GlobalData.flmoveRate;
 				this.isShowNinja = true;
 				this.fDragonFlyDistance = 0f;
-				if (this.isOpenRush)
+				if (isOpenRush)
 				{
-					if (this.isOpenRush)
+					if (isOpenRush)
 					{
 						PublicHolder.Instance.GlobalData.dragonHandler.HandleDragon(PublicHolder.Instance.GlobalData.ninjaInUse.DragonName);
 						this.CheckDragonOpenRush();
@@ -67,7 +67,7 @@ public partial class CSNinja : MonoBehaviour
 						GameObject parLineObject = (GameObject)UnityEngine.Object.Instantiate(this.ObjParLine);
 						this.ParLine = parLineObject.GetComponent<ParticleSystem>();
 					}
-					this.isOpenRush = true;
+					isOpenRush = true;
 					this.isRushPrepare = false;
 					this.isRushForward = false;
 					this.isRushBackward = false;
@@ -95,21 +95,21 @@ public partial class CSNinja : MonoBehaviour
 		}
 		// During the intro the character drifts forward at 10 units per second times flmoveFactor.
 		// In play the rate is 50, set further down.
-		this.myTrans.position += new Vector3(10f * this.adjustDeltaTime * this.flmoveFactor, 0f, 0f);
+		this.myTrans.position += new Vector3(10f * adjustDeltaTime * this.flmoveFactor, 0f, 0f);
 		if (this.isShowNinja)
 		{
 			if (this.csCamera.offsetX > this.flXoffsetOnScreen)
 			{
 				// The camera offset slides toward the on-screen position at 600 units per second
 				// and is then snapped. The exact equality test below depends on that snap.
-				this.csCamera.offsetX -= 600f * this.adjustDeltaTime;
+				this.csCamera.offsetX -= 600f * adjustDeltaTime;
 			}
 			else
 			{
 				this.csCamera.offsetX = this.flXoffsetOnScreen;
 			}
-			this.myTrans.Translate(Vector3.up * -300f * this.adjustDeltaTime, Space.World);
-			if (this.isOpenRush)
+			this.myTrans.Translate(Vector3.up * -300f * adjustDeltaTime, Space.World);
+			if (isOpenRush)
 			{
 				// In a rush start the character's fall is held at y = 80 so it waits for the
 				// dragon to arrive.
@@ -121,7 +121,7 @@ public partial class CSNinja : MonoBehaviour
 				// snaps into place and the rush begins.
 				if ((this.TrDragon.localPosition - this.v3DragonPos).magnitude > 50f)
 				{
-					this.TrDragon.localPosition += (this.v3DragonPos - this.TrDragon.localPosition).normalized * 2000f * this.adjustDeltaTime;
+					this.TrDragon.localPosition += (this.v3DragonPos - this.TrDragon.localPosition).normalized * 2000f * adjustDeltaTime;
 				}
 				else
 				{
@@ -176,7 +176,7 @@ public partial class CSNinja : MonoBehaviour
 			// screen is covered, and the grey factor is cleared.
 			if (this.fRadius < 1000f)
 			{
-				this.fRadius += this.adjustDeltaTime * 780f;
+				this.fRadius += adjustDeltaTime * 780f;
 			}
 			else
 			{
@@ -193,7 +193,7 @@ public partial class CSNinja : MonoBehaviour
 			// The grey circle shrinks quickly, at 5000 per second, and is clamped at 0.
 			if (this.fRadius > 0f)
 			{
-				this.fRadius -= this.adjustDeltaTime * 5000f;
+				this.fRadius -= adjustDeltaTime * 5000f;
 			}
 			else
 			{
@@ -208,7 +208,7 @@ public partial class CSNinja : MonoBehaviour
 		{
 			// The grey fade runs at 2 per second, so a full factor of 1 returns to colour in 0.5
 			// s.
-			this.fGreyFactor -= this.adjustDeltaTime * 2f;
+			this.fGreyFactor -= adjustDeltaTime * 2f;
 			if (this.fGreyFactor <= 0f)
 			{
 				this.fGreyFactor = 0f;
@@ -218,11 +218,11 @@ public partial class CSNinja : MonoBehaviour
 		}
 		if (PublicHolder.Instance.GlobalData.theGameState == GameState.Gaming)
 		{
-			this.gameTime += this.adjustDeltaTime;
+			this.gameTime += adjustDeltaTime;
 			// Invulnerability counts down, and at zero the head scale is reset.
 			if (this.isUnattackable.Value)
 			{
-				this.flUnattackTime -= this.adjustDeltaTime;
+				this.flUnattackTime -= adjustDeltaTime;
 				if (this.flUnattackTime <= 0f)
 				{
 					this.isUnattackable.Value = false;
@@ -238,17 +238,17 @@ public partial class CSNinja : MonoBehaviour
 				// Iphone20, then YiLeiJian.
 				if (this.isGetThunder)
 				{
-					this.AddSkillTime(DictionarySkillTime.Thunder, this.adjustDeltaTime);
+					this.AddSkillTime(DictionarySkillTime.Thunder, adjustDeltaTime);
 				}
 				else if (this.isiPhone20)
 				{
-					this.AddSkillTime(DictionarySkillTime.Iphone20, this.adjustDeltaTime);
+					this.AddSkillTime(DictionarySkillTime.Iphone20, adjustDeltaTime);
 				}
 				else
 				{
-					this.AddSkillTime(DictionarySkillTime.YiLeiJian, this.adjustDeltaTime);
+					this.AddSkillTime(DictionarySkillTime.YiLeiJian, adjustDeltaTime);
 				}
-				this.flHaveProtectTime -= this.adjustDeltaTime;
+				this.flHaveProtectTime -= adjustDeltaTime;
 				// The shield widens the collider to at least 100 so nearby enemies are hit. When
 				// the shield ends the radius goes back to 5.
 				if (this.NinjaColider.radius < 100f)
@@ -273,8 +273,8 @@ public partial class CSNinja : MonoBehaviour
 			}
 			if (this.isHaveZhenYuan)
 			{
-				this.AddSkillTime(DictionarySkillTime.WuMingDao, this.adjustDeltaTime);
-				this.haveZhenYuanTime -= this.adjustDeltaTime;
+				this.AddSkillTime(DictionarySkillTime.WuMingDao, adjustDeltaTime);
+				this.haveZhenYuanTime -= adjustDeltaTime;
 				if (this.NinjaColider.radius < 50f)
 				{
 					this.NinjaColider.radius = 50f;
@@ -335,11 +335,11 @@ public partial class CSNinja : MonoBehaviour
 			}
 			// While the magnet, boost, thunder or rush is active, the pickup range grows from 30
 			// to 200. It still takes only one coin per frame.
-			if (PublicHolder.Instance.GlobalData.isAutoGetCoin || this.isOnBoosting || this.isThundering || this.isOpenRush)
+			if (PublicHolder.Instance.GlobalData.isAutoGetCoin || isOnBoosting || this.isThundering || isOpenRush)
 			{
 				if (PublicHolder.Instance.GlobalData.isAutoGetCoin && this.isGetMagnet)
 				{
-					this.AddSkillTime(DictionarySkillTime.Magnet, this.adjustDeltaTime);
+					this.AddSkillTime(DictionarySkillTime.Magnet, adjustDeltaTime);
 				}
 				for (int j = 0; j < PublicHolder.Instance.GlobalData.AllCoins.Count; j++)
 				{
@@ -354,7 +354,7 @@ public partial class CSNinja : MonoBehaviour
 				}
 				// This timer also runs down during boost, thunder and rush. When it reaches zero
 				// the auto-collect flag is cleared.
-				this.flHaveAutoCoinTime -= this.adjustDeltaTime;
+				this.flHaveAutoCoinTime -= adjustDeltaTime;
 				if (this.flHaveAutoCoinTime < 2f && !this.isCoinFollowWarning)
 				{
 					this.isCoinFollowWarning = true;
@@ -374,7 +374,7 @@ public partial class CSNinja : MonoBehaviour
 					PublicHolder.Instance.GlobalData.isAutoGetCoin = false;
 				}
 			}
-			if (this.isOnBoosting)
+			if (isOnBoosting)
 			{
 				if (this.isWaitBoosting)
 				{
@@ -399,14 +399,14 @@ public partial class CSNinja : MonoBehaviour
 				{
 					if (this.ParLine.emissionRate < 50f)
 					{
-						this.ParLine.emissionRate += this.adjustDeltaTime * 50f;
+						this.ParLine.emissionRate += adjustDeltaTime * 50f;
 					}
 					// Boost ramps the world rate up to 5 at 30 per second and flmoveFactor up to
 					// 8, while zooming the camera in to size 90. Reaching size 90 starts the timed
 					// boost.
 					if (PublicHolder.Instance.GlobalData.flmoveRate < 5f)
 					{
-						PublicHolder.Instance.GlobalData.flmoveRate += this.adjustDeltaTime * 30f;
+						PublicHolder.Instance.GlobalData.flmoveRate += adjustDeltaTime * 30f;
 					}
 					else
 					{
@@ -414,7 +414,7 @@ public partial class CSNinja : MonoBehaviour
 					}
 					if (this.flmoveFactor < 8f)
 					{
-						this.flmoveFactor += 30f * this.adjustDeltaTime;
+						this.flmoveFactor += 30f * adjustDeltaTime;
 					}
 					else
 					{
@@ -422,7 +422,7 @@ public partial class CSNinja : MonoBehaviour
 					}
 					if (UnityEngine.Camera.mainCamera.orthographicSize > 90f)
 					{
-						UnityEngine.Camera.mainCamera.orthographicSize -= this.adjustDeltaTime * 30f;
+						UnityEngine.Camera.mainCamera.orthographicSize -= adjustDeltaTime * 30f;
 					}
 					else
 					{
@@ -433,8 +433,8 @@ public partial class CSNinja : MonoBehaviour
 				}
 				if (this.isBoosting)
 				{
-					this.AddSkillTime(DictionarySkillTime.Boost, this.adjustDeltaTime);
-					this.flHaveBoostTime -= this.adjustDeltaTime;
+					this.AddSkillTime(DictionarySkillTime.Boost, adjustDeltaTime);
+					this.flHaveBoostTime -= adjustDeltaTime;
 					if (this.flHaveBoostTime <= 0f)
 					{
 						this.isBoosting = false;
@@ -449,11 +449,11 @@ public partial class CSNinja : MonoBehaviour
 				{
 					if (this.ParLine.emissionRate > 0f)
 					{
-						this.ParLine.emissionRate -= this.adjustDeltaTime * 50f;
+						this.ParLine.emissionRate -= adjustDeltaTime * 50f;
 					}
 					if (this.flmoveFactor > 2f)
 					{
-						this.flmoveFactor -= 30f * this.adjustDeltaTime;
+						this.flmoveFactor -= 30f * adjustDeltaTime;
 					}
 					else
 					{
@@ -463,7 +463,7 @@ public partial class CSNinja : MonoBehaviour
 					// must be exact before the end runs, so each is snapped when reached.
 					if (PublicHolder.Instance.GlobalData.flmoveRate > this.flPreMoveRate)
 					{
-						PublicHolder.Instance.GlobalData.flmoveRate -= this.adjustDeltaTime * 30f;
+						PublicHolder.Instance.GlobalData.flmoveRate -= adjustDeltaTime * 30f;
 					}
 					else
 					{
@@ -471,7 +471,7 @@ public partial class CSNinja : MonoBehaviour
 					}
 					if (UnityEngine.Camera.mainCamera.orthographicSize < 120f)
 					{
-						UnityEngine.Camera.mainCamera.orthographicSize += this.adjustDeltaTime * 30f;
+						UnityEngine.Camera.mainCamera.orthographicSize += adjustDeltaTime * 30f;
 					}
 					else
 					{
@@ -481,7 +481,7 @@ public partial class CSNinja : MonoBehaviour
 					{
 						this.isBoostWillEnd = false;
 						this.NinjaColider.radius = 5f;
-						this.isOnBoosting = false;
+						isOnBoosting = false;
 						base.Invoke("DisableShadowCamera", 1f);
 						if (this.ParLine != null)
 						{
@@ -505,9 +505,9 @@ public partial class CSNinja : MonoBehaviour
 					}
 				}
 			}
-			if (this.isOpenRush)
+			if (isOpenRush)
 			{
-				this.AddSkillTime(DictionarySkillTime.OpenRush, this.adjustDeltaTime);
+				this.AddSkillTime(DictionarySkillTime.OpenRush, adjustDeltaTime);
 				if (this.isRushInputCtl)
 				{
 					// The lists are walked backward because DestroySelf may remove entries. Every
@@ -551,7 +551,7 @@ public partial class CSNinja : MonoBehaviour
 					{
 						// Rush acceleration doubles the boost rate, at 60 per second.
 						// isRushPrepare clears only once flmoveFactor reaches 8.
-						PublicHolder.Instance.GlobalData.flmoveRate += 60f * this.adjustDeltaTime;
+						PublicHolder.Instance.GlobalData.flmoveRate += 60f * adjustDeltaTime;
 					}
 					else
 					{
@@ -559,7 +559,7 @@ public partial class CSNinja : MonoBehaviour
 					}
 					if (this.flmoveFactor < 8f)
 					{
-						this.flmoveFactor += 30f * this.adjustDeltaTime;
+						this.flmoveFactor += 30f * adjustDeltaTime;
 					}
 					else
 					{
@@ -568,7 +568,7 @@ public partial class CSNinja : MonoBehaviour
 					}
 					if (this.ParLine.emissionRate < 50f)
 					{
-						this.ParLine.emissionRate += this.adjustDeltaTime * 50f;
+						this.ParLine.emissionRate += adjustDeltaTime * 50f;
 					}
 				}
 				if (this.isRushForward)
@@ -577,7 +577,7 @@ public partial class CSNinja : MonoBehaviour
 					{
 						// The camera offset shrinks proportionally at 10 per second until it is at
 						// or below 20, then eases back at 100 per second.
-						this.csCamera.offsetX -= this.csCamera.offsetX * 10f * this.adjustDeltaTime;
+						this.csCamera.offsetX -= this.csCamera.offsetX * 10f * adjustDeltaTime;
 					}
 					else
 					{
@@ -589,7 +589,7 @@ public partial class CSNinja : MonoBehaviour
 				{
 					if (this.csCamera.offsetX < this.flXoffsetOnScreen)
 					{
-						this.csCamera.offsetX += this.adjustDeltaTime * 100f;
+						this.csCamera.offsetX += adjustDeltaTime * 100f;
 					}
 					else
 					{
@@ -602,7 +602,7 @@ public partial class CSNinja : MonoBehaviour
 				{
 					// The bob angle advances 2π per second, so it completes one cycle per second
 					// with an amplitude of ±5.
-					this.fRushAngle += this.adjustDeltaTime * 3.14159274f * 2f;
+					this.fRushAngle += adjustDeltaTime * 3.14159274f * 2f;
 					this.myTrans.position = new Vector3(this.myTrans.position.x, this.fRushNinjaPos + Mathf.Sin(this.fRushAngle) * 5f, this.myTrans.position.z);
 				}
 				// The rush ends by distance, not by time: once flDistance passes
@@ -617,11 +617,11 @@ public partial class CSNinja : MonoBehaviour
 				{
 					if (this.ParLine.emissionRate > 0f)
 					{
-						this.ParLine.emissionRate -= this.adjustDeltaTime * 50f;
+						this.ParLine.emissionRate -= adjustDeltaTime * 50f;
 					}
 					if (this.flmoveFactor > 2f)
 					{
-						this.flmoveFactor -= 30f * this.adjustDeltaTime;
+						this.flmoveFactor -= 30f * adjustDeltaTime;
 					}
 					else
 					{
@@ -629,7 +629,7 @@ public partial class CSNinja : MonoBehaviour
 					}
 					if (PublicHolder.Instance.GlobalData.flmoveRate > this.flPreMoveRate)
 					{
-						PublicHolder.Instance.GlobalData.flmoveRate -= 30f * this.adjustDeltaTime;
+						PublicHolder.Instance.GlobalData.flmoveRate -= 30f * adjustDeltaTime;
 					}
 					else
 					{
@@ -651,7 +651,7 @@ public partial class CSNinja : MonoBehaviour
 				{
 					if (this.csCamera.offsetX < 180f)
 					{
-						this.csCamera.offsetX += 400f * this.adjustDeltaTime;
+						this.csCamera.offsetX += 400f * adjustDeltaTime;
 					}
 					else
 					{
@@ -663,7 +663,7 @@ public partial class CSNinja : MonoBehaviour
 				{
 					if (this.csCamera.offsetX > this.flXoffsetOnScreen)
 					{
-						this.csCamera.offsetX -= 40f * this.adjustDeltaTime;
+						this.csCamera.offsetX -= 40f * adjustDeltaTime;
 					}
 					else
 					{
@@ -683,7 +683,7 @@ public partial class CSNinja : MonoBehaviour
 						{
 							chaseStep = 20f;
 						}
-						this.TrLineChasePoint.position += new Vector3(chaseStep * this.adjustDeltaTime, 0f, 0f);
+						this.TrLineChasePoint.position += new Vector3(chaseStep * adjustDeltaTime, 0f, 0f);
 					}
 					else
 					{
@@ -693,7 +693,7 @@ public partial class CSNinja : MonoBehaviour
 				}
 				else
 				{
-					this.flCurChaseTime -= this.adjustDeltaTime;
+					this.flCurChaseTime -= adjustDeltaTime;
 					if (this.flCurChaseTime > 0f)
 					{
 						// The divisor is kept at least 4. For example, with flCurChaseTime 2 and
@@ -725,7 +725,7 @@ public partial class CSNinja : MonoBehaviour
 					{
 						overStep = 50f;
 					}
-					this.TrLineChasePoint.position += new Vector3(overStep * this.adjustDeltaTime * 2f, 0f, 0f);
+					this.TrLineChasePoint.position += new Vector3(overStep * adjustDeltaTime * 2f, 0f, 0f);
 				}
 				// The continue prompt appears only after the character has fallen below y = -400.
 				if (this.myTrans.position.y < -400f)
@@ -738,7 +738,7 @@ public partial class CSNinja : MonoBehaviour
 			{
 				if (this.TrLineChasePoint.position.x > this.TrLineNotSeen.position.x)
 				{
-					this.TrLineChasePoint.position -= new Vector3(150f * this.adjustDeltaTime, 0f, 0f);
+					this.TrLineChasePoint.position -= new Vector3(150f * adjustDeltaTime, 0f, 0f);
 				}
 				else
 				{
@@ -756,11 +756,11 @@ public partial class CSNinja : MonoBehaviour
 			{
 				this.SmokeShow(this.p_smokefoot, Quaternion.Euler(0f, 0f, 180f), -62f);
 			}
-			this.myTrans.position += new Vector3(50f * this.adjustDeltaTime * this.flmoveFactor, 0f, 0f);
+			this.myTrans.position += new Vector3(50f * adjustDeltaTime * this.flmoveFactor, 0f, 0f);
 			// The distance gained per frame is dt × (flmoveFactor×50 − (100 −
 			// flmoveRate×flBaseMoveRate)) × 0.05. For example, factor 2, rate 1 and base 50 gives
 			// dt × 50 × 0.05 = 2.5·dt. Score gains 40 per distance unit.
-			this.fDisAdd = this.adjustDeltaTime * (this.flmoveFactor * 50f - (100f - PublicHolder.Instance.GlobalData.flmoveRate * PublicHolder.Instance.GlobalData.flBaseMoveRate)) * 0.05f;
+			this.fDisAdd = adjustDeltaTime * (this.flmoveFactor * 50f - (100f - PublicHolder.Instance.GlobalData.flmoveRate * PublicHolder.Instance.GlobalData.flBaseMoveRate)) * 0.05f;
 			this.flDistance += this.fDisAdd;
 			this.AddScoreBase(this.fDisAdd * 40f);
 			// The text and the bonus split update every 5 frames. scoreGain covers all frames
@@ -786,19 +786,19 @@ public partial class CSNinja : MonoBehaviour
 			{
 				if (this.isiPhone20)
 				{
-					this.AddSkillTime(DictionarySkillTime.Iphone20, this.adjustDeltaTime);
+					this.AddSkillTime(DictionarySkillTime.Iphone20, adjustDeltaTime);
 				}
 				else
 				{
-					this.AddSkillTime(DictionarySkillTime.GuangJian, this.adjustDeltaTime);
+					this.AddSkillTime(DictionarySkillTime.GuangJian, adjustDeltaTime);
 				}
-				this.ThunderTime += this.adjustDeltaTime;
+				this.ThunderTime += adjustDeltaTime;
 				// Thunder dashes through the first-stage points, then through up to iThunderNum
 				// second-stage points, each relative to the camera. Each dash spawns a hit line
 				// whose collider is 160 longer than the dash.
 				if (this.iFirstStage < this.ThunderFirstStage.Length)
 				{
-					this.ThunderDown -= this.adjustDeltaTime;
+					this.ThunderDown -= adjustDeltaTime;
 					if (this.ThunderDown < 0f)
 					{
 						Vector3 lineStart = this.myTrans.position;
@@ -838,7 +838,7 @@ public partial class CSNinja : MonoBehaviour
 				}
 				else if (this.iSecondStage < Mathf.Min(this.iThunderNum, this.ThunderSecondStage.Length))
 				{
-					this.ThunderDown -= this.adjustDeltaTime;
+					this.ThunderDown -= adjustDeltaTime;
 					if (this.ThunderDown < 0f)
 					{
 						Vector3 lineStart = this.myTrans.position;
@@ -895,7 +895,7 @@ public partial class CSNinja : MonoBehaviour
 			}
 			// Touch input is handled in operation mode 0 only. Only the first touch that began in
 			// a frame acts; the break at the end stops further touches.
-			if (Input.touchCount > 0 && !this.isDisableNinjaAction && !PublicHolder.Instance.GlobalData.isBtnClick && !this.isDying && PublicHolder.Instance.GlobalData.iOperationMode == 0 && !this.isTutorialNotControl)
+			if (Input.touchCount > 0 && !this.isDisableNinjaAction && !PublicHolder.Instance.GlobalData.isBtnClick && !this.isDying && PublicHolder.Instance.GlobalData.iOperationMode == 0 && !isTutorialNotControl)
 			{
 				for (int touchIndex = 0; touchIndex < Input.touchCount; touchIndex++)
 				{
@@ -920,7 +920,7 @@ public partial class CSNinja : MonoBehaviour
 						{
 							if (this.prePos.x > (float)(Screen.width / 2))
 							{
-								if (PublicHolder.Instance.GlobalData.theGameMode == GameMode.Tutorial && !this.isFreeMove)
+								if (PublicHolder.Instance.GlobalData.theGameMode == GameMode.Tutorial && !isFreeMove)
 								{
 									// In the tutorial a touch on the wrong side returns from
 									// Update entirely, so every later block in this frame is
@@ -936,7 +936,7 @@ public partial class CSNinja : MonoBehaviour
 							}
 							else
 							{
-								if (PublicHolder.Instance.GlobalData.theGameMode == GameMode.Tutorial && !this.isFreeMove)
+								if (PublicHolder.Instance.GlobalData.theGameMode == GameMode.Tutorial && !isFreeMove)
 								{
 									if (this.iFingerTag != 2)
 									{
@@ -969,7 +969,7 @@ public partial class CSNinja : MonoBehaviour
 							// flips back up through the rotate-to-0 path.
 							if (this.myTrans.position.y >= this.flUpYvalue)
 							{
-								if (!this.isOnBoosting)
+								if (!isOnBoosting)
 								{
 									if (this.jumpCount.Value <= 2)
 									{
@@ -1043,7 +1043,7 @@ public partial class CSNinja : MonoBehaviour
 								this.NinjaAnim.animation.Play("jump2");
 								CSAudioControl.singleAudio.PlayAu_Rotate180();
 							}
-							else if (!this.isOnBoosting)
+							else if (!isOnBoosting)
 							{
 								this.isJump = false;
 								this.isDown = false;
@@ -1082,7 +1082,7 @@ public partial class CSNinja : MonoBehaviour
 			// isScreenAction blocks repeats until the button is released.
 			if (PublicHolder.Instance.GlobalData.iOperationMode == 1)
 			{
-				if (Input.GetMouseButtonDown(0) && !this.isDisableNinjaAction && !PublicHolder.Instance.GlobalData.isBtnClick && !this.isDying && !this.isTutorialNotControl)
+				if (Input.GetMouseButtonDown(0) && !this.isDisableNinjaAction && !PublicHolder.Instance.GlobalData.isBtnClick && !this.isDying && !isTutorialNotControl)
 				{
 					this.prePos = Input.mousePosition;
 					if (!this.isTouchForBlade)
@@ -1107,13 +1107,13 @@ public partial class CSNinja : MonoBehaviour
 				{
 					this.isTouchForBlade = false;
 				}
-				if (Input.GetMouseButton(0) && !this.isDisableNinjaAction && !this.isThundering && !PublicHolder.Instance.GlobalData.isBtnClick && !this.isDying && !this.isTutorialNotControl)
+				if (Input.GetMouseButton(0) && !this.isDisableNinjaAction && !this.isThundering && !PublicHolder.Instance.GlobalData.isBtnClick && !this.isDying && !isTutorialNotControl)
 				{
 					this.upPos = Input.mousePosition;
 					this.movePos = this.upPos - this.prePos;
 					if (this.movePos.y >= 10f && !this.isScreenAction)
 					{
-						if (PublicHolder.Instance.GlobalData.theGameMode == GameMode.Tutorial && !this.isFreeMove)
+						if (PublicHolder.Instance.GlobalData.theGameMode == GameMode.Tutorial && !isFreeMove)
 						{
 							if (this.iFingerTag != 1)
 							{
@@ -1124,7 +1124,7 @@ public partial class CSNinja : MonoBehaviour
 						this.jumpCount.Value++;
 						if (this.myTrans.position.y >= this.flUpYvalue)
 						{
-							if (!this.isOnBoosting)
+							if (!isOnBoosting)
 							{
 								if (this.jumpCount.Value <= 2)
 								{
@@ -1185,7 +1185,7 @@ public partial class CSNinja : MonoBehaviour
 					}
 					else if (this.movePos.y <= -10f && !this.isScreenAction)
 					{
-						if (PublicHolder.Instance.GlobalData.theGameMode == GameMode.Tutorial && !this.isFreeMove)
+						if (PublicHolder.Instance.GlobalData.theGameMode == GameMode.Tutorial && !isFreeMove)
 						{
 							if (this.iFingerTag != 2)
 							{
@@ -1204,7 +1204,7 @@ public partial class CSNinja : MonoBehaviour
 							this.NinjaAnim.animation.Play("jump2");
 							CSAudioControl.singleAudio.PlayAu_Rotate180();
 						}
-						else if (!this.isOnBoosting)
+						else if (!isOnBoosting)
 						{
 							this.isJump = false;
 							this.isDown = false;
@@ -1241,7 +1241,7 @@ public partial class CSNinja : MonoBehaviour
 			if (this.isDragonNinjaDown)
 			{
 				this.speed = iTween.FloatUpdate(this.speed, -30f, 8f);
-				this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 2f, Space.World);
+				this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 2f, Space.World);
 			}
 			if (this.isDragonToNinja)
 			{
@@ -1249,7 +1249,7 @@ public partial class CSNinja : MonoBehaviour
 				{
 					this.myTrans.localEulerAngles = Vector3.zero;
 					this.NinjaAnim.animation.Play("fall");
-					this.TrDragon.localPosition += (this.v3DragonPos - this.TrDragon.localPosition).normalized * 1500f * this.adjustDeltaTime;
+					this.TrDragon.localPosition += (this.v3DragonPos - this.TrDragon.localPosition).normalized * 1500f * adjustDeltaTime;
 				}
 				else
 				{
@@ -1281,7 +1281,7 @@ public partial class CSNinja : MonoBehaviour
 				// follows it so the line stays level with it.
 				if (this.TrLinesContainer.position.y > -150f)
 				{
-					this.TrLinesContainer.position += new Vector3(0f, this.adjustDeltaTime * -150f, 0f);
+					this.TrLinesContainer.position += new Vector3(0f, adjustDeltaTime * -150f, 0f);
 					this.TrLineChasePoint.position = new Vector3(this.TrLineChasePoint.position.x, this.TrLinesContainer.position.y, this.TrLineChasePoint.position.z);
 				}
 				else
@@ -1293,7 +1293,7 @@ public partial class CSNinja : MonoBehaviour
 			{
 				if (this.csCamera.offsetX > -60f)
 				{
-					this.csCamera.offsetX -= this.adjustDeltaTime * 200f;
+					this.csCamera.offsetX -= adjustDeltaTime * 200f;
 				}
 				else
 				{
@@ -1302,14 +1302,14 @@ public partial class CSNinja : MonoBehaviour
 				}
 				if (this.myTrans.position.y < 70f)
 				{
-					this.myTrans.position += new Vector3(0f, this.adjustDeltaTime * this.flDragonNinjaPos, 0f);
+					this.myTrans.position += new Vector3(0f, adjustDeltaTime * this.flDragonNinjaPos, 0f);
 				}
 			}
 			if (this.isDragonNinjaToPos2)
 			{
 				if (this.csCamera.offsetX < this.flXoffsetOnScreen)
 				{
-					this.csCamera.offsetX += this.adjustDeltaTime * 100f;
+					this.csCamera.offsetX += adjustDeltaTime * 100f;
 				}
 				else
 				{
@@ -1318,18 +1318,18 @@ public partial class CSNinja : MonoBehaviour
 				}
 				if (this.myTrans.position.y > 30f)
 				{
-					this.myTrans.position -= new Vector3(0f, this.adjustDeltaTime * 20f, 0f);
+					this.myTrans.position -= new Vector3(0f, adjustDeltaTime * 20f, 0f);
 				}
 			}
 			if (this.isShowOnNewScene)
 			{
 				if (this.myTrans.position.y > 80f)
 				{
-					this.myTrans.position -= new Vector3(0f, 80f * this.adjustDeltaTime, 0f);
+					this.myTrans.position -= new Vector3(0f, 80f * adjustDeltaTime, 0f);
 				}
 				if (this.csCamera.offsetX > 120f)
 				{
-					this.csCamera.offsetX -= 200f * this.adjustDeltaTime;
+					this.csCamera.offsetX -= 200f * adjustDeltaTime;
 				}
 				else
 				{
@@ -1342,7 +1342,7 @@ public partial class CSNinja : MonoBehaviour
 				if (this.myTrans.position.y < 100f)
 				{
 					this.speed = iTween.FloatUpdate(this.speed, 35f, 20f);
-					this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 10f, Space.World);
+					this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 10f, Space.World);
 				}
 				else
 				{
@@ -1359,23 +1359,23 @@ public partial class CSNinja : MonoBehaviour
 					this.isDisableNinjaAction = false;
 				}
 				this.speed = iTween.FloatUpdate(this.speed, -30f, 8f);
-				this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 10f, Space.World);
+				this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 10f, Space.World);
 				if (this.myTrans.position.y < this.flUpYvalue - 0.5f)
 				{
-					if (!this.isOpenRush)
+					if (!isOpenRush)
 					{
 						// Initing restarts only on a normal landing, when intSceneChoice is 2 or
 						// more or the mode is Battle. A landing that ends a rush instead clears
 						// the screen and removes the dragon bonus.
-						if (this.intSceneChoice >= 2 || PublicHolder.Instance.GlobalData.theGameMode == GameMode.Battle)
+						if (intSceneChoice >= 2 || PublicHolder.Instance.GlobalData.theGameMode == GameMode.Battle)
 						{
 							this.StartIniting();
 						}
 					}
-					if (this.isOpenRush)
+					if (isOpenRush)
 					{
 						this.ClearScreen();
-						this.isOpenRush = false;
+						isOpenRush = false;
 						this.Add_Other -= this.fDragonScoreAdd;
 					}
 					this.NinjaUnattck(0.8f, false);
@@ -1393,14 +1393,14 @@ public partial class CSNinja : MonoBehaviour
 			{
 				if (this.csCamera.offsetX < this.flXoffsetOnScreen)
 				{
-					this.csCamera.offsetX += 80f * this.adjustDeltaTime;
+					this.csCamera.offsetX += 80f * adjustDeltaTime;
 				}
 				else
 				{
 					this.isScenePlace = false;
 					this.csCamera.offsetX = this.flXoffsetOnScreen;
 					this.isDisableNinjaAction = false;
-					this.isChangingBG = false;
+					isChangingBG = false;
 					this.isLineToNotSeenPos = true;
 					this.prePosX = this.myTrans.position.x;
 				}
@@ -1409,7 +1409,7 @@ public partial class CSNinja : MonoBehaviour
 			{
 				if (this.TrDragon.transform.localPosition.y < 200f)
 				{
-					this.TrDragon.localPosition += new Vector3(300f * this.adjustDeltaTime, 200f * this.adjustDeltaTime, 0f);
+					this.TrDragon.localPosition += new Vector3(300f * adjustDeltaTime, 200f * adjustDeltaTime, 0f);
 				}
 				else
 				{
@@ -1424,7 +1424,7 @@ public partial class CSNinja : MonoBehaviour
 				this.TrailRender.localPosition = new Vector3(20f, 0f, 2f);
 				// Spinning shrinks the collider height from 60 to 5, making the character a thin
 				// target while rotating.
-				this.myTrans.Rotate(Vector3.back * 3600f * this.adjustDeltaTime, Space.World);
+				this.myTrans.Rotate(Vector3.back * 3600f * adjustDeltaTime, Space.World);
 				this.NinjaColider.height = 5f;
 			}
 			else
@@ -1440,15 +1440,15 @@ public partial class CSNinja : MonoBehaviour
 					this.speed = iTween.FloatUpdate(this.speed, 35f, 20f);
 					if (this.jumpCount.Value == 1)
 					{
-						this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 12f, Space.World);
+						this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 12f, Space.World);
 					}
 					else if (this.jumpCount.Value == 2)
 					{
-						this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 6f, Space.World);
+						this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 6f, Space.World);
 					}
 					else
 					{
-						this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 6f, Space.World);
+						this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 6f, Space.World);
 					}
 				}
 				else
@@ -1468,7 +1468,7 @@ public partial class CSNinja : MonoBehaviour
 				this.TrailRender.localPosition = new Vector3(0f, 0f, 2f);
 				this.myTrans.localEulerAngles = new Vector3(0f, 0f, 0f);
 				this.speed = iTween.FloatUpdate(this.speed, -30f, 8f);
-				this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 10f, Space.World);
+				this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 10f, Space.World);
 				// Falls end with the same 0.5 tolerance and snap. The snap resets jumpCount, so
 				// the next press is a first jump again.
 				if (this.myTrans.position.y < this.flUpYvalue - 0.5f)
@@ -1492,7 +1492,7 @@ public partial class CSNinja : MonoBehaviour
 				this.speed = iTween.FloatUpdate(this.speed, -30f, 8f);
 				// Cloud flight falls at 0.7 times the speed factor, against 10 for a normal fall,
 				// so it glides down slowly.
-				this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 0.7f, Space.World);
+				this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 0.7f, Space.World);
 				if (this.myTrans.position.y < this.flUpYvalue - 0.5f)
 				{
 					CSAudioControl.singleAudio.PlayAu_land();
@@ -1509,7 +1509,7 @@ public partial class CSNinja : MonoBehaviour
 			{
 				this.speed = iTween.FloatUpdate(this.speed, 35f, 20f);
 				this.myTrans.localEulerAngles = new Vector3(180f, 0f, 0f);
-				this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 10f, Space.World);
+				this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 10f, Space.World);
 				// On the lower track the character hangs upside down, so "down" moves toward +y
 				// until it passes flDownYvalue.
 				if (this.myTrans.position.y > this.flDownYvalue + 0.5f)
@@ -1525,7 +1525,7 @@ public partial class CSNinja : MonoBehaviour
 			if (this.is180Degree)
 			{
 				this.speed = iTween.FloatUpdate(this.speed, -32f, 12f);
-				this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 8f, Space.World);
+				this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 8f, Space.World);
 				// Track flips snap to the target track and reset jumpCount, then set the running
 				// orientation for that side.
 				if (this.myTrans.position.y < this.flDownYvalue)
@@ -1540,7 +1540,7 @@ public partial class CSNinja : MonoBehaviour
 			if (this.is0Degree)
 			{
 				this.speed = iTween.FloatUpdate(this.speed, 30f, 12f);
-				this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 8f, Space.World);
+				this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 8f, Space.World);
 				if (this.myTrans.position.y > this.flUpYvalue)
 				{
 					this.jumpCount.Value = 0;
@@ -1553,7 +1553,7 @@ public partial class CSNinja : MonoBehaviour
 			if (this.isSkyToOtherSide)
 			{
 				this.speed = iTween.FloatUpdate(this.speed, -30f, 12f);
-				this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 20f, Space.World);
+				this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 20f, Space.World);
 				if (this.myTrans.position.y < this.flDownYvalue)
 				{
 					this.jumpCount.Value = 0;
@@ -1566,7 +1566,7 @@ public partial class CSNinja : MonoBehaviour
 			if (this.isSkyToNormal)
 			{
 				this.speed = iTween.FloatUpdate(this.speed, -30f, 12f);
-				this.myTrans.Translate(Vector3.up * this.speed * this.adjustDeltaTime * 20f, Space.World);
+				this.myTrans.Translate(Vector3.up * this.speed * adjustDeltaTime * 20f, Space.World);
 				if (this.myTrans.position.y < this.flUpYvalue)
 				{
 					this.jumpCount.Value = 0;

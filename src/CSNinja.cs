@@ -500,7 +500,7 @@ public partial class CSNinja : MonoBehaviour
 	public Transform[] TrSelectHint;
 	
 	public static bool isOpenRush = false; 
-	private int fRushNinjaPos;
+	private float fRushNinjaPos;
 	private float fRushAngle = 0f;
 	private bool isRushPrepare = false;
 	private bool isRushForward = false;

@@ -834,7 +834,7 @@ public class CSWeaponControl : MonoBehaviour
 				if (PublicHolder.Instance.GlobalData.swordHandler.TypeOfUnlock == UnlockType.ByTitle) {
 						// Title swords whose title is already earned are unlocked here without a
 						// prompt.
-						if (PublicHolder.Instance.GlobalData.swordHandler.IsLocked && PublicHolder.Instance.GlobalData.Title.Title >= PublicHolder.Instance.GlobalData.swordHandler.UnlockCost) {
+						if (PublicHolder.Instance.GlobalData.swordHandler.IsLocked && (uint)PublicHolder.Instance.GlobalData.Title.Title >= PublicHolder.Instance.GlobalData.swordHandler.UnlockCost) {
 								PublicHolder.Instance.GlobalData.swordHandler.UnlockSword (false);
 						}
 				}
