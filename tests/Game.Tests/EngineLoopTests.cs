@@ -134,5 +134,20 @@ namespace Game.Tests
 			foreach (var p in new[] { pa, pb })
 				Assert.Equal(new[] { "Enter", "Stay" }, p.calls.FindAll(s => s == "Enter" || s == "Stay"));
 		}
+
+		[Fact]
+		public void FirstCommitScriptFollowsItsTargetFrameByFrame()
+		{
+			var target = new GameObject("target");
+			var f = new GameObject("follower").AddComponent<CSFollowPos>();
+			f.Target = target.transform;
+			f.Offset = new Vector3(0, 10, 0);
+			target.transform.position = new Vector3(5, 0, 0);
+			EngineHost.Step();
+			Assert.Equal(new Vector3(5, 10, 0), f.transform.position);
+			target.transform.position = new Vector3(8, 1, 0);
+			EngineHost.Step();
+			Assert.Equal(new Vector3(8, 11, 0), f.transform.position);
+		}
 	}
 }
