@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+
+namespace Example
+{
+	/// <summary>
+	/// dotnet run --project example -- [--maintenance TEXT] [--version X.Y.Z] [--frozen] [--no-server] [FILE]
+	/// Reads typed lines from FILE or standard input until "quit" or the end.
+	/// </summary>
+	public static class Program
+	{
+		public static void Main(string[] args)
+		{
+			string file = Host.Start(args);
+			TextReader input = file != null ? new StreamReader(file) : Console.In;
+			string line;
+			while ((line = input.ReadLine()) != null && line.Trim() != "quit")
+				Console.Write(Host.Do(line));
+			Host.Stop();
+		}
+	}
+}
