@@ -262,8 +262,7 @@ public partial class CSGlobalData : MonoBehaviour {
 
 	/// <summary>
 	/// (Re)connects the client to myServerIP:myServerPort; callers wait for NetStatusChangedEvent.
-	/// The startup load (true) then runs the login chain: a guest logs in at once, a channel
-	/// account is checked first (OnCheckSnAccount).
+	/// The startup load (true) then runs the login chain from the account check (OnCheckSnAccount).
 	/// </summary>
 	public void EnableServer(bool isStartupLoad = false) {
 		if (isStartupLoad) {
@@ -280,9 +279,6 @@ public partial class CSGlobalData : MonoBehaviour {
 			if (NotNetEvent != null) {
 				NotNetEvent();
 			}
-		}
-		else if (mySnType == 0) {
-			PlayerLoginEntry();
 		}
 		else {
 			PublicHolder.Instance.NetworkCallback.Callback_CheckAccount_Event -= OnCheckSnAccount;
