@@ -16,6 +16,8 @@ namespace Example
 			string line;
 			while ((line = input.ReadLine()) != null && line.Trim() != "quit")
 				Console.Write(Host.Do(line));
+			// The app quits: the scripts get OnApplicationQuit, as on a device.
+			UnityEngine.EngineHost.SendApplicationQuit();
 			Host.Stop();
 		}
 	}

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public struct POINTER_INFO
 {
-	public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, MOVE, MOVE_OFF, RELEASE_OFF, DRAG }
+	public enum INPUT_EVENT { TAP = 3 }
 
 	public INPUT_EVENT evt;
 	public RaycastHit hitInfo;
@@ -15,18 +15,13 @@ public delegate void EZInputDelegate(ref POINTER_INFO ptr);
 
 public class SpriteRoot : MonoBehaviour
 {
-	// Whether the sprite is cut to a clipping rect (a scroll list's view).
-	public bool Clipped { get; set; }
-
-	public void Unclip() { Clipped = false; }
+	public void Unclip() { }
 }
 
 public class PackedSprite : SpriteRoot
 {
-	// Index of the animation last started; the art itself is not drawn.
-	public int curAnimIndex;
-
-	public void DoAnim(int index) { curAnimIndex = index; }
+	// The art is not drawn.
+	public void DoAnim(int index) { }
 }
 
 public class SpriteText : MonoBehaviour

@@ -16,21 +16,20 @@ public class UniWebView : MonoBehaviour
 	public string url;
 	public UniWebViewEdgeInsets insets;
 	public bool backButtonEnable, bouncesEnable, zoomEnable, autoShowWhenLoadComplete;
-	public bool visible, toolBarShow, showSpinnerWhenLoading;
 
 	WWW loading;
 
 	public void CleanCookie() { }
 
-	public void ShowToolBar(bool animate) { toolBarShow = true; }
+	public void ShowToolBar(bool animate) { }
 
-	public void HideToolBar(bool animate) { toolBarShow = false; }
+	public void HideToolBar(bool animate) { }
 
-	public void SetShowSpinnerWhenLoading(bool show) { showSpinnerWhenLoading = show; }
+	public void SetShowSpinnerWhenLoading(bool show) { }
 
-	public void Show() { visible = true; }
+	public void Show() { }
 
-	public void Hide() { visible = false; }
+	public void Hide() { }
 
 	// Loads through the device's network (the engine's WWW), which reaches only this machine.
 	public void Load() { loading = new WWW(url); }
@@ -48,15 +47,7 @@ public class UniWebView : MonoBehaviour
 
 public class UniWebViewEdgeInsets
 {
-	public int top, left, bottom, right;
-
-	public UniWebViewEdgeInsets(int top, int left, int bottom, int right)
-	{
-		this.top = top;
-		this.left = left;
-		this.bottom = bottom;
-		this.right = right;
-	}
+	public UniWebViewEdgeInsets(int top, int left, int bottom, int right) { }
 }
 
 public static class UniWebViewHelper
@@ -67,7 +58,5 @@ public static class UniWebViewHelper
 
 public struct UniWebViewMessage
 {
-	public string rawMessage { get; private set; }
-
-	public UniWebViewMessage(string rawMessage) : this() { this.rawMessage = rawMessage; }
+	public string rawMessage { get; }
 }

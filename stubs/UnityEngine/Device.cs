@@ -10,19 +10,15 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Stationary, Ended }
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
-		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
-	// One finger / the left mouse button, driven by the host (EngineHost.Touch, Press, Release).
+	// One finger / the left mouse button, driven by the host (EngineHost.Touch).
 	public static class Input
 	{
 		internal static Queue<Vector3> taps = new Queue<Vector3>();
@@ -42,54 +38,32 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => button == 0 && down;
 		public static bool GetMouseButtonUp(int button) => button == 0 && up;
 		public static int touchCount => held || up ? 1 : 0;
-		public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
-		public static Touch GetTouch(int index) => new Touch { position = pos, tapCount = 1, deltaTime = Time.deltaTime, phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : TouchPhase.Stationary };
-		public static Vector3 acceleration { get; set; } = new Vector3(0, 0, -1);
-		public static bool multiTouchEnabled { get; set; }
-		public static bool anyKey => held;
+		public static Touch GetTouch(int index) => new Touch { position = pos, phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : TouchPhase.Stationary };
 	}
 
 	public static class Screen
 	{
 		public static int width => 800;
 		public static int height => 480;
-		public static float dpi => 240;
-		public static int sleepTimeout { get; set; }
-		public static bool fullScreen { get; set; } = true;
 	}
-	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier => "stand-in-device";
 		public static string deviceModel => "Stand-in Android Device";
-		public static string deviceName => "stand-in";
 		public static string operatingSystem => "Android OS 4.4.2 / API-19";
-		public static int systemMemorySize => 2048;
 	}
 
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+	public enum TouchScreenKeyboardType { Default, NumberPad, NamePhonePad }
 
 	public class TouchScreenKeyboard
 	{
-		internal static TouchScreenKeyboard open;
 		public string text { get; set; }
 		public bool active { get; set; }
-		public bool done { get; private set; }
-		public bool wasCanceled { get; private set; }
-		public static bool hideInput { get; set; }
-		public static bool isSupported => true;
+		public bool done { get; }
+		public bool wasCanceled { get; }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
-			=> open = new TouchScreenKeyboard { text = text, active = true };
-		internal static void Finish(string text, bool cancel)
-		{
-			if (open == null) return;
-			if (!cancel) open.text = text;
-			open.done = true;
-			open.wasCanceled = cancel;
-			open.active = false;
-			open = null;
-		}
+			=> new TouchScreenKeyboard { text = text, active = true };
 	}
 
 	// Kept as JSON in the file EngineHost.PlayerPrefsPath (env UNITY_PLAYERPREFS, else under the temp folder).
@@ -102,13 +76,9 @@ namespace UnityEngine
 		static void Set(string key, string v) { Prefs[key] = v; Save(); }
 		static string Get(string key, char kind) => Prefs.TryGetValue(key, out var v) && v[0] == kind ? v.Substring(2) : null;
 		public static void SetInt(string key, int value) => Set(key, "i:" + value);
-		public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, "s:" + value);
 		public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string s ? int.Parse(s) : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => Get(key, 'f') is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
-		public static bool HasKey(string key) => Prefs.ContainsKey(key);
-		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
 		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		public static void Save()
 		{
@@ -121,7 +91,6 @@ namespace UnityEngine
 	{
 		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? ""))));
 		public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
 	}
@@ -132,20 +101,15 @@ namespace UnityEngine
 		static readonly HttpClient http = new HttpClient();
 		volatile bool finished;
 		byte[] body = new byte[0];
-		public string url { get; }
 		public string error { get; private set; }
 		public bool isDone => finished;
-		public float progress => finished ? 1 : 0;
-		public byte[] bytes => body;
 		public string text => Encoding.UTF8.GetString(body);
 		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 		public Texture2D texture => new Texture2D(2, 2);
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			url = Route(url);
 			if (url == null) { error = "no network"; finished = true; return; }
 			var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -189,19 +153,14 @@ namespace UnityEngine
 				if (url.StartsWith(h.Key, StringComparison.OrdinalIgnoreCase)) { url = h.Value + url.Substring(h.Key.Length); break; }
 			return Uri.TryCreate(url, UriKind.Absolute, out var u) && u.IsLoopback ? url : null;
 		}
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 		public void Dispose() { }
 	}
 
-	// Missing art: a blank placeholder of the asked type (a prefab outside the scene for GameObject), or what the host registered.
+	// Missing art: a blank placeholder of the asked type (a prefab outside the scene for GameObject).
 	public static class Resources
 	{
-		public static Object Load(string path) => Load(path, typeof(Object));
-		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (Engine.resources.TryGetValue(path, out var r) && systemTypeInstance.IsInstanceOfType(r)) return r;
 			var t = systemTypeInstance;
 			if (t == typeof(Object) || t == typeof(GameObject)) return EngineHost.Prefab(path);
 			if (typeof(Component).IsAssignableFrom(t)) return EngineHost.Prefab(path).AddComponent(t);
@@ -211,7 +170,6 @@ namespace UnityEngine
 			return o;
 		}
 		public static void UnloadAsset(Object assetToUnload) { }
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1 };
 	}
 
 	// The device side of the Android bridge: calls do nothing and answer the default (an object for object answers).
@@ -222,12 +180,7 @@ namespace UnityEngine
 		static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
 		public void Call(string methodName, params object[] args) => Debug.Log("[java] " + className + "." + methodName);
 		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Answer<T>(); }
-		public void CallStatic(string methodName, params object[] args) => Call(methodName, args);
-		public T CallStatic<T>(string methodName, params object[] args) => Call<T>(methodName, args);
-		public T Get<T>(string fieldName) => Answer<T>();
 		public T GetStatic<T>(string fieldName) => Answer<T>();
-		public void Set<T>(string fieldName, T val) { }
-		public void SetStatic<T>(string fieldName, T val) { }
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject

@@ -17,7 +17,6 @@ namespace UnityEngine
 		internal static List<Invocation> invokes = new List<Invocation>();
 		internal static List<Coroutine> routines = new List<Coroutine>();
 		internal static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		internal static string loadName;
 		internal static bool building;
 		internal static AsyncOperation loadOp;
@@ -27,7 +26,6 @@ namespace UnityEngine
 		internal static GameObject[] Live() => objects.Where(g => !g.dead && g.InScene).ToArray();
 		internal static GameObject GoOf(Object o) => o as GameObject ?? (o as Component)?.go;
 		internal static MonoBehaviour[] Behaviours() => Live().Where(g => g.Runs).SelectMany(g => g.comps.OfType<MonoBehaviour>()).ToArray();
-		internal static Type TypeByName(string n) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n) ?? a.GetType("UnityEngine." + n)).FirstOrDefault(t => t != null);
 
 		// Messages are found by name, public or private, in the class or its bases.
 		static MethodInfo Method(Type t, string name, bool arg)
@@ -169,7 +167,7 @@ namespace UnityEngine
 		{
 			if (e == null) { Debug.LogError("Coroutine '" + name + "' couldn't be started!"); return null; }
 			if (!b.go.Runs) { Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!"); return null; }
-			var c = new Coroutine { owner = b, name = name };
+			var c = new Coroutine { owner = b };
 			c.stack.Push(e);
 			routines.Add(c);
 			Advance(c);
@@ -255,7 +253,6 @@ namespace UnityEngine
 		{
 			foreach (var g in Live()) if ((object)g.tr.parent == null && !g.keep) Kill(g);
 			Application.loadedLevelName = name;
-			Time.levelStart = Time.time;
 			if (!scenes.TryGetValue(name, out var build)) { Debug.LogError("Level '" + name + "' is not registered"); return; }
 			// As a scene file: every object and field is in place before the first Awake/OnEnable.
 			building = true;
@@ -278,20 +275,11 @@ namespace UnityEngine
 
 	public static class EngineHost
 	{
-		static readonly List<string> log = new List<string>();
 		public static bool EchoLog = true;
-		public static bool QuitRequested { get; internal set; }
-		public static string[] LogLines { get { lock (log) return log.ToArray(); } }
-		public static void ClearLog() { lock (log) log.Clear(); }
-		internal static void Write(string line)
-		{
-			lock (log) log.Add(line);
-			if (EchoLog) Console.Error.WriteLine(line);
-		}
+		internal static void Write(string line) { if (EchoLog) Console.Error.WriteLine(line); }
 
 		public static void RegisterScene(string name, Action build) => Engine.scenes[name] = build;
 		public static void LoadScene(string name) => Engine.DoLoad(name);
-		public static void RegisterResource(string path, Object asset) => Engine.resources[path] = asset;
 		// An object outside the scene (a prefab): its scripts wake only in clones made by Instantiate.
 		public static GameObject Prefab(string name) => new GameObject(name) { asset = true };
 		public static GameObject[] Objects => Engine.Live();
@@ -302,7 +290,6 @@ namespace UnityEngine
 		public static void Step(float dt = 1 / 30f)
 		{
 			Time.frameCount++;
-			Time.unscaledDeltaTime = dt;
 			Time.realtimeSinceStartup += dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
@@ -316,21 +303,11 @@ namespace UnityEngine
 			foreach (var b in Engine.Behaviours()) if (b.on && b.started && !b.dead) Engine.Call(b, "LateUpdate");
 			Engine.EndOfFrame();
 		}
-		public static void Run(float seconds, float dt = 1 / 30f) { for (float t = 0; t < seconds - 1e-4f; t += dt) Step(dt); }
-		public static bool RunUntil(Func<bool> done, float maxSeconds, float dt = 1 / 30f)
-		{
-			for (float t = 0; t < maxSeconds; t += dt) { if (done()) return true; Step(dt); }
-			return done();
-		}
 
 		public static void SendApplicationPause(bool paused) { foreach (var b in Engine.Behaviours()) Engine.Call(b, "OnApplicationPause", paused); }
 		public static void SendApplicationQuit() { foreach (var b in Engine.Behaviours()) Engine.Call(b, "OnApplicationQuit"); }
 
 		public static void Touch(float x, float y) => Input.taps.Enqueue(new Vector3(x, y));
-		public static void Press(float x, float y) { Input.held = true; Input.pos = new Vector3(x, y); }
-		public static void Release() => Input.held = false;
-		// Types into the open on-screen keyboard and closes it.
-		public static void Type(string text, bool cancel = false) => TouchScreenKeyboard.Finish(text, cancel);
 
 		public static string PlayerPrefsPath { get => PlayerPrefs.path; set { PlayerPrefs.path = value; PlayerPrefs.Load(); } }
 
@@ -338,15 +315,12 @@ namespace UnityEngine
 		{
 			foreach (var g in Engine.Live()) if ((object)g.transform.parent == null) Engine.Kill(g);
 			Engine.objects.Clear(); Engine.destroys.Clear(); Engine.invokes.Clear(); Engine.routines.Clear();
-			Engine.scenes.Clear(); Engine.resources.Clear(); Engine.touching.Clear();
+			Engine.scenes.Clear(); Engine.touching.Clear();
 			Engine.loadName = null; Engine.loadOp = null; Engine.building = false;
-			Time.time = Time.deltaTime = Time.realtimeSinceStartup = Time.levelStart = 0;
+			Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0;
 			Time.frameCount = 0; Time.timeScale = 1;
 			Input.taps.Clear(); Input.held = Input.wasHeld = Input.tapping = false;
-			TouchScreenKeyboard.open = null;
 			Application.loadedLevelName = "";
-			QuitRequested = false;
-			ClearLog();
 			if (clearPlayerPrefs) PlayerPrefs.DeleteAll();
 		}
 	}
@@ -355,19 +329,13 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
-		public static float smoothDeltaTime => deltaTime;
 		public static float timeScale { get; set; } = 1;
 		// The host's frame clock, unscaled, so runs are repeatable.
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333f;
-		internal static float levelStart;
-		public static float timeSinceLevelLoad => time - levelStart;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
@@ -378,22 +346,14 @@ namespace UnityEngine
 			return d;
 		}
 		public static bool isEditor => false;
-		public static bool isPlaying => true;
-		public static bool isMobilePlatform => true;
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel => Engine.scenes.Keys.ToList().IndexOf(loadedLevelName);
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string persistentDataPath => Dir("UNITY_DATA_PATH", "data");
-		public static string temporaryCachePath => Dir("UNITY_CACHE_PATH", "cache");
 		public static string dataPath => Path.Combine(Path.GetTempPath(), "unity-standin", "app");
-		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-		public static string unityVersion => "4.6.1f1";
 		public static void LoadLevel(string name) { Engine.loadName = name; Engine.loadOp = null; }
 		public static AsyncOperation LoadLevelAsync(string levelName) { Engine.loadName = levelName; return Engine.loadOp = new AsyncOperation(); }
 		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-		public static void Quit() { EngineHost.QuitRequested = true; Debug.Log("Application.Quit"); }
 	}
 
 	public class AsyncOperation : YieldInstruction
@@ -401,22 +361,13 @@ namespace UnityEngine
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) => EngineHost.Write(message?.ToString() ?? "Null");
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => EngineHost.Write("Warning: " + message);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => EngineHost.Write("Error: " + message);
-		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception exception) => EngineHost.Write("Exception: " + exception);
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0) { }
-		public static void Break() { }
 	}
 }

@@ -7,7 +7,6 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 
 	public class Object
 	{
@@ -16,8 +15,6 @@ namespace UnityEngine
 		internal bool dead;
 		string _name = "";
 		public virtual string name { get => _name; set => _name = value; }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() => id;
 		internal Object Copy() { var c = (Object)MemberwiseClone(); c.id = ++ids; c.dead = false; return c; }
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => o is Object x ? Same(this, x) : o == null && dead;
@@ -32,11 +29,9 @@ namespace UnityEngine
 		public static void Destroy(Object obj) => Destroy(obj, 0);
 		public static void Destroy(Object obj, float t) { if ((object)obj != null) Engine.destroys.Add((obj, Time.time + t)); }
 		public static void DestroyImmediate(Object obj) => Engine.Kill(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.Kill(obj);
 		public static void DontDestroyOnLoad(Object target) { var g = Engine.GoOf(target); if ((object)g != null) g.transform.root.gameObject.keep = true; }
 		public static Object[] FindObjectsOfType(Type type) => Engine.Live().SelectMany(g => g.comps.Cast<Object>().Prepend(g)).Where(type.IsInstanceOfType).ToArray();
 		public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 	}
 
@@ -55,7 +50,6 @@ namespace UnityEngine
 			comps.Add(tr);
 			Engine.objects.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name) { foreach (var t in components) AddComponent(t); }
 		internal bool InScene => !tr.root.go.asset;
 		internal bool Runs => !dead && activeInHierarchy && InScene;
 		public Transform transform => tr;
@@ -65,13 +59,10 @@ namespace UnityEngine
 		public Collider collider => GetComponent<Collider>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Camera camera => GetComponent<Camera>();
-		public AudioSource audio => GetComponent<AudioSource>();
 		public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
-		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 		public bool activeSelf => self;
 		public bool activeInHierarchy => self && ((object)tr.parent == null || tr.parent.go.activeInHierarchy);
 		public bool active { get => activeInHierarchy; set => SetActive(value); }
-		public bool isStatic { get; set; }
 		public void SetActive(bool value) { if (self == value) return; self = value; Engine.Refresh(this); }
 		public void SetActiveRecursively(bool state) { foreach (var t in tr.Tree()) t.go.self = state; Engine.Refresh(this); }
 		public bool CompareTag(string tag) => this.tag == tag;
@@ -87,16 +78,9 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-		public Component AddComponent(string className) => AddComponent(Engine.TypeByName(className));
 		public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
-		public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();
 		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-		public Component GetComponentInChildren(Type type) => tr.Tree().Where(t => t.go.activeInHierarchy).Select(t => t.go.GetComponent(type)).FirstOrDefault(c => (object)c != null);
-		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => tr.Tree().Where(t => includeInactive || t.go.activeInHierarchy).SelectMany(t => t.go.comps.OfType<T>()).ToArray();
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => tr.Tree().Where(t => includeInactive || t.go.activeInHierarchy).SelectMany(t => t.go.comps.Where(type.IsInstanceOfType)).ToArray();
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -106,16 +90,6 @@ namespace UnityEngine
 				if (!b.dead) hit |= Engine.Call(b, methodName, value);
 			if (!hit && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
 		}
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (var t = tr; (object)t != null; t = t.parent) t.go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var t in tr.Tree().ToArray()) t.go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 
 		// Active objects only; "a/b" is a path from a root.
 		public static GameObject Find(string name)
@@ -129,9 +103,6 @@ namespace UnityEngine
 				}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -146,24 +117,10 @@ namespace UnityEngine
 		public Collider collider => go.collider;
 		public Rigidbody rigidbody => go.rigidbody;
 		public Camera camera => go.camera;
-		public AudioSource audio => go.audio;
-		public ParticleEmitter particleEmitter => go.particleEmitter;
-		public ParticleSystem particleSystem => go.particleSystem;
 		public bool CompareTag(string tag) => go.tag == tag;
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(string type) => go.GetComponent(type);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public Component[] GetComponents(Type type) => go.GetComponents(type);
-		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessageUpwards(methodName, value, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => go.BroadcastMessage(methodName, null, options);
 	}
 
 	public class Behaviour : Component
@@ -175,45 +132,31 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool awoken, started, on;
-		public bool useGUILayout { get; set; } = true;
 		public static void print(object message) => Debug.Log(message);
 		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, name = methodName, due = Time.time + time, rate = -1 });
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new Engine.Invocation { owner = this, name = methodName, due = Time.time + time, rate = repeatRate });
 		public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.name == methodName);
-		public bool IsInvoking() => Engine.invokes.Exists(i => ReferenceEquals(i.owner, this));
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.name == methodName);
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.Start(this, routine, null);
 		public Coroutine StartCoroutine(string methodName, object value = null) => Engine.Start(this, Engine.Call(this, methodName, value, out var r) ? r as IEnumerator : null, methodName);
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
-		public void StopCoroutine(string methodName) => Engine.routines.ForEach(c => { if (ReferenceEquals(c.owner, this) && c.name == methodName) c.done = true; });
-		public void StopCoroutine(IEnumerator routine) => Engine.routines.ForEach(c => { if (ReferenceEquals(c.owner, this) && c.Has(routine)) c.done = true; });
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() => Engine.routines.ForEach(c => { if (ReferenceEquals(c.owner, this)) c.done = true; });
 	}
 
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal string name;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal int frame;
 		internal float until;
 		internal bool done;
-		internal bool Has(IEnumerator e) => stack.Contains(e);
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute { public Type type; public RequireComponent(Type requiredComponent) { type = requiredComponent; } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }

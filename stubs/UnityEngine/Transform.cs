@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		internal IEnumerable<Transform> Tree() => kids.ToArray().SelectMany(k => k.Tree()).Prepend(this);
 		public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
-		public int childCount => kids.Count;
-		public Transform GetChild(int index) => kids[index];
 		public Transform root => (object)par == null ? this : par.root;
 		public Transform parent { get => par; set => SetParent(value); }
 		public void SetParent(Transform p) => SetParent(p, true);
@@ -36,7 +34,6 @@ namespace UnityEngine
 			}
 			Engine.Refresh(go);
 		}
-		public void DetachChildren() { foreach (var k in kids.ToArray()) k.parent = null; }
 		public bool IsChildOf(Transform p) { for (var t = this; (object)t != null; t = t.par) if (ReferenceEquals(t, p)) return true; return false; }
 		// Path "a/b" below this transform.
 		public Transform Find(string name)
@@ -65,36 +62,19 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get => (object)par == null ? le : rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => (object)par == null ? ls : Vector3.Scale(par.lossyScale, ls);
 		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		// A zero scale (a hidden parent) divides as 1, so a child keeps usable values.
 		static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? a.x : a.x / b.x, b.y == 0 ? a.y : a.y / b.y, b.z == 0 ? a.z : a.z / b.z);
 		public Vector3 TransformPoint(Vector3 p) { p = lp + lr * Vector3.Scale(ls, p); return (object)par == null ? p : par.TransformPoint(p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { if ((object)par != null) p = par.InverseTransformPoint(p); return Div(Quaternion.Inverse(lr) * (p - lp), ls); }
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
 		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
 		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-		public void Rotate(Vector3 eulerAngles) => Rotate(eulerAngles, Space.Self);
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
 			var q = Quaternion.Euler(eulerAngles);
 			if (relativeTo == Space.Self) localRotation = lr * q; else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self) localRotation = lr * q; else rotation = q * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 		// The old Unity call: angle in radians, axis in local space.
 		public void RotateAroundLocal(Vector3 axis, float angle) => localRotation = lr * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
