@@ -18,33 +18,51 @@ namespace GameServer
 		public const int RewardJade = 1, RewardCoin = 2, RewardDragon = 11;  // DailyRewardType
 	}
 
+	/// <summary>One connection: the player it logged in as, and that login's number.</summary>
+	public class Session
+	{
+		public PlayerState Player;
+		public int Login;
+	}
+
 	/// <summary>
-	/// Keeps one player in memory. Handle answers a request (FuncId, Value[0] = its arguments in call
-	/// order) with the reply table its handler in src reads.
+	/// Keeps the players (PlayerStore, a file across starts). Handle answers a request of a
+	/// connection (FuncId, Value[0] = its arguments in call order) with the reply table its handler
+	/// in src reads.
 	/// </summary>
 	public partial class GameLogic
 	{
 		const int MaxEnergy = 5, RecoverSeconds = 600;
 		static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 		readonly ServerOptions options;
-		readonly PlayerState s = new PlayerState();
+		public readonly PlayerStore Players;
+		PlayerState s;                         // the player of the request being answered
+		Session session;
 		readonly Random rnd = new Random();
+
+		/// <summary>The stand-in's clock: the machine's, moved forward by Advance.</summary>
+		public DateTime Now { get { return DateTime.Now + Players.ClockOffset; } }
+
+		public void Advance(TimeSpan by) { lock (this) { Players.ClockOffset += by; Players.Save(); } }
 
 		public GameLogic(ServerOptions options)
 		{
 			this.options = options;
-			s.PendingRank = Rank(s.LastWeek, n => n.LastWeek);
+			Players = PlayerStore.Load(options.PlayersFile);
 		}
 
-		public List<Table> Handle(Table request)
+		public List<Table> Handle(Session session, Table request)
 		{
 			string[] a = request.Value != null && request.Value.Count > 0 ? request.Value[0] : new string[0];
 			Table t = new Table { FuncId = request.FuncId };
-			lock (s) {
+			lock (this) {
 				try {
+					this.session = session;
+					s = session.Player ?? new PlayerState(); // before the login: a blank player
 					NewDay();
 					Refill();
 					t.Value = Answer(request.FuncId, a);
+					if (session.Player != null) Players.Save();
 				}
 				catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is OverflowException || e is ArgumentException) {
 					t.Signal = DataSignal.BadRequest;
@@ -59,7 +77,9 @@ namespace GameServer
 		{
 			switch (id) {
 			case 1: // PlayerLogin(snType, snId, device): the first login makes the account
-				if (s.SnId.Length == 0) { s.SnType = byte.Parse(a[0], Inv); s.SnId = a[1]; }
+				s = session.Player = Players.Login(byte.Parse(a[0], Inv), a[1]);
+				session.Login = s.Logins;
+				if (s.Logins == 1) { s.EnergyFrom = Now; s.Day = Now.Date; s.PendingRank = Rank(s.LastWeek, n => n.LastWeek); }
 				return options.Frozen ? One(s.Id, 1, options.FrozenUntil, options.FrozenReason) : One(s.Id, 0, "", "");
 			case 2: return One(InitRow());
 			case 3: return FriendRows();
@@ -76,7 +96,7 @@ namespace GameServer
 			}
 			case 7: { // GiveEnergy: the friend can be given energy again in 90 minutes
 				Npc f = s.Find(U(a, 1));
-				if (f != null) f.NextGive = DateTime.Now.AddMinutes(90);
+				if (f != null) f.NextGive = Now.AddMinutes(90);
 				return One(0);
 			}
 			case 8: s.EnergyRemind = I(a, 1) != 0; return One(0);
@@ -120,9 +140,10 @@ namespace GameServer
 			case 32: return Invite(a[2]);
 			case 33: return s.Invited.ConvertAll(x => new[] { x });
 			case 34: case 35: case 36: case 37: s.Log.Add(id + ":" + string.Join(" ", a)); return One(0);
-			case 38: // CheckAccount(kind, id): 0 = that account (kind 0 guest, else a channel account) holds the player
-				return One(s.SnId.Length > 0 && s.SnId == a[1] && (s.SnType == 0) == (I(a, 0) == 0) ? 0 : 1);
-			case 39: s.SnType = byte.Parse(a[1], Inv); s.SnId = a[2]; return One(0);
+			case 38: // CheckAccount(kind, id): 0 = that account (kind 0 guest, else a channel account) holds a player
+				return One(Players.Find(I(a, 0) == 0 ? (byte)0 : (byte)1, a[1]) != null ? 0 : 1);
+			case 39: // SwitchAccount(device, snType, snId): the guest's progress goes to the channel account
+				return One(Players.Switch(a[0], byte.Parse(a[1], Inv), a[2]) ? 0 : -1);
 			case 40: return string.IsNullOrEmpty(options.Maintenance) ? new List<string[]>() : One(options.Maintenance);
 			case 41: return Activation(U(a, 1), U(a, 2));
 			case 42: s.RejectEnergy = I(a, 1) != 0; return One(0);
@@ -229,8 +250,8 @@ namespace GameServer
 		#region time and energy
 		void NewDay()
 		{
-			if (s.Day == DateTime.Today) return;
-			s.Day = DateTime.Today;
+			if (s.Day >= Now.Date) return;
+			s.Day = Now.Date;
 			s.DmIndex = 0;
 			s.DmCurrent = 0;
 			s.EggIndex = 0;
@@ -247,22 +268,22 @@ namespace GameServer
 		void Refill()
 		{
 			if (s.Energy < MaxEnergy) {
-				int n = (int)((DateTime.Now - s.EnergyFrom).TotalSeconds / RecoverSeconds);
+				int n = (int)((Now - s.EnergyFrom).TotalSeconds / RecoverSeconds);
 				s.Energy = Math.Min(MaxEnergy, s.Energy + n);
 				s.EnergyFrom = s.EnergyFrom.AddSeconds(n * RecoverSeconds);
 			}
-			if (s.Energy >= MaxEnergy) s.EnergyFrom = DateTime.Now;
+			if (s.Energy >= MaxEnergy) s.EnergyFrom = Now;
 		}
 
-		int EnergySeconds() { return (int)(DateTime.Now - s.EnergyFrom).TotalSeconds; }
-		static int SecondsToMidnight() { return (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds; }
-		static uint DayStamp() { return (uint)(DateTime.Today - new DateTime(1970, 1, 1)).TotalSeconds; }
+		int EnergySeconds() { return (int)(Now - s.EnergyFrom).TotalSeconds; }
+		int SecondsToMidnight() { return (int)(Now.Date.AddDays(1) - Now).TotalSeconds; }
+		uint DayStamp() { return (uint)(Now.Date - new DateTime(1970, 1, 1)).TotalSeconds; }
 		#endregion
 
 		#region account and system
 		object[] InitRow()
 		{
-			List<object> r = new List<object> { DateTime.Now, s.Nickname, s.FriendTier, s.Fame, s.BestScore, s.LastWeek,
+			List<object> r = new List<object> { Now, s.Nickname, s.FriendTier, s.Fame, s.BestScore, s.LastWeek,
 				s.WeekBest, s.Ninja, s.Dragon };
 			for (int i = 0; i < 5; i++) r.Add(s.NinjaLv[i]);          // 9-13
 			for (int i = 0; i < 5; i++) r.Add(s.NinjaSword[i]);       // 14-18

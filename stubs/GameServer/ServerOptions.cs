@@ -9,6 +9,7 @@ namespace GameServer
 		public string Maintenance;    // set: GetServerInfo answers type 1 with this text
 		public string PublishedVersion; // set and newer than the client's: GetServerInfo answers type 3
 		public string NewVersionUrl = "http://127.0.0.1/new-version";
+		public string PlayersFile;    // the players' file; null: PlayerStore.DefaultPath()
 		public bool Frozen;           // PlayerLogin answers that the account is frozen
 		public string FrozenUntil = "20300101000000";
 		public string FrozenReason = "frozen";

@@ -78,15 +78,14 @@ namespace GameServer
 		/// <summary>Reads request frames; answers each reply-required one with the tables GameLogic returns.</summary>
 		void ServeGame(Stream s)
 		{
+			Session session = new Session();
 			byte[] head = new byte[Table.HeadSize];
 			while (s.ReadAtLeast(head, head.Length, false) == head.Length) {
 				byte[] body = new byte[Table.BodyLength(head)];
 				s.ReadExactly(body);
 				bool isReturnRequired;
 				Table request = Table.FromBody(body, out isReturnRequired);
-				List<Table> replies;
-				lock (Logic)
-					replies = Logic.Handle(request);
+				List<Table> replies = Logic.Handle(session, request);
 				if (isReturnRequired && replies != null)
 					foreach (Table t in replies) {
 						byte[] frame = t.ToFrame(false);

@@ -56,14 +56,16 @@ namespace UnityEngine
 
 	public enum TouchScreenKeyboardType { Default, NumberPad, NamePhonePad }
 
+	// The on-screen keyboard: the last one opened takes the text typed on the device (EngineHost.Type).
 	public class TouchScreenKeyboard
 	{
+		internal static TouchScreenKeyboard current;
 		public string text { get; set; }
 		public bool active { get; set; }
-		public bool done { get; }
+		public bool done { get; internal set; }
 		public bool wasCanceled { get; }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
-			=> new TouchScreenKeyboard { text = text, active = true };
+			=> current = new TouchScreenKeyboard { text = text, active = true };
 	}
 
 	// Kept as JSON in the file EngineHost.PlayerPrefsPath (env UNITY_PLAYERPREFS, else under the temp folder).

@@ -309,6 +309,24 @@ namespace UnityEngine
 
 		public static void Touch(float x, float y) => Input.taps.Enqueue(new Vector3(x, y));
 
+		// The open on-screen keyboard gets the text and closes, as a device's does; false when none is open.
+		public static bool Type(string text)
+		{
+			var k = TouchScreenKeyboard.current;
+			if (k == null || !k.active) return false;
+			k.text = text; k.done = true; k.active = false;
+			return true;
+		}
+
+		// UnitySendMessage from a native plugin: the message with one string to the named object.
+		public static bool SendMessage(string objectName, string method, string arg)
+		{
+			var g = GameObject.Find(objectName);
+			if (g == null) return false;
+			g.SendMessage(method, arg);
+			return true;
+		}
+
 		public static string PlayerPrefsPath { get => PlayerPrefs.path; set { PlayerPrefs.path = value; PlayerPrefs.Load(); } }
 
 		public static void Reset(bool clearPlayerPrefs = false)
@@ -319,6 +337,7 @@ namespace UnityEngine
 			Engine.loadName = null; Engine.loadOp = null; Engine.building = false;
 			Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0;
 			Time.frameCount = 0; Time.timeScale = 1;
+			TouchScreenKeyboard.current = null;
 			Input.taps.Clear(); Input.held = Input.wasHeld = Input.tapping = false;
 			Application.loadedLevelName = "";
 			if (clearPlayerPrefs) PlayerPrefs.DeleteAll();

@@ -17,17 +17,19 @@ namespace Game.Tests
 		{
 			EngineHost.EchoLog = false;
 			EngineHost.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			System.Environment.SetEnvironmentVariable("GAMESERVER_PLAYERS", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
 		}
 
 		public void Dispose() { Host.Stop(); }
 
-		// What the game itself sends once a player has played before: tutorial 0 passed and a name.
+		// What the game itself sends once the device's guest has played before: tutorial 0 passed and a name.
 		static void ReturningPlayer(string name)
 		{
-			foreach (string[] req in new[] { new[] { "14", "10001", "0" }, new[] { "22", "10001", name } }) {
+			server::GameServer.Session session = new server::GameServer.Session();
+			foreach (string[] req in new[] { new[] { "1", "0", SystemInfo.deviceUniqueIdentifier }, new[] { "14", "", "0" }, new[] { "22", "", name } }) {
 				Table t = new Table { FuncId = int.Parse(req[0]) };
 				t.Value.Add(new[] { req[1], req[2] });
-				Host.Servers.Logic.Handle(t);
+				Host.Servers.Logic.Handle(session, t);
 			}
 		}
 
