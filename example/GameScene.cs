@@ -29,6 +29,11 @@ namespace Example
 			return g;
 		}
 
+		static partial void BuildRun(CSNinja ninja, CSBtnManager menu, Transform ui);
+		static partial void BuildMenu(CSNinja ninja, CSBtnManager menu, Transform ui);
+		static partial void BuildShop(CSNinja ninja, CSBtnManager menu, Transform ui);
+		static partial void BuildSocial(CSNinja ninja, CSBtnManager menu, Transform ui);
+
 		/// <summary>
 		/// The game scene: the main camera with the menus under it, the ninja with its skeleton and
 		/// body, the background, the singletons (audio, wait circle, reward notice, level builder) and
@@ -83,6 +88,12 @@ namespace Example
 
 			CSCountDown count = Add<CSCountDown>("CountDown", ui);
 			count.csNinja = ninja;
+
+			// Each area's panels and labels, set before the blank placeholders fill the rest.
+			BuildRun(ninja, menu, ui);
+			BuildMenu(ninja, menu, ui);
+			BuildShop(ninja, menu, ui);
+			BuildSocial(ninja, menu, ui);
 
 			Fill(main, ui);
 			Fill(audio, audio.transform);

@@ -1,5 +1,4 @@
 extern alias server;
-using System.IO;
 using Example;
 using server::DataFormat;
 using UnityEngine;
@@ -11,17 +10,8 @@ namespace Game.Tests
 	/// The start (jobs A1, A2, A6-A9): the example's scenes, the real scripts and the stand-in
 	/// servers, driven by typed lines as a player would.
 	/// </summary>
-	public class StartJobTests : System.IDisposable
+	public class StartJobTests : JobTest
 	{
-		public StartJobTests()
-		{
-			EngineHost.EchoLog = false;
-			EngineHost.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-			System.Environment.SetEnvironmentVariable("GAMESERVER_PLAYERS", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-		}
-
-		public void Dispose() { Host.Stop(); }
-
 		// What the game itself sends once the device's guest has played before: tutorial 0 passed and a name.
 		static void ReturningPlayer(string name)
 		{
