@@ -75,6 +75,13 @@ namespace Example
 			l.STLoadingState = Label("STLoadingState", l.TrInitingGame, "");
 			l.TrDart = Tr("TrDart", l.TrInitingGame);
 			l.TrStarAnimation = Tr("TrStarAnimation", ui, false);
+
+			// The quick-loading panel: the messenger's web login offer, or the customer service part.
+			l.ObjQuickLoading = Prefab("ObjQuickLoading", typeof(CSQuickLoadingYixin));
+			CSQuickLoadingYixin q = l.ObjQuickLoading.GetComponent<CSQuickLoadingYixin>();
+			Button("BtnWebLogin", q.ObjWebLoginPart.transform, "ClickWebLogin");
+			Label("Text", q.ObjCustomerServicePart.transform, "客服");
+			Button("BtnClose", l.ObjQuickLoading.transform, "ClickCloseQuickLoading");
 			Fill(l, ui);
 		}
 	}

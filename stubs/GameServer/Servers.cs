@@ -1,4 +1,4 @@
-// Stand-in for the game's servers on 127.0.0.1: the TCP game server, and over HTTP the server list, the pay server and the channel sign-in server.
+// Stand-in for the game's servers on 127.0.0.1: the TCP game server, and over HTTP the server list, the pay server and the channel sign-in server (SignIn.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +16,7 @@ namespace GameServer
 		public readonly ServerOptions Options;
 		public readonly GameLogic Logic;
 		public readonly PayServer Pay = new PayServer();
+		public readonly SignIn SignIn;
 		TcpListener mGame, mHttp;
 		List<TcpClient> mOpen = new List<TcpClient>();
 
@@ -23,6 +24,7 @@ namespace GameServer
 		{
 			Options = o;
 			Logic = new GameLogic(o);
+			SignIn = new SignIn(Logic);
 		}
 
 		/// <summary>Binds both ports (0 = a free one, written back into Options) and starts serving.</summary>
@@ -110,7 +112,7 @@ namespace GameServer
 			int q = target.IndexOf('?');
 			string path = q < 0 ? target : target.Substring(0, q);
 			Dictionary<string, string> args = Fields((q < 0 ? "" : target.Substring(q + 1)) + "&" + new string(body));
-			string answer;
+			string answer, location = null;
 			switch (path) {
 				case "/serverlist":
 					// CSLoading.GetServerList: "tag name gameHost gamePort payHost payPort", one server a line.
@@ -126,40 +128,33 @@ namespace GameServer
 					answer = Pay.Check(Get(args, "orderId"));
 					break;
 				case "/oauth":
-					answer = SignIn(Get(args, "refresh_token").Replace("rt-", ""), false);
+					answer = SignIn.Oauth(Get(args, "channel"), Get(args, "refresh_token"));
 					break;
 				case "/sauth":
-					string user = Get(args, "username");
-					answer = SignIn(user != "" && user != "0" ? user : Get(args, "sessionid"), true);
+					answer = SignIn.Sauth(Get(args, "channel"), Get(args, "sessionid"), Get(args, "username"));
+					break;
+				case "/oauth/authorize":
+					location = SignIn.Authorize(Get(args, "client_id"));
+					answer = location == null ? null : "";
+					break;
+				case "/api/friend/list":
+					answer = SignIn.Friends(Get(args, "access_token"));
+					break;
+				case "/api/message/invite":
+					answer = SignIn.Invite(Get(args, "access_token"), Get(args, "account"));
 					break;
 				default:
-					answer = null;
+					answer = path.StartsWith("/icon/") ? "" : null;
 					break;
 			}
-			byte[] data = Encoding.UTF8.GetBytes(answer ?? "not found");
-			byte[] headers = Encoding.ASCII.GetBytes("HTTP/1.1 " + (answer == null ? "404 Not Found" : "200 OK") +
-				"\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + data.Length + "\r\nConnection: close\r\n\r\n");
+			bool icon = path.StartsWith("/icon/");
+			if (icon)
+				Interlocked.Increment(ref SignIn.IconsServed);
+			byte[] data = icon ? SignIn.BlankIcon : Encoding.UTF8.GetBytes(answer ?? "not found");
+			byte[] headers = Encoding.ASCII.GetBytes("HTTP/1.1 " + (answer == null ? "404 Not Found" : location != null ? "302 Found\r\nLocation: " + location : "200 OK") +
+				"\r\nContent-Type: " + (icon ? "image/png" : "text/plain; charset=utf-8") + "\r\nContent-Length: " + data.Length + "\r\nConnection: close\r\n\r\n");
 			s.Write(headers, 0, headers.Length);
 			s.Write(data, 0, data.Length);
-		}
-
-		/// <summary>
-		/// The channel sign-in answer (PublishChannelHandler.validate*): code 200 and a Base64 JSON
-		/// message with the token and the player (read as user.userinfo by Yixin/Egame, as user by
-		/// the 360 branch), all derived from the account sent; 400/1 when nothing was sent.
-		/// </summary>
-		static string SignIn(string account, bool sauth)
-		{
-			if (account == "")
-				return "{\"code\":\"400\",\"subcode\":\"1\"}";
-			var msg = new {
-				token = new { access_token = "at-" + account, refresh_token = "rt-" + account },
-				user = new { id = account, name = account, avatar = "", userinfo = new { accountId = account, nick = account, icon = "" } }
-			};
-			string message = Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonSerializer.Serialize(msg)));
-			if (!sauth)
-				return JsonSerializer.Serialize(new { code = "200", message });
-			return JsonSerializer.Serialize(new { code = "200", aid = account, SN = "sn-" + account, username = account, uidcount = "1", newtm = "0", message });
 		}
 
 		static Dictionary<string, string> Fields(string text)

@@ -34,12 +34,18 @@ public class UniWebView : MonoBehaviour
 	// Loads through the device's network (the engine's WWW), which reaches only this machine.
 	public void Load() { loading = new WWW(url); }
 
-	// The finished load is reported here, on the main thread.
+	// The finished load is reported here, on the main thread; a page that goes on to a uniwebview:// address
+	// is reported as a message, as the native view does.
 	void Update()
 	{
 		if (loading == null || !loading.isDone) return;
 		WWW w = loading;
 		loading = null;
+		string next;
+		if (w.responseHeaders.TryGetValue("LOCATION", out next) && next.StartsWith("uniwebview://")) {
+			if (OnReceivedMessage != null) OnReceivedMessage(this, new UniWebViewMessage(next));
+			return;
+		}
 		if (w.error == null && autoShowWhenLoadComplete) Show();
 		if (OnLoadComplete != null) OnLoadComplete(this, w.error == null, w.error);
 	}
@@ -58,5 +64,6 @@ public static class UniWebViewHelper
 
 public struct UniWebViewMessage
 {
+	public UniWebViewMessage(string raw) { rawMessage = raw; }
 	public string rawMessage { get; }
 }

@@ -100,7 +100,7 @@ namespace UnityEngine
 	// Real HTTP on a background task; a coroutine that yields it resumes once isDone.
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient http = new HttpClient();
+		static readonly HttpClient http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
 		volatile bool finished;
 		byte[] body = new byte[0];
 		public string error { get; private set; }
@@ -112,6 +112,12 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
+			if (url.StartsWith("file://"))
+			{
+				if (File.Exists(url.Substring(7))) body = File.ReadAllBytes(url.Substring(7)); else error = "file not found";
+				finished = true;
+				return;
+			}
 			url = Route(url);
 			if (url == null) { error = "no network"; finished = true; return; }
 			var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -126,8 +132,11 @@ namespace UnityEngine
 				try
 				{
 					var res = await http.SendAsync(req);
+					// Redirects are followed within the reachable addresses; one elsewhere (another scheme) is where the answer ends.
+					while ((int)res.StatusCode / 100 == 3 && res.Headers.NonValidated.TryGetValues("Location", out var to) && Route(new Uri(req.RequestUri, to.ToString()).ToString()) is string next)
+						res = await http.SendAsync(req = new HttpRequestMessage(HttpMethod.Get, next));
 					body = await res.Content.ReadAsByteArrayAsync();
-					foreach (var h in res.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
+					foreach (var h in res.Headers.NonValidated) responseHeaders[h.Key.ToUpperInvariant()] = h.Value.ToString();
 					if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + res.ReasonPhrase;
 				}
 				catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
@@ -174,15 +183,27 @@ namespace UnityEngine
 		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
-	// The device side of the Android bridge: calls do nothing and answer the default (an object for object answers).
+	// The device side of the Android bridge: calls do nothing and answer the default (an object for object answers),
+	// or what the host set in Answers (e.g. an installed app); the SDK keeps its properties (SetPropStr/GetPropStr) in Props.
 	public class AndroidJavaObject : IDisposable
 	{
+		public static readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
+		public static readonly Dictionary<string, string> Props = new Dictionary<string, string>();
 		readonly string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-		static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
-		public void Call(string methodName, params object[] args) => Debug.Log("[java] " + className + "." + methodName);
-		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Answer<T>(); }
-		public T GetStatic<T>(string fieldName) => Answer<T>();
+		static T Answer<T>(string methodName, object[] args)
+		{
+			if (methodName == "GetPropStr") return (T)(object)(Props.TryGetValue((string)args[0], out var p) ? p : null);
+			if (Answers.TryGetValue(methodName, out var a)) return (T)a;
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
+		}
+		public void Call(string methodName, params object[] args)
+		{
+			Debug.Log("[java] " + className + "." + methodName);
+			if (methodName == "SetPropStr") Props[(string)args[0]] = (string)args[1];
+		}
+		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Answer<T>(methodName, args); }
+		public T GetStatic<T>(string fieldName) => Answer<T>(fieldName, null);
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject

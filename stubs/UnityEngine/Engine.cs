@@ -278,6 +278,9 @@ namespace UnityEngine
 		public static bool EchoLog = true;
 		internal static void Write(string line) { if (EchoLog) Console.Error.WriteLine(line); }
 
+		// What the build sets on a component before it wakes (fields a build fixes, e.g. its channel).
+		public static Action<Component> Build;
+
 		public static void RegisterScene(string name, Action build) => Engine.scenes[name] = build;
 		public static void LoadScene(string name) => Engine.DoLoad(name);
 		// An object outside the scene (a prefab): its scripts wake only in clones made by Instantiate.

@@ -74,6 +74,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(t, true);
 			c.go = this;
 			comps.Add(c);
+			EngineHost.Build?.Invoke(c);
 			if (c is MonoBehaviour b) Engine.Sync(b);
 			return c;
 		}
