@@ -56,6 +56,7 @@ namespace Example
 			// Hidden until the server info says which ones to show.
 			l.TrBtnGuest = Button("TrBtnGuest", ui, "ClickGuestLogin", false);
 			l.TrBtnYixin = Button("TrBtnYixin", ui, "ClickYixinLogin", false);
+			l.TrBtnGuest.localScale = l.TrBtnYixin.localScale = Vector3.zero;	// shown by the channel (ShowTwoLoginBtns)
 			l.TrBtnOtherChannel = Button("TrBtnOtherChannel", ui, "ClickYixinLogin");
 			l.TrBtnOtherChannel.localScale = Vector3.zero;
 			l.TrNameSure = Hidden("TrNameSure", ui);
