@@ -33,6 +33,7 @@ namespace Example
 		static partial void BuildMenu(CSNinja ninja, CSBtnManager menu, Transform ui);
 		static partial void BuildShop(CSNinja ninja, CSBtnManager menu, Transform ui);
 		static partial void BuildSocial(CSNinja ninja, CSBtnManager menu, Transform ui);
+		static partial void BuildLogin(CSNinja ninja, CSBtnManager menu, Transform ui);
 
 		/// <summary>
 		/// The game scene: the main camera with the menus under it, the ninja with its skeleton and
@@ -94,6 +95,7 @@ namespace Example
 			BuildMenu(ninja, menu, ui);
 			BuildShop(ninja, menu, ui);
 			BuildSocial(ninja, menu, ui);
+			BuildLogin(ninja, menu, ui);
 
 			Fill(main, ui);
 			Fill(audio, audio.transform);
