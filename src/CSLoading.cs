@@ -729,6 +729,10 @@ public class CSLoading : MonoBehaviour {
 
 	private void ClickGuestToYixin() {
 		PublicHolder.Instance.GlobalData.PlayerLoginEntry();
+		isPreLogin = false;
+		isClickLoginBtn = true;
+		TrDialog.gameObject.SetActive(false);
+		ShowInitingGame();
 	}
 		
 	private void ClickGuestLogin() {
