@@ -6,10 +6,11 @@ namespace Example
 	{
 		/// <summary>
 		/// A guest's bind to the channel in game: the setting panel's buttons (bind as a guest, change the
-		/// account otherwise), the web login window and the two bind windows (CSGuestToYixin).
+		/// account otherwise), the web login window, the two bind windows (CSGuestToYixin) and the force-quit hints.
 		/// </summary>
 		static partial void BuildLogin(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
+			Texts["StrForceHint"] = new[] { "版本错误", "验证错误" };	// CSForceQuit by the start's answer: -1 version, -2 verification
 			CSSetting setting = Prefab("ObjSetting", typeof(CSSetting)).GetComponent<CSSetting>();
 			Button("BtnYixinLogin", setting.TrGuestLogin, "ClickYixinLogin");
 			Button("BtnChangeYixinID", setting.TrYixinLogin, "ClickChangeYixinID");

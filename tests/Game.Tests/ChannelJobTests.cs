@@ -206,6 +206,24 @@ namespace Game.Tests
 			Assert.Equal("", PlayerPrefs.GetString("RefreshTokenYixin"));
 		}
 
+		[Fact]
+		public void ForceQuitAfterALoginElsewhereGoesBackToTheLoginScreen()
+		{
+			Ready("--yixin-app");
+			AppLogin("yixin13");
+			EngineHost.SendApplicationQuit();
+			Ready("--yixin-app");
+			Host.Run("wait 5");
+			// The account logs in on another device; this one starts a run.
+			server::DataFormat.Table t = new server::DataFormat.Table { FuncId = 1 };
+			t.Value.Add(new[] { "1", "yixin13", "other-device" });
+			Host.Servers.Logic.Handle(new server::GameServer.Session(), t);
+			Assert.Contains("验证错误( Error:-2)", Host.Run("tap CSBtnManager ClickPlayBtn", "wait 1", "show"));
+			string s = Host.Run("tap CSForceQuit ClickForceQuit", "wait 1.5", "tap 0", "wait 1", "show");
+			Assert.Contains("[ClickYixinLogin]", s);
+			Assert.Equal("", PlayerPrefs.GetString("RefreshTokenYixin"));
+		}
+
 		// Each channel's parse branch reads the sign-in stand-in's answer for it (ParseSauthMessage).
 		[Theory]
 		[InlineData("Oppo"), InlineData("Dangle"), InlineData("UC"), InlineData("Lenovo"), InlineData("Vivo"), InlineData("Huawei"), InlineData("360")]
