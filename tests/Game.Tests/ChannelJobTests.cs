@@ -101,6 +101,7 @@ namespace Game.Tests
 				"send SdkU3dCallbackMessage OnSdkMsgCallback {\"callbackType\":\"OnLoginDone\",\"code\":0,\"data\":\"\"}", "wait 3", "show");
 			Assert.Contains(InGame, s);
 			Assert.Equal(snType, Account("store01").SnType);
+			Assert.Equal(channel == "360", PlayerPrefs.GetString("RefreshTokenChannel_" + channel) != "");	// only 360 has tokens, under its own keys
 		}
 
 		[Fact]
