@@ -1,0 +1,51 @@
+using System;
+using UnityEngine;
+
+namespace Example
+{
+	public static partial class Scenes
+	{
+		// A prefab the shop opens: its title, its buttons, the fields set, then the rest filled.
+		static T ShopBoard<T>(string name, Action<T, Transform> set, params string[] buttons) where T : Component
+		{
+			GameObject g = prefabs[name] = EngineHost.Prefab(name);
+			Label("Title", g.transform, name);
+			foreach (string b in buttons)
+				Button(b, g.transform, b);
+			T c = g.AddComponent<T>();
+			set(c, g.transform);
+			Fill(c, g.transform);
+			return c;
+		}
+
+		// A hidden panel of a board, with its title and buttons.
+		static Transform ShopPanel(string name, Transform parent, params string[] buttons)
+		{
+			Transform t = Tr(name, parent, false);
+			Label("Title", t, name);
+			foreach (string b in buttons)
+				Button(b, t, b);
+			return t;
+		}
+
+		/// <summary>The shop's boards and panels (jobs C1-C9), with their titles and buttons.</summary>
+		static partial void BuildShop(CSNinja ninja, CSBtnManager menu, Transform ui)
+		{
+			Sizes["PSBuyBtnState"] = 3;
+			Sizes["PSBuyOutLook"] = Sizes["STBuyNum"] = Sizes["STBuyCost"] = 6;	// one per offer
+			ShopBoard<CSBuyDialog>("ObjBuyDialog", (d, t) => {
+				d.TrConfirmToBuy = ShopPanel("TrConfirmToBuy", t, "ClickConfirmBuyJade", "ClickCancelBuyJade");
+				d.STBuyJadeNum = Label("STBuyJadeNum", d.TrConfirmToBuy, "");
+				d.STBuyJadeCost = Label("STBuyJadeCost", d.TrConfirmToBuy, "");
+				d.TrChangeToYixin = ShopPanel("TrChangeToYixin", t, "ClickChangeToYixin", "ClickCanleChangeYixin");
+				d.TrConfirmChangeCoin = ShopPanel("TrConfirmChangeCoin", t, "ClickConfirmChangeCoin", "ClickCancelChangeCoin");
+				d.STJadeNum = Label("STJadeNum", d.TrConfirmChangeCoin, "");
+				d.STCoinNum = Label("STCoinNum", d.TrConfirmChangeCoin, "");
+				d.TrBuyReceived = ShopPanel("TrBuyReceived", t, "ClickBuySuccess");
+				d.STReceivedNum = Label("STReceivedNum", d.TrBuyReceived, "");
+			}, "ClickBuyView0", "ClickBuyView1", "ClickBuyView2", "ClickBuyView3", "ClickBuyView4", "ClickBuyView5",
+				"ClickShowJade", "ClickShowCoins", "ClickCloseBuyDialog");
+			ShopBoard<CSBuyCoin>("ObjBuyCoin", (b, t) => { }, "ClickBuyDialog", "ClickCloseBuyCoin");
+		}
+	}
+}
