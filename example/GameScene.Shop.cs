@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Example
@@ -45,6 +46,23 @@ namespace Example
 				d.STReceivedNum = Label("STReceivedNum", d.TrBuyReceived, "");
 			}, "ClickBuyView0", "ClickBuyView1", "ClickBuyView2", "ClickBuyView3", "ClickBuyView4", "ClickBuyView5",
 				"ClickShowJade", "ClickShowCoins", "ClickCloseBuyDialog");
+			// The ninja strip: seven items 70 apart in a container slid under the show position.
+			foreach (string f in new[] { "TrCharLockLogo", "TrCharUseLogo", "PSWepInMuNinja", "PSNinjaHead" })
+				Sizes[f] = 7;
+			Sizes["STNinjaUpgrade"] = 4;
+			Sizes["STNinjaUpgrade_Next"] = 2;
+			ShopBoard<CSCharacterControl>("ObjCharacter", (c, t) => {
+				c.TrShowPos = Tr("TrShowPos", t);
+				c.TrItemsContainer = Tr("TrItemsContainer", t);
+				c.ListSelectItems = new List<GameObject>();
+				c.ListIntItems = new List<int>();
+				c.ObjItems = new GameObject[7];
+				for (int i = 0; i < 7; i++)
+					c.ObjItems[i] = Go("ObjItems" + i, c.TrItemsContainer);
+				c.IitemSpace = c.intShowDis = 70;
+				c.intYoffset = 20;
+			}, "ClickCharacter1", "ClickCharacter2", "ClickCharacter3", "ClickCharacter4", "ClickCharacter5", "ClickCharacter6",
+				"ClickCharacter7", "ClickChooseNinja", "ClickUpgradeNinja", "ClickCloseCharacter", "ClickShowJade", "ClickShowCoins");
 			ShopBoard<CSBuyCoin>("ObjBuyCoin", (b, t) => { }, "ClickBuyDialog", "ClickCloseBuyCoin");
 		}
 	}
