@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Example
@@ -63,6 +64,29 @@ namespace Example
 				c.intYoffset = 20;
 			}, "ClickCharacter1", "ClickCharacter2", "ClickCharacter3", "ClickCharacter4", "ClickCharacter5", "ClickCharacter6",
 				"ClickCharacter7", "ClickChooseNinja", "ClickUpgradeNinja", "ClickCloseCharacter", "ClickShowJade", "ClickShowCoins");
+			// The sword strip, the same way: one item per sword.
+			foreach (string f in new[] { "TrWepLockLogo", "TrWepUseLogo", "PSWeapons" })
+				Sizes[f] = 11;
+			Sizes["STWepDes"] = Sizes["STWepCur"] = Sizes["STWepNext"] = 4;
+			Sizes["PSWepUpHint"] = 2;
+			Parts["TrWepUseLogo"] = typeof(PackedSprite);
+			string[] weapons = new string[12];
+			for (int i = 0; i < 12; i++)
+				weapons[i] = "ClickWeapon" + i;
+			ShopBoard<CSWeaponControl>("ObjWeapon", (c, t) => {
+				c.TrShowPos = Tr("TrShowPos", t);
+				c.TrItemsContainer = Tr("TrItemsContainer", t);
+				c.ListSelectItems = new List<GameObject>();
+				c.ListIntItems = new List<int>();
+				c.ObjItems = new GameObject[11];
+				for (int i = 0; i < 11; i++)
+					c.ObjItems[i] = Go("ObjItems" + i, c.TrItemsContainer);
+				c.IitemSpace = c.intShowDis = 70;
+				c.intYoffset = 20;
+				c.factor = 4;
+				c.flEnlargeFactor = 1.2f;
+			}, weapons.Concat(new[] { "ClickChooseWeapon", "ClickUpgradWepon", "ClickWeaBackToShop", "ClickShowJade", "ClickShowCoins" }).ToArray());
+			ShopBoard<CSBuyMaterial>("ObjBuyMaterial", (b, t) => { }, "ClickJadeToMaterial", "ClickCloseBuyMaterial");
 			ShopBoard<CSBuyCoin>("ObjBuyCoin", (b, t) => { }, "ClickBuyDialog", "ClickCloseBuyCoin");
 		}
 	}
