@@ -87,6 +87,23 @@ namespace Example
 				c.flEnlargeFactor = 1.2f;
 			}, weapons.Concat(new[] { "ClickChooseWeapon", "ClickUpgradWepon", "ClickWeaBackToShop", "ClickShowJade", "ClickShowCoins" }).ToArray());
 			ShopBoard<CSBuyMaterial>("ObjBuyMaterial", (b, t) => { }, "ClickJadeToMaterial", "ClickCloseBuyMaterial");
+			// The dragon strip: four items.
+			Sizes["TrRewards"] = Sizes["STRewardDes"] = 4;	// the feed reward's four slots
+			Sizes["PSDragonLockLogo"] = Sizes["PSDragonUseState"] = Sizes["TrFeedDragonState"] = 4;
+			ShopBoard<CSDragonControl>("ObjDragon", (c, t) => {
+				c.TrShowPos = Tr("TrShowPos", t);
+				c.TrItemsContainer = Tr("TrItemsContainer", t);
+				c.ListSelectItems = new List<GameObject>();
+				c.ListIntItems = new List<int>();
+				c.ObjItems = new GameObject[4];
+				for (int i = 0; i < 4; i++)
+					c.ObjItems[i] = Go("ObjItems" + i, c.TrItemsContainer);
+				c.IitemSpace = c.intShowDis = 70;
+				c.intYoffset = 20;
+				c.factor = 4;
+				c.flEnlargeFactor = 1.2f;
+			}, "ClickDragon1", "ClickDragon2", "ClickDragon3", "ClickDragon4", "ClickChooseDragon", "ClickFeedDragon",
+				"ClickDragonBackToShop", "ClickShowJade", "ClickShowCoins");
 			ShopBoard<CSBuyCoin>("ObjBuyCoin", (b, t) => { }, "ClickBuyDialog", "ClickCloseBuyCoin");
 		}
 	}
