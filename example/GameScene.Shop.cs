@@ -104,6 +104,8 @@ namespace Example
 				c.flEnlargeFactor = 1.2f;
 			}, "ClickDragon1", "ClickDragon2", "ClickDragon3", "ClickDragon4", "ClickChooseDragon", "ClickFeedDragon",
 				"ClickDragonBackToShop", "ClickShowJade", "ClickShowCoins");
+			Sizes["TrBtnHit"] = 2;
+			ShopBoard<CSEnergyControl>("p_buyEnergy", (e, t) => { }, "ClickFunTuanBtn", "ClickChangeNotify", "ClickCloseBuyEnergy", "ClickBackBtn");
 			ShopBoard<CSBuyCoin>("ObjBuyCoin", (b, t) => { }, "ClickBuyDialog", "ClickCloseBuyCoin");
 		}
 	}
