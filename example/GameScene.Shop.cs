@@ -104,6 +104,20 @@ namespace Example
 				c.flEnlargeFactor = 1.2f;
 			}, "ClickDragon1", "ClickDragon2", "ClickDragon3", "ClickDragon4", "ClickChooseDragon", "ClickFeedDragon",
 				"ClickDragonBackToShop", "ClickShowJade", "ClickShowCoins");
+			// The lucky-egg box (C8): closed, then opened, then closed again.
+			CSOnEnable box = Add<CSOnEnable>("TrTreasureBox", ui);
+			box.gameObject.SetActive(false);
+			box.TrEnableContainer = ui;
+			box.TrDisableContainer = Tr("TreasureBoxOff", null, false);
+			menu.TrTreasureBox = box.transform;
+			menu.TrBox = Tr("TrBox", box.transform);
+			Button("ClickOpenBox2", menu.TrBox, "ClickOpenBox2");
+			menu.TrCloseTreasureBox = Tr("TrCloseTreasureBox", box.transform);
+			Button("ClickCloseTreasureBox2", menu.TrCloseTreasureBox, "ClickCloseTreasureBox2");
+			menu.TrAllTreasure = Tr("TrAllTreasure", box.transform);
+			menu.STTreasureTitle = Label("STTreasureTitle", menu.TrAllTreasure, "");
+			menu.STTreasureDes = Label("STTreasureDes", menu.TrAllTreasure, "");
+			menu.STTreasureNum = Label("STTreasureNum", menu.TrAllTreasure, "");
 			Sizes["TrBtnHit"] = 2;
 			ShopBoard<CSEnergyControl>("p_buyEnergy", (e, t) => { }, "ClickFunTuanBtn", "ClickChangeNotify", "ClickCloseBuyEnergy", "ClickBackBtn");
 			ShopBoard<CSBuyCoin>("ObjBuyCoin", (b, t) => { }, "ClickBuyDialog", "ClickCloseBuyCoin");
