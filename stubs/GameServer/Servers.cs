@@ -23,6 +23,7 @@ namespace GameServer
 		{
 			Options = o;
 			Logic = new GameLogic(o);
+			Pay.Paid = Logic.Credit;
 		}
 
 		/// <summary>Binds both ports (0 = a free one, written back into Options) and starts serving.</summary>
@@ -196,7 +197,11 @@ namespace GameServer
 			"{\"Name\":\"yue30\",\"Descrp\":\"month card\",\"Price\":\"30\",\"Ratio\":\"1\"}]}";
 
 		Dictionary<string, bool> mPaid = new Dictionary<string, bool>();
+		Dictionary<string, string[]> mOrders = new Dictionary<string, string[]>();   // order: player id, goods
 		int mNext;
+
+		/// <summary>The game server's side of a paid order: (player id, goods) credited.</summary>
+		public Action<string, string> Paid;
 
 		/// <summary>Opens an unpaid order: result 0 with its ids, or 401 when player or goods are missing.</summary>
 		public string Trade(string playerId, string goods)
@@ -206,6 +211,7 @@ namespace GameServer
 			lock (mPaid) {
 				string id = "order" + (++mNext);
 				mPaid[id] = false;
+				mOrders[id] = new[] { playerId, goods };
 				return JsonSerializer.Serialize(new { result = "0", trade_serialid = "serial-" + id, trade_id = id, pay_url = "" });
 			}
 		}
@@ -223,8 +229,12 @@ namespace GameServer
 
 		public void MarkPaid(string orderId)
 		{
-			lock (mPaid)
+			string[] order;
+			lock (mPaid) {
 				mPaid[orderId] = true;
+				order = mOrders[orderId];
+			}
+			Paid?.Invoke(order[0], order[1]);
 		}
 	}
 }
