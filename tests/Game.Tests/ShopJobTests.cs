@@ -100,6 +100,12 @@ namespace Game.Tests
 			Host.Run("tap CSBuyCoin ClickCloseBuyCoin", "tap CSEnergyControl ClickChangeNotify", "tap CSEnergyControl ClickCloseBuyEnergy", "wait 0.5");
 			Assert.True(Player.EnergyRemind);
 			Assert.Equal(2, Player.Energy);
+			// Two rice balls come back in 20 minutes of the server's clock: the next login shows 4.
+			Host.Run("clock 0.34");
+			EngineHost.SendApplicationQuit();
+			Host.Start();
+			Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickGuestLogin", "wait 4");
+			Assert.Equal(4, PublicHolder.Instance.GlobalData.Energy.Energy);
 		}
 
 		[Fact]
