@@ -114,7 +114,7 @@ namespace Example
 			Button("ClickOpenBox2", menu.TrBox, "ClickOpenBox2");
 			menu.TrCloseTreasureBox = Tr("TrCloseTreasureBox", box.transform);
 			Button("ClickCloseTreasureBox2", menu.TrCloseTreasureBox, "ClickCloseTreasureBox2");
-			menu.TrAllTreasure = Tr("TrAllTreasure", box.transform);
+			menu.TrAllTreasure = Add<CSTreasureMove>("TrAllTreasure", box.transform).transform;	// a special prize flies off
 			menu.STTreasureTitle = Label("STTreasureTitle", menu.TrAllTreasure, "");
 			menu.STTreasureDes = Label("STTreasureDes", menu.TrAllTreasure, "");
 			menu.STTreasureNum = Label("STTreasureNum", menu.TrAllTreasure, "");
