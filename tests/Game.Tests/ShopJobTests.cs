@@ -25,10 +25,10 @@ namespace Game.Tests
 			p.Passed.Add(0);
 			seed?.Invoke(p);
 			if (channelId == null)
-				return Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickGuestLogin", "wait 4", "show");
+				return Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickGuestLogin", "wait 2.5", "show");
 			PlayerPrefs.SetString("AcessTokenYixin", "at-" + channelId);   // what a Yixin login saves
 			PlayerPrefs.SetString("RefreshTokenYixin", "rt-" + channelId);
-			return Host.Run("wait 1.5", "tap 0", "wait 4", "show");
+			return Host.Run("wait 1.5", "tap 0", "wait 3", "show");
 		}
 
 		static string Buy(int offer) { return Host.Run("tap CSBtnManager ClickShowJade", "wait 0.3", "tap CSBuyDialog ClickBuyView" + offer, "tap CSBuyDialog ClickConfirmBuyJade", "wait 0.8", "show"); }
