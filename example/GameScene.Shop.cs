@@ -30,6 +30,23 @@ namespace Example
 			return t;
 		}
 
+		// A scroll strip (character, weapon, dragon boards): n items 70 apart in a container slid under the show position.
+		static void Strip(dynamic c, Transform t, int n)
+		{
+			c.TrShowPos = Tr("TrShowPos", t);
+			c.TrItemsContainer = Tr("TrItemsContainer", t);
+			c.ListSelectItems = new List<GameObject>();
+			c.ListIntItems = new List<int>();
+			GameObject[] items = new GameObject[n];
+			for (int i = 0; i < n; i++)
+				items[i] = Go("ObjItems" + i, c.TrItemsContainer);
+			c.ObjItems = items;
+			c.IitemSpace = c.intShowDis = 70;
+			c.intYoffset = 20;
+			c.factor = 4;
+			c.flEnlargeFactor = 1.2f;
+		}
+
 		/// <summary>The shop's boards and panels (jobs C1-C9), with their titles and buttons.</summary>
 		static partial void BuildShop(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
@@ -47,24 +64,14 @@ namespace Example
 				d.STReceivedNum = Label("STReceivedNum", d.TrBuyReceived, "");
 			}, "ClickBuyView0", "ClickBuyView1", "ClickBuyView2", "ClickBuyView3", "ClickBuyView4", "ClickBuyView5",
 				"ClickShowJade", "ClickShowCoins", "ClickCloseBuyDialog");
-			// The ninja strip: seven items 70 apart in a container slid under the show position.
+			// The ninja, sword and dragon boards, each with its strip.
 			foreach (string f in new[] { "TrCharLockLogo", "TrCharUseLogo", "PSWepInMuNinja", "PSNinjaHead" })
 				Sizes[f] = 7;
 			Sizes["STNinjaUpgrade"] = 4;
 			Sizes["STNinjaUpgrade_Next"] = 2;
-			ShopBoard<CSCharacterControl>("ObjCharacter", (c, t) => {
-				c.TrShowPos = Tr("TrShowPos", t);
-				c.TrItemsContainer = Tr("TrItemsContainer", t);
-				c.ListSelectItems = new List<GameObject>();
-				c.ListIntItems = new List<int>();
-				c.ObjItems = new GameObject[7];
-				for (int i = 0; i < 7; i++)
-					c.ObjItems[i] = Go("ObjItems" + i, c.TrItemsContainer);
-				c.IitemSpace = c.intShowDis = 70;
-				c.intYoffset = 20;
-			}, "ClickCharacter1", "ClickCharacter2", "ClickCharacter3", "ClickCharacter4", "ClickCharacter5", "ClickCharacter6",
+			ShopBoard<CSCharacterControl>("ObjCharacter", (c, t) => Strip(c, t, 7),
+				"ClickCharacter1", "ClickCharacter2", "ClickCharacter3", "ClickCharacter4", "ClickCharacter5", "ClickCharacter6",
 				"ClickCharacter7", "ClickChooseNinja", "ClickUpgradeNinja", "ClickCloseCharacter", "ClickShowJade", "ClickShowCoins");
-			// The sword strip, the same way: one item per sword.
 			foreach (string f in new[] { "TrWepLockLogo", "TrWepUseLogo", "PSWeapons" })
 				Sizes[f] = 11;
 			Sizes["STWepDes"] = Sizes["STWepCur"] = Sizes["STWepNext"] = 4;
@@ -73,36 +80,13 @@ namespace Example
 			string[] weapons = new string[12];
 			for (int i = 0; i < 12; i++)
 				weapons[i] = "ClickWeapon" + i;
-			ShopBoard<CSWeaponControl>("ObjWeapon", (c, t) => {
-				c.TrShowPos = Tr("TrShowPos", t);
-				c.TrItemsContainer = Tr("TrItemsContainer", t);
-				c.ListSelectItems = new List<GameObject>();
-				c.ListIntItems = new List<int>();
-				c.ObjItems = new GameObject[11];
-				for (int i = 0; i < 11; i++)
-					c.ObjItems[i] = Go("ObjItems" + i, c.TrItemsContainer);
-				c.IitemSpace = c.intShowDis = 70;
-				c.intYoffset = 20;
-				c.factor = 4;
-				c.flEnlargeFactor = 1.2f;
-			}, weapons.Concat(new[] { "ClickChooseWeapon", "ClickUpgradWepon", "ClickWeaBackToShop", "ClickShowJade", "ClickShowCoins" }).ToArray());
+			ShopBoard<CSWeaponControl>("ObjWeapon", (c, t) => Strip(c, t, 11),
+				weapons.Concat(new[] { "ClickChooseWeapon", "ClickUpgradWepon", "ClickWeaBackToShop", "ClickShowJade", "ClickShowCoins" }).ToArray());
 			ShopBoard<CSBuyMaterial>("ObjBuyMaterial", (b, t) => { }, "ClickJadeToMaterial", "ClickCloseBuyMaterial");
-			// The dragon strip: four items.
 			Sizes["TrRewards"] = Sizes["STRewardDes"] = 4;	// the feed reward's four slots
 			Sizes["PSDragonLockLogo"] = Sizes["PSDragonUseState"] = Sizes["TrFeedDragonState"] = 4;
-			ShopBoard<CSDragonControl>("ObjDragon", (c, t) => {
-				c.TrShowPos = Tr("TrShowPos", t);
-				c.TrItemsContainer = Tr("TrItemsContainer", t);
-				c.ListSelectItems = new List<GameObject>();
-				c.ListIntItems = new List<int>();
-				c.ObjItems = new GameObject[4];
-				for (int i = 0; i < 4; i++)
-					c.ObjItems[i] = Go("ObjItems" + i, c.TrItemsContainer);
-				c.IitemSpace = c.intShowDis = 70;
-				c.intYoffset = 20;
-				c.factor = 4;
-				c.flEnlargeFactor = 1.2f;
-			}, "ClickDragon1", "ClickDragon2", "ClickDragon3", "ClickDragon4", "ClickChooseDragon", "ClickFeedDragon",
+			ShopBoard<CSDragonControl>("ObjDragon", (c, t) => Strip(c, t, 4),
+				"ClickDragon1", "ClickDragon2", "ClickDragon3", "ClickDragon4", "ClickChooseDragon", "ClickFeedDragon",
 				"ClickDragonBackToShop", "ClickShowJade", "ClickShowCoins");
 			// The lucky-egg box (C8): closed, then opened, then closed again.
 			CSOnEnable box = Add<CSOnEnable>("TrTreasureBox", ui);
