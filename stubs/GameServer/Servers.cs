@@ -183,7 +183,8 @@ namespace GameServer
 
 	/// <summary>
 	/// The pay server (IChannel.syncAllGoodsInfoImp, Channel*.doTrade, PublishChannelHandler.validateOrderID).
-	/// A trade request opens an unpaid order; only MarkPaid, called by a test, makes it paid.
+	/// A trade request opens an unpaid order; only MarkPaid, called by a test, makes it paid
+	/// (and hands it to the game server through Paid).
 	/// </summary>
 	public class PayServer
 	{
@@ -232,9 +233,10 @@ namespace GameServer
 			string[] order;
 			lock (mPaid) {
 				mPaid[orderId] = true;
-				order = mOrders[orderId];
+				mOrders.TryGetValue(orderId, out order);
 			}
-			Paid?.Invoke(order[0], order[1]);
+			if (order != null)
+				Paid?.Invoke(order[0], order[1]);
 		}
 	}
 }
