@@ -25,6 +25,7 @@ namespace GameServer
 			Options = o;
 			Logic = new GameLogic(o);
 			SignIn = new SignIn(Logic);
+			Pay.Paid = Logic.Credit;
 		}
 
 		/// <summary>Binds both ports (0 = a free one, written back into Options) and starts serving.</summary>
@@ -177,7 +178,8 @@ namespace GameServer
 
 	/// <summary>
 	/// The pay server (IChannel.syncAllGoodsInfoImp, Channel*.doTrade, PublishChannelHandler.validateOrderID).
-	/// A trade request opens an unpaid order; only MarkPaid, called by a test, makes it paid.
+	/// A trade request opens an unpaid order; only MarkPaid, called by a test, makes it paid
+	/// (and hands it to the game server through Paid).
 	/// </summary>
 	public class PayServer
 	{
@@ -191,7 +193,11 @@ namespace GameServer
 			"{\"Name\":\"yue30\",\"Descrp\":\"month card\",\"Price\":\"30\",\"Ratio\":\"1\"}]}";
 
 		Dictionary<string, bool> mPaid = new Dictionary<string, bool>();
+		Dictionary<string, string[]> mOrders = new Dictionary<string, string[]>();   // order: player id, goods
 		int mNext;
+
+		/// <summary>The game server's side of a paid order: (player id, goods) credited.</summary>
+		public Action<string, string> Paid;
 
 		/// <summary>Opens an unpaid order: result 0 with its ids, or 401 when player or goods are missing.</summary>
 		public string Trade(string playerId, string goods)
@@ -201,6 +207,7 @@ namespace GameServer
 			lock (mPaid) {
 				string id = "order" + (++mNext);
 				mPaid[id] = false;
+				mOrders[id] = new[] { playerId, goods };
 				return JsonSerializer.Serialize(new { result = "0", trade_serialid = "serial-" + id, trade_id = id, pay_url = "" });
 			}
 		}
@@ -218,8 +225,13 @@ namespace GameServer
 
 		public void MarkPaid(string orderId)
 		{
-			lock (mPaid)
+			string[] order;
+			lock (mPaid) {
 				mPaid[orderId] = true;
+				mOrders.TryGetValue(orderId, out order);
+			}
+			if (order != null)
+				Paid?.Invoke(order[0], order[1]);
 		}
 	}
 }
