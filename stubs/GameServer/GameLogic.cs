@@ -59,6 +59,7 @@ namespace GameServer
 				try {
 					this.session = session;
 					s = session.Player ?? new PlayerState(); // before the login: a blank player
+					ClosePools();
 					NewDay();
 					Refill();
 					t.Value = Answer(request.FuncId, a);
@@ -79,26 +80,14 @@ namespace GameServer
 			case 1: // PlayerLogin(snType, snId, device): the first login makes the account
 				s = session.Player = Players.Login(byte.Parse(a[0], Inv), a[1]);
 				session.Login = s.Logins;
-				if (s.Logins == 1) { s.EnergyFrom = Now; s.Day = Now.Date; s.PendingRank = Rank(s.LastWeek, n => n.LastWeek); }
+				if (s.Logins == 1) { s.EnergyFrom = Now; s.Day = Now.Date; }
 				return options.Frozen ? One(s.Id, 1, options.FrozenUntil, options.FrozenReason) : One(s.Id, 0, "", "");
 			case 2: return One(InitRow());
 			case 3: return FriendRows();
-			case 4: return One(AddFriend(s.World.Find(n => n.SnId == a[2]), 1));
-			case 5: // AddFriendWithID: -5 oneself, -3 that player already asked to be friends
-				if (U(a, 1) == s.Id) return One(-5);
-				if (s.Messages.Exists(m => m.Type == Codes.MsgFriendConfirm && m.Sender == U(a, 1))) return One(-3);
-				return One(AddFriend(s.Find(U(a, 1)), 0));
-			case 6: {
-				Npc f = s.Find(U(a, 1));
-				if (f == null || !f.IsFriend) return One(-1);
-				f.IsFriend = false;
-				return One(0);
-			}
-			case 7: { // GiveEnergy: the friend can be given energy again in 90 minutes
-				Npc f = s.Find(U(a, 1));
-				if (f != null) f.NextGive = Now.AddMinutes(90);
-				return One(0);
-			}
+			case 4: return One(MakeFriends(Players.Find(1, a[2]), 1)); // AddFriendWithSocialNetwork: a contact who plays
+			case 5: return One(AskFriend(U(a, 1)));
+			case 6: return One(DelFriend(U(a, 1)));
+			case 7: GiveEnergy(U(a, 1)); return One(0);
 			case 8: s.EnergyRemind = I(a, 1) != 0; return One(0);
 			case 9: return MessageRows(I(a, 1));
 			case 10: return ExecMessage(I(a, 1), a[2], a[3]);
@@ -149,20 +138,12 @@ namespace GameServer
 			case 42: s.RejectEnergy = I(a, 1) != 0; return One(0);
 			case 43: return LoginRecord();
 			case 44: return TakeLoginReward();
-			case 45: {
-				List<string[]> rows = new List<string[]>();
-				foreach (Npc n in s.World)
-					if (!n.IsFriend) rows.Add(Row(n.Id, n.Name, n.Ninja, n.NinjaLv, n.Sword, n.SwordLv, n.Dragon));
-				return rows;
-			}
-			case 46: {
+			case 45: return Strangers();
+			case 46: { // ConfirmToMakeFriend: the request's sender becomes a friend
 				uint sender = U(a, 1);
 				s.Messages.RemoveAll(m => m.Type == Codes.MsgFriendConfirm && m.Sender == sender);
-				Npc n = s.Find(sender);
-				if (n == null) return One(-1);
-				if (n.IsFriend) return One(-2);
-				n.IsFriend = true;
-				return One(0);
+				int code = MakeFriends(Players.Find(sender), 0);
+				return One(code == -6 ? -1 : code == -1 ? -2 : 0);
 			}
 			case 47: s.Messages.RemoveAll(m => m.Type == Codes.MsgFriendConfirm && m.Sender == U(a, 1)); return One(0);
 			case 48: return FriendBonus();
@@ -256,11 +237,6 @@ namespace GameServer
 			s.DmCurrent = 0;
 			s.EggIndex = 0;
 			for (int d = 0; d < s.FeedsLeft.Length; d++) s.FeedsLeft[d] = 3;
-			// The day's competition closes: its rank waits as a reward, scores start again.
-			s.PendingRank = Rank(s.WeekBest, n => n.WeekBest);
-			s.LastWeek = s.WeekBest;
-			s.WeekBest = 0;
-			foreach (Npc n in s.World) n.LastWeek = n.WeekBest;
 			if (s.CardDays > 0) { s.CardDays--; s.CardJade += 100; }
 		}
 
@@ -353,33 +329,9 @@ namespace GameServer
 		#endregion
 
 		#region friends and messages
-		object[] FriendRow(Npc f)
-		{
-			return new object[] { f.Id, f.NextGive, f.Name, f.Fame, f.LastWeek, f.WeekBest, f.Ninja, f.NinjaLv, f.Sword, f.SwordLv,
-				f.Dragon, f.DragonLv, f.Recovery, f.AddMethod, f.SnId, f.RejectEnergy, 0, f.Title, f.AddMethod };
-		}
-
-		List<string[]> FriendRows()
-		{
-			List<string[]> rows = new List<string[]>();
-			foreach (Npc f in s.World)
-				if (f.IsFriend) rows.Add(Row(FriendRow(f)));
-			return rows;
-		}
-
-		/// <summary>The stand-in's other players accept at once: 0 added, -1 already friends, -6 no such player.</summary>
-		static int AddFriend(Npc n, int method)
-		{
-			if (n == null) return -6;
-			if (n.IsFriend) return -1;
-			n.IsFriend = true;
-			n.AddMethod = method;
-			return 0;
-		}
-
 		List<string[]> FriendBonus()
 		{
-			int count = s.World.FindAll(n => n.IsFriend).Count, tier = 0;
+			int count = s.Friends.Count, tier = 0;
 			foreach (int t in new[] { 3, 5, 10, 15, 20, 25, 30 })
 				if (count >= t) tier = t;
 			if (tier > s.FriendTier) {
@@ -387,17 +339,6 @@ namespace GameServer
 				s.AddMessage(Codes.MsgFriendBonus, 0, tier.ToString(Inv), null);
 			}
 			return One(0);
-		}
-
-		List<string[]> Invite(string snId)
-		{
-			int code = s.Invited.Contains(snId) ? 1 : s.World.Exists(n => n.SnId == snId) ? 2 : s.Invited.Count >= 60 ? 4 : 0;
-			if (code == 0) {
-				s.Invited.Add(snId);
-				s.Coins += 500;
-				s.Energy++;
-			}
-			return One(code, s.Jade, s.Coins, s.Energy, EnergySeconds());
 		}
 
 		/// <summary>Mode 0 reads all messages, mode 4 only the activity and broadcast ones the client refreshes.</summary>

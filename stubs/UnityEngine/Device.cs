@@ -49,7 +49,7 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier => "stand-in-device";
+		public static string deviceUniqueIdentifier => Environment.GetEnvironmentVariable("UNITY_DEVICE_ID") ?? "stand-in-device";
 		public static string deviceModel => "Stand-in Android Device";
 		public static string operatingSystem => "Android OS 4.4.2 / API-19";
 	}
