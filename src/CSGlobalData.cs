@@ -235,7 +235,7 @@ public partial class CSGlobalData : MonoBehaviour {
 
         DateTime tempTime;
         try {
-            tempTime = Convert.ToDateTime(timeString, dtFormat);
+            tempTime = DateTime.ParseExact(timeString, dtFormat.LongDatePattern, dtFormat);
         }
         catch {
             tempTime = DateTime.Now.AddSeconds(whenWrongOffset);
