@@ -4,12 +4,17 @@ namespace Example
 {
 	public static partial class Scenes
 	{
-		// The social screens: the add-friend panel's reward boards (progress bars).
+		// The social screens: the add-friend panel's reward boards (progress bars), the friend card's
+		// delete question (hidden until asked), the friend's ninja the card shows.
 		static partial void BuildSocial(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
+			CSFriendWindow card = Prefab("ObjFriendWindow", typeof(CSFriendWindow)).GetComponent<CSFriendWindow>();
+			card.STDelFriendDes.transform.SetParent(card.TrDelFriend, false);
+			card.TrDelFriend.gameObject.SetActive(false);
 			Sizes["AllReardBoard"] = 8;
 			Sizes["theRewardBoard"] = 3;
 			Parts["AllReardBoard"] = Parts["theRewardBoard"] = typeof(CSProgress);
+			Parts["TrFriendNinja"] = typeof(CSNinjaCustomer);
 		}
 	}
 }
