@@ -15,37 +15,44 @@ namespace Game.Tests
 	{
 		public SocialJobTests() { System.Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", null); }
 
-		static List<string[]> Send(Session session, int func, params string[] args)
+		/// <summary>A request of the player with that id, answered by the running stand-in as the game's would be.</summary>
+		static List<string[]> Send(uint id, int func, params string[] args)
 		{
 			Table t = new Table { FuncId = func };
 			t.Value.Add(args);
-			return Host.Servers.Logic.Handle(session, t)[0].Value;
+			PlayerState p = Host.Servers.Logic.Players.Find(id);
+			return Host.Servers.Logic.Handle(new Session { Player = p, Login = p.Logins }, t)[0].Value;
 		}
 
 		/// <summary>Another device's guest: logs in, takes a name and, for a score, plays one run.</summary>
-		static Session Other(string name, uint score)
+		static uint Other(string name, uint score)
 		{
 			Session p = new Session();
-			Send(p, 1, "0", "device-" + name, "");
-			Send(p, 22, "", name);
-			if (score > 0) {
-				string token = Send(p, 55, "", "", "1", "0", "0")[0][1];
-				string[] run = new string[64];
-				for (int i = 0; i < run.Length; i++) run[i] = "0";
-				run[2] = token;
-				run[4] = score.ToString();
-				Send(p, 81, run);
-			}
-			return p;
+			Table login = new Table { FuncId = 1 };
+			login.Value.Add(new[] { "0", "device-" + name, "" });
+			Host.Servers.Logic.Handle(p, login);
+			Send(p.Player.Id, 22, "", name);
+			return score > 0 ? Play(p.Player.Id, score) : p.Player.Id;
 		}
 
-		static Session Me() { return new Session { Player = Host.Servers.Logic.Players.Find(0, UnityEngine.SystemInfo.deviceUniqueIdentifier) }; }
+		/// <summary>A run as the game reports it: started, then finished with the score.</summary>
+		static uint Play(uint id, uint score)
+		{
+			string[] run = new string[64];
+			for (int i = 0; i < run.Length; i++) run[i] = "0";
+			run[2] = Send(id, 55, "", "", "1", "0", "0")[0][1];
+			run[4] = score.ToString();
+			Send(id, 81, run);
+			return id;
+		}
+
+		static uint Me() { return Host.Servers.Logic.Players.Find(0, UnityEngine.SystemInfo.deviceUniqueIdentifier).Id; }
 
 		/// <summary>The other player asks the device's player to be friends, who says yes.</summary>
-		static void Befriend(Session other)
+		static void Befriend(uint other)
 		{
-			Send(other, 5, "", Me().Player.Id.ToString());
-			Send(Me(), 46, "", other.Player.Id.ToString());
+			Send(other, 5, "", Me().ToString());
+			Send(Me(), 46, "", other.ToString());
 		}
 
 		/// <summary>The device's guest starts again (the game reads friends and ranks at its start).</summary>
@@ -76,6 +83,37 @@ namespace Game.Tests
 			Assert.Contains("删除好友成功！", s);
 			Assert.DoesNotContain("STName: Jiro", s);
 			Assert.Contains("STName: Kaede", s);
+		}
+	
+		static int Gifts(uint p) { return Send(p, 9, "", "0").FindAll(r => r[0] == "0").Count; }
+
+		[Fact]
+		public void E2GiftOnAFriendsRowReachesHisMailboxOnceIn90Minutes()
+		{
+			GuestLogin();
+			uint kaede = Other("Kaede", 3000);
+			Befriend(kaede);
+			Again();
+			Friends();
+			string s = Host.Run("tap CSFriend ClickSendEnergyBtn", "wait 1", "tap CSFriend ClickSendEnergyBtn", "wait 1", "show");
+			Assert.Equal(1, Gifts(kaede));
+			Assert.Contains("CSFriend(Clone)/STTimeLeft: 01:29:5", s);
+			Send(Me(), 7, "", kaede.ToString()); // the server keeps the 90 minutes too
+			Assert.Equal(1, Gifts(kaede));
+		}
+
+		[Fact]
+		public void E2RefusingGiftsOnTheOwnRowStopsThem()
+		{
+			GuestLogin();
+			uint kaede = Other("Kaede", 3000);
+			Befriend(kaede);
+			Play(Me(), 6000); // the own row comes first
+			Again();
+			Friends();
+			Host.Run("tap CSFriend ClickSendEnergyBtn", "wait 0.5", "tap CSAcceptEnergy ClickRejectEnergy", "wait 0.5");
+			Send(kaede, 7, "", Me().ToString());
+			Assert.Equal(0, Gifts(Me()));
 		}
 	}
 }
