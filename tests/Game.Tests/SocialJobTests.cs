@@ -115,5 +115,24 @@ namespace Game.Tests
 			Send(kaede, 7, "", Me().ToString());
 			Assert.Equal(0, Gifts(Me()));
 		}
+	
+		static string Encrypted(uint id) { return PublicHolder.Instance.GlobalData.Encrypt(id).ToString(); }
+
+		static string AddById(string typed)
+		{
+			return Host.Run("tap CSAddFriend ClickEnterFriendID", "type " + typed, "wait 0.2", "tap CSAddFriend ClickAddFriend", "wait 1", "show");
+		}
+
+		[Fact]
+		public void E3AddByTypedIdPutsARequestInTheOtherMailbox()
+		{
+			ReturningGuest();
+			uint kaede = Other("Kaede", 0);
+			Assert.Contains("STMyID: " + Encrypted(Me()), Host.Run("tap CSBtnManager ClickAddFriendWithID", "wait 1", "show"));
+			Assert.Contains("已向ID为 " + Encrypted(kaede) + "  的玩家发出邀请", AddById(Encrypted(kaede)));
+			Assert.Contains(Send(kaede, 9, "", "0"), r => r[0] == "1" && r[1] == Me().ToString());
+			Assert.Contains("STShowWord: 不能添加自己为好友", AddById(Encrypted(Me())));
+			Assert.Contains("STShowWord: ID非法", AddById("123"));
+		}
 	}
 }
