@@ -5,7 +5,8 @@ namespace Example
 	public static partial class Scenes
 	{
 		// The social screens: the add-friend panel's reward boards (progress bars), the friend card's
-		// delete question (hidden until asked), the friend's ninja the card shows.
+		// delete question (hidden until asked), the friend's ninja the card shows, the rank tab's
+		// countdowns (to the next pool's opening, to the running pools' end).
 		static partial void BuildSocial(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
 			CSFriendWindow card = Prefab("ObjFriendWindow", typeof(CSFriendWindow)).GetComponent<CSFriendWindow>();
@@ -15,6 +16,8 @@ namespace Example
 			Sizes["theRewardBoard"] = 3;
 			Parts["AllReardBoard"] = Parts["theRewardBoard"] = typeof(CSProgress);
 			Parts["TrFriendNinja"] = typeof(CSNinjaCustomer);
+			Parts["TrRankBonusCD"] = typeof(CSRankBonusCD);
+			Parts["TrRankNextBonus"] = typeof(CSRankNextBonusCD);
 		}
 	}
 }

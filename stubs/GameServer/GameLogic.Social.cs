@@ -90,6 +90,9 @@ namespace GameServer
 		}
 
 		#region rank pools
+		/// <summary>The day's pools close five minutes before midnight; at midnight their ranks are given and new pools open.</summary>
+		DateTime PoolEnd() { return Now.Date.AddDays(1).AddMinutes(-5); }
+
 		/// <summary>
 		/// At the day's end every pool closes: each player who scored gets his rank in his pool as a
 		/// pending reward; the first 20 of the first pool and the first 10 of the others go up a pool,
@@ -122,28 +125,28 @@ namespace GameServer
 			return rank;
 		}
 
-		/// <summary>A pool's board, best first: id, name, fame, score, looks, title.</summary>
-		List<object[]> Board(int pool, Func<PlayerState, uint> of, Func<PlayerState, int> poolOf)
+		/// <summary>The players of a pool, best first.</summary>
+		List<PlayerState> Board(int pool, Func<PlayerState, uint> of, Func<PlayerState, int> poolOf)
 		{
 			List<PlayerState> all = new List<PlayerState>();
 			foreach (PlayerState p in Players.Accounts.Values)
 				if (poolOf(p) == pool) all.Add(p);
 			all.Sort((x, y) => of(y).CompareTo(of(x)));
-			return all.ConvertAll(p => new object[] { p.Id, p.Nickname, p.Fame, of(p), Looks(p), p.Title });
+			return all;
 		}
 
-		/// <summary>GetCompetitorInfo: today's pool, with the contribution column and the pool.</summary>
+		/// <summary>GetCompetitorInfo: today's pool: id, name, fame, the closed day's score, today's (the one shown), looks, title, pool.</summary>
 		List<string[]> Competitors()
 		{
-			return Board(s.Pool, p => p.WeekBest, p => p.Pool).ConvertAll(r => Row(r[0], r[1], r[2], r[3], 0, r[4], r[5], s.Pool));
+			return Board(s.Pool, p => p.WeekBest, p => p.Pool).ConvertAll(p => Row(p.Id, p.Nickname, p.Fame, p.LastWeek, p.WeekBest, Looks(p), p.Title, s.Pool));
 		}
 
-		/// <summary>ReadCompetitionReward: the closed day's pool, the player's row first, with the pool.</summary>
+		/// <summary>ReadCompetitionReward: the closed day's pool, the player's row first: id, name, fame, score, looks, title, pool.</summary>
 		List<string[]> LastBoard()
 		{
 			List<string[]> rows = new List<string[]>();
-			foreach (object[] r in Board(s.LastPool, p => p.LastWeek, p => p.LastPool))
-				rows.Insert((uint)r[0] == s.Id ? 0 : rows.Count, Row(r, s.LastPool));
+			foreach (PlayerState p in Board(s.LastPool, x => x.LastWeek, x => x.LastPool))
+				rows.Insert(p == s ? 0 : rows.Count, Row(p.Id, p.Nickname, p.Fame, p.LastWeek, Looks(p), p.Title, s.LastPool));
 			return rows;
 		}
 		#endregion

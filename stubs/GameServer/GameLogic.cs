@@ -120,8 +120,11 @@ namespace GameServer
 			case 20: return UnlockDragon(I(a, 1) + 1);
 			case 21: return One(Dm());
 			case 22: return SetNickname(a[1]);
-			case 23: return Competitors();
-			case 24: return One(1, SecondsToMidnight(), SecondsToMidnight());
+			case 23: return Now >= PoolEnd() ? One(2, SecondsToMidnight()) : Competitors(); // closed until the next day's pools open
+			case 24: { // GetCompetitionStatus: c2 seconds until the running pools close
+				DateTime end = Now < PoolEnd() ? PoolEnd() : PoolEnd().AddDays(1);
+				return One(1, SecondsToMidnight(), (int)(end - Now).TotalSeconds);
+			}
 			case 25: return One("http://" + options.Host + ":" + options.HttpPort + "/notice", "", "", 1);
 			case 29: return s.PendingRank > 0 ? LastBoard() : new List<string[]>();
 			case 30: return CompetitionReward();
@@ -252,7 +255,7 @@ namespace GameServer
 		}
 
 		int EnergySeconds() { return (int)(Now - s.EnergyFrom).TotalSeconds; }
-		int SecondsToMidnight() { return (int)(Now.Date.AddDays(1) - Now).TotalSeconds; }
+		int SecondsToMidnight() { return (int)Math.Ceiling((Now.Date.AddDays(1) - Now).TotalSeconds); } // rounded up: asked again after midnight
 		uint DayStamp() { return (uint)(Now.Date - new DateTime(1970, 1, 1)).TotalSeconds; }
 		#endregion
 

@@ -1,4 +1,5 @@
 extern alias server;
+using System;
 using System.Collections.Generic;
 using Example;
 using server::DataFormat;
@@ -133,6 +134,33 @@ namespace Game.Tests
 			Assert.Contains(Send(kaede, 9, "", "0"), r => r[0] == "1" && r[1] == Me().ToString());
 			Assert.Contains("STShowWord: 不能添加自己为好友", AddById(Encrypted(Me())));
 			Assert.Contains("STShowWord: ID非法", AddById("123"));
+		}
+	
+		[Fact]
+		public void E7RankPoolCountdownsAndTheRewardOnceTheClockPassesThePoolsEnd()
+		{
+			GuestLogin();
+			Other("Kaede", 3000);
+			Play(Me(), 5000);
+			Again();
+			string s = Host.Run("tap CSNinja UpdateRankCompetition", "wait 1", "show");
+			Assert.Contains("STPoolName: 新手组", s);
+			Assert.True(s.IndexOf("CSFriend_Rank(Clone)/STScore: 5000") < s.IndexOf("CSFriend_Rank(Clone)/STScore: 3000"), s);
+			Assert.Matches("STTimeLeft: [0-9]+小时", s); // the pools close at 23:55
+			Assert.Equal("", Host.Run("tap CSRankNextBonusCD ClickShowRankRewardNum", "wait 0.2", "tap CSRankRewardNum ClickCloseSelf"));
+			// The stand-in's clock to 14 s before midnight: the pools have closed; the next opens at midnight.
+			DateTime now = Host.Servers.Logic.Now;
+			Host.Run("clock " + (now.Date.AddDays(1).AddSeconds(-14) - now).TotalHours.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			Again();
+			Assert.Matches("STCDTimeLeft: 0[0-9]秒", Host.Run("tap CSNinja UpdateRankCompetition", "wait 0.7", "show"));
+			s = Host.Run("wait 8", "tap CSRankBonus ClickConfirmScore", "wait 1", "show");
+			Assert.Contains("STCoinAdd: +3000", s);
+			s = Host.Run("tap CSRankBonus ClickAcceptRankBonus", "wait 0.5", "show");
+			Assert.Contains("STCoin: " + Host.Servers.Logic.Players.Find(Me()).Coins, s);
+			s = Host.Run("tap CSNinja UpdateRankCompetition", "wait 1.5", "show");
+			Assert.Contains("STPoolName: 青铜组", s);
+			Assert.Contains("STDescribe: 上周【新手】1-20名的玩家会晋级到此组", s);
+			Assert.Equal("", Host.Run("tap CSNewRankStartBoard ClickSure"));
 		}
 	}
 }
