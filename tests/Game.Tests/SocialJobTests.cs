@@ -162,5 +162,39 @@ namespace Game.Tests
 			Assert.Contains("STDescribe: 上周【新手】1-20名的玩家会晋级到此组", s);
 			Assert.Equal("", Host.Run("tap CSNewRankStartBoard ClickSure"));
 		}
+	
+		/// <summary>Runs the lines; answers what the game logged meanwhile.</summary>
+		static string Logged(params string[] lines)
+		{
+			System.IO.TextWriter err = Console.Error;
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			Console.SetError(log);
+			UnityEngine.EngineHost.EchoLog = true;
+			try { Host.Run(lines); }
+			finally { UnityEngine.EngineHost.EchoLog = false; Console.SetError(err); }
+			return log.ToString();
+		}
+
+		[Fact]
+		public void E8ShareCapturesTheScreenForThePluginAndCountsForTheShareActivity()
+		{
+			ReturningGuest();
+			Host.Run("tap CSNinja ClickShareBtn", "wait 0.8");
+			string log = Logged("tap CSShareLogic ClickSentToFriend", "tap CSShareLogic ClickDownloadYixin", "tap CSShareLogic ClickSentToWXCircle", "wait 0.3");
+			Assert.Contains("IsYxAppInstalledEx", log); // no Yixin app: the download box, its button opens the download page
+			Assert.Contains("OpenURL: http://www.yixin.im/", log);
+			Assert.Contains("EncodeToPNG CaptureScreen", log);
+			Assert.Contains("[java] java.lang.Object.ShareImageToWx", log);
+			Assert.Equal(3, Host.Servers.Logic.Players.Find(Me()).Activities.Find(a => a.Type == 2).Status); // the share activity's reward is ready
+			Assert.Equal("no active CSShareLogic\n", Host.Run("tap CSShareLogic ClickCloseShareBtn", "wait 0.2", "tap CSShareLogic ClickCloseShareBtn"));
+		}
+
+		[Fact]
+		public void E4AGuestAskedToInviteContactsGetsTheBindPrompt()
+		{
+			ReturningGuest();
+			Host.Run("tap CSBtnManager ClickAddFriendWithID", "wait 1", "tap CSAddFriend ClickChangeToYixinInvite", "wait 0.5");
+			Assert.Equal("", Host.Run("tap CSQuickLoadingYixin ClickCloseQuickLoading"));
+		}
 	}
 }
