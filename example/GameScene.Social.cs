@@ -12,11 +12,14 @@ namespace Example
 			CSFriendWindow card = Prefab("ObjFriendWindow", typeof(CSFriendWindow)).GetComponent<CSFriendWindow>();
 			card.STDelFriendDes.transform.SetParent(card.TrDelFriend, false);
 			card.TrDelFriend.gameObject.SetActive(false);
+			CSRankBonusCD opening = Add<CSRankBonusCD>("TrRankBonusCD", ninja.TrGameUI.parent);
+			Fill(opening, opening.transform);
+			opening.gameObject.SetActive(false);	// shown while the pools are closed
+			ninja.TrRankBonusCD = opening.transform;
 			Sizes["AllReardBoard"] = 8;
 			Sizes["theRewardBoard"] = 3;
 			Parts["AllReardBoard"] = Parts["theRewardBoard"] = typeof(CSProgress);
 			Parts["TrFriendNinja"] = typeof(CSNinjaCustomer);
-			Parts["TrRankBonusCD"] = typeof(CSRankBonusCD);
 			Parts["TrRankNextBonus"] = typeof(CSRankNextBonusCD);
 		}
 	}
