@@ -21,9 +21,8 @@ namespace GameServer
 			foreach (Friend f in s.Friends) {
 				PlayerState p = Players.Find(f.Id);
 				if (p == null) continue;
-				object[] l = Looks(p);
 				rows.Add(Row(p.Id, f.NextGive == DateTime.MinValue ? Now : f.NextGive, p.Nickname, p.Fame, p.LastWeek, p.WeekBest,
-					l, f.Recovery, p.SnType, p.SnId, p.RejectEnergy, 0, p.Title, f.AddMethod));
+					Looks(p), f.Recovery, p.SnType, p.SnId, p.RejectEnergy, 0, p.Title, f.AddMethod));
 			}
 			return rows;
 		}
