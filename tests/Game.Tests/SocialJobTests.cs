@@ -155,6 +155,7 @@ namespace Game.Tests
 			Assert.Matches("STCDTimeLeft: 0[0-9]秒", Host.Run("tap CSNinja UpdateRankCompetition", "wait 0.7", "show"));
 			s = Host.Run("wait 8", "tap CSRankBonus ClickConfirmScore", "wait 1", "show");
 			Assert.Contains("STCoinAdd: +3000", s);
+			Assert.Equal("", Host.Run("tap CSRankBonus ClickShareBtn", "wait 0.8", "tap CSShareLogic ClickCloseShareBtn")); // E8 from the reward
 			s = Host.Run("tap CSRankBonus ClickAcceptRankBonus", "wait 0.5", "show");
 			Assert.Contains("STCoin: " + Host.Servers.Logic.Players.Find(Me()).Coins, s);
 			s = Host.Run("tap CSNinja UpdateRankCompetition", "wait 1.5", "show");
