@@ -68,12 +68,12 @@ namespace GameServer
 			f.NextGive = Now.AddMinutes(90);
 		}
 
-		/// <summary>GetStrangerToContinue: the other players who are not friends.</summary>
+		/// <summary>GetStrangerToContinue: the other players who are not friends: id, name, looks without the dragon's level.</summary>
 		List<string[]> Strangers()
 		{
 			List<string[]> rows = new List<string[]>();
 			foreach (PlayerState p in Players.Accounts.Values)
-				if (p != s && s.Find(p.Id) == null) rows.Add(Row(p.Id, p.Nickname, Looks(p)));
+				if (p != s && s.Find(p.Id) == null) rows.Add(Row(p.Id, p.Nickname, new ArraySegment<object>(Looks(p), 0, 5)));
 			return rows;
 		}
 

@@ -288,6 +288,7 @@ namespace Game.Tests
 			uint a = Login(0, "a"), b = Login(0, "b"), c = Login(1, "yx-c");
 			Send(a, 5, "", b); Send(b, 46, "", a);
 			Assert.Equal(new[] { c.ToString() }, Array.ConvertAll(Send(a, 45, ""), r => r[0]));
+			Assert.Equal(7, Send(a, 45, "")[0].Length);
 			Assert.Equal(0, Code(a, 32, "", 1, "yx-new"));
 			Assert.Equal(1, Code(a, 32, "", 1, "yx-new"));
 			Assert.Equal(2, Code(a, 32, "", 1, "yx-c"));        // already plays
