@@ -44,7 +44,7 @@ namespace Game.Tests
 			s = Host.Run("tap CSQuickLoadingYixin ClickWebLogin", "wait 4", "show");
 			Assert.Contains(InGame, s);
 			Assert.Equal(1, Account("yixin01").SnType);
-			Assert.Equal(8, PublishChannelHandler.Singleton.InGameFriends.Count);
+			Assert.Empty(PublishChannelHandler.Singleton.InGameFriends); // the first channel account: no other plays yet
 			Assert.Equal(3, PublishChannelHandler.Singleton.NotInGameFriends.Count);
 			Assert.NotEqual("", PlayerPrefs.GetString("RefreshTokenYixin"));
 		}

@@ -15,6 +15,7 @@ namespace Game.Tests
 			EngineHost.EchoLog = false;
 			EngineHost.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 			System.Environment.SetEnvironmentVariable("GAMESERVER_PLAYERS", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+			System.Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", null);
 		}
 
 		public void Dispose() { Host.Stop(); }

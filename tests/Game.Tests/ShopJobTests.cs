@@ -17,18 +17,17 @@ namespace Game.Tests
 		static PlayerState Player { get { return Host.Servers.Logic.Players.Accounts.Values.Single(); } }
 
 		// A player who passed the tutorial before (as the game leaves him), set up by seed, logs in
-		// as the device's guest or, with saved channel tokens, as that channel account.
+		// as the device's guest or, through the messenger app's code, as that channel account.
 		static string Menu(Action<PlayerState> seed = null, string channelId = null)
 		{
-			Host.Start();
+			Host.Start(channelId == null ? new string[0] : new[] { "--yixin-app" });
 			PlayerState p = Host.Servers.Logic.Players.Login(channelId == null ? (byte)0 : (byte)1, channelId ?? SystemInfo.deviceUniqueIdentifier);
 			p.Passed.Add(0);
 			seed?.Invoke(p);
 			if (channelId == null)
 				return Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickGuestLogin", "wait 2.5", "show");
-			PlayerPrefs.SetString("AcessTokenYixin", "at-" + channelId);   // what a Yixin login saves
-			PlayerPrefs.SetString("RefreshTokenYixin", "rt-" + channelId);
-			return Host.Run("wait 1.5", "tap 0", "wait 3", "show");
+			return Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickYixinLogin", "wait 0.3",
+				"send PublishChannelHandler OnGetAuthCode code-" + channelId, "wait 3", "show");
 		}
 
 		static string Buy(int offer) { return Host.Run("tap CSBtnManager ClickShowJade", "wait 0.3", "tap CSBuyDialog ClickBuyView" + offer, "tap CSBuyDialog ClickConfirmBuyJade", "wait 0.8", "show"); }

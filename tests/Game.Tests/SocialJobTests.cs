@@ -1,0 +1,297 @@
+extern alias server;
+using System;
+using System.Collections.Generic;
+using Example;
+using server::DataFormat;
+using server::GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The social jobs (E1-E8): the device's returning guest among other players, each made as the
+	/// game makes them (another device's guest logging in, naming itself, playing a run).
+	/// </summary>
+	public class SocialJobTests : JobTest
+	{
+		/// <summary>A request of the player with that id, answered by the running stand-in as the game's would be.</summary>
+		static List<string[]> Send(uint id, int func, params string[] args)
+		{
+			Table t = new Table { FuncId = func };
+			t.Value.Add(args);
+			PlayerState p = Host.Servers.Logic.Players.Find(id);
+			return Host.Servers.Logic.Handle(new Session { Player = p, Login = p.Logins }, t)[0].Value;
+		}
+
+		/// <summary>Another device's guest: logs in, takes a name and, for a score, plays one run.</summary>
+		static uint Other(string name, uint score)
+		{
+			Session p = new Session();
+			Table login = new Table { FuncId = 1 };
+			login.Value.Add(new[] { "0", "device-" + name, "" });
+			Host.Servers.Logic.Handle(p, login);
+			Send(p.Player.Id, 22, "", name);
+			return score > 0 ? Play(p.Player.Id, score) : p.Player.Id;
+		}
+
+		/// <summary>A run as the game reports it: started, then finished with the score.</summary>
+		static uint Play(uint id, uint score)
+		{
+			string[] run = new string[64];
+			for (int i = 0; i < run.Length; i++) run[i] = "0";
+			run[2] = Send(id, 55, "", "", "1", "0", "0")[0][1];
+			run[4] = score.ToString();
+			Send(id, 81, run);
+			return id;
+		}
+
+		static uint Me() { return Host.Servers.Logic.Players.Find(0, UnityEngine.SystemInfo.deviceUniqueIdentifier).Id; }
+
+		/// <summary>The other player asks the device's player to be friends, who says yes.</summary>
+		static void Befriend(uint other)
+		{
+			Send(other, 5, "", Me().ToString());
+			Send(Me(), 46, "", other.ToString());
+		}
+
+		/// <summary>The device's guest starts again (the game reads friends and ranks at its start).</summary>
+		static string Again()
+		{
+			UnityEngine.EngineHost.SendApplicationQuit();
+			return GuestLogin();
+		}
+
+		static string Friends() { return Host.Run("tap CSNinja UpdateRankCompetition", "wait 1", "tap CSNinja UpdateFriendList", "wait 1", "show"); }
+
+		[Fact]
+		public void E1FriendListInScoreOrderCardAndDelete()
+		{
+			GuestLogin();
+			Befriend(Other("Kaede", 3000));
+			Befriend(Other("Jiro", 5000));
+			Again();
+			string s = Friends();
+			Assert.True(s.IndexOf("STName: Jiro") >= 0 && s.IndexOf("STName: Jiro") < s.IndexOf("STName: Kaede"), s);
+			Assert.Contains("STScore: 5000", s);
+			s = Host.Run("tap CSFriend ClickFriendBtn", "wait 0.5", "tap CSFriendWindow ClickShowDelFriend", "show");
+			Assert.Contains("STFriName: Jiro", s);
+			Assert.Contains("STDelFriendDes: 确定删除好友Jiro  吗？", s);
+			s = Host.Run("tap CSFriendWindow ClickCancelDelFriend", "show");
+			Assert.DoesNotContain("STDelFriendDes", s);
+			s = Host.Run("tap CSFriendWindow ClickShowDelFriend", "tap CSFriendWindow ClickDelFriend", "wait 1", "show");
+			Assert.Contains("删除好友成功！", s);
+			Assert.DoesNotContain("STName: Jiro", s);
+			Assert.Contains("STName: Kaede", s);
+		}
+	
+		static int Gifts(uint p) { return Send(p, 9, "", "0").FindAll(r => r[0] == "0").Count; }
+
+		[Fact]
+		public void E2GiftOnAFriendsRowReachesHisMailboxOnceIn90Minutes()
+		{
+			GuestLogin();
+			uint kaede = Other("Kaede", 3000);
+			Befriend(kaede);
+			Again();
+			Friends();
+			string s = Host.Run("tap CSFriend ClickSendEnergyBtn", "wait 1", "tap CSFriend ClickSendEnergyBtn", "wait 1", "show");
+			Assert.Equal(1, Gifts(kaede));
+			Assert.Contains("CSFriend(Clone)/STTimeLeft: 01:29:5", s);
+			Send(Me(), 7, "", kaede.ToString()); // the server keeps the 90 minutes too
+			Assert.Equal(1, Gifts(kaede));
+		}
+
+		[Fact]
+		public void E2RefusingGiftsOnTheOwnRowStopsThem()
+		{
+			GuestLogin();
+			uint kaede = Other("Kaede", 3000);
+			Befriend(kaede);
+			Play(Me(), 6000); // the own row comes first
+			Again();
+			Friends();
+			Host.Run("tap CSFriend ClickSendEnergyBtn", "wait 0.5", "tap CSAcceptEnergy ClickRejectEnergy", "wait 0.5");
+			Send(kaede, 7, "", Me().ToString());
+			Assert.Equal(0, Gifts(Me()));
+		}
+	
+		static string Encrypted(uint id) { return PublicHolder.Instance.GlobalData.Encrypt(id).ToString(); }
+
+		static string AddById(string typed)
+		{
+			return Host.Run("tap CSAddFriend ClickEnterFriendID", "type " + typed, "wait 0.2", "tap CSAddFriend ClickAddFriend", "wait 1", "show");
+		}
+
+		[Fact]
+		public void E3AddByTypedIdPutsARequestInTheOtherMailbox()
+		{
+			ReturningGuest();
+			uint kaede = Other("Kaede", 0);
+			Assert.Contains("STMyID: " + Encrypted(Me()), Host.Run("tap CSBtnManager ClickAddFriendWithID", "wait 1", "show"));
+			Assert.Contains("已向ID为 " + Encrypted(kaede) + "  的玩家发出邀请", AddById(Encrypted(kaede)));
+			Assert.Contains(Send(kaede, 9, "", "0"), r => r[0] == "1" && r[1] == Me().ToString());
+			Assert.Contains("STShowWord: 不能添加自己为好友", AddById(Encrypted(Me())));
+			Assert.Contains("STShowWord: ID非法", AddById("123"));
+		}
+	
+		[Fact]
+		public void E7RankPoolCountdownsAndTheRewardOnceTheClockPassesThePoolsEnd()
+		{
+			GuestLogin();
+			Other("Kaede", 3000);
+			Play(Me(), 5000);
+			Again();
+			string s = Host.Run("tap CSNinja UpdateRankCompetition", "wait 1", "show");
+			Assert.Contains("STPoolName: 新手组", s);
+			Assert.True(s.IndexOf("CSFriend_Rank(Clone)/STScore: 5000") < s.IndexOf("CSFriend_Rank(Clone)/STScore: 3000"), s);
+			Assert.Matches("STTimeLeft: [0-9]+小时", s); // the pools close at 23:55
+			Assert.Equal("", Host.Run("tap CSRankNextBonusCD ClickShowRankRewardNum", "wait 0.2", "tap CSRankRewardNum ClickCloseSelf"));
+			// The stand-in's clock to 14 s before midnight: the pools have closed; the next opens at midnight.
+			DateTime now = Host.Servers.Logic.Now;
+			Host.Run("clock " + (now.Date.AddDays(1).AddSeconds(-14) - now).TotalHours.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			Again();
+			Assert.Matches("STCDTimeLeft: 0[0-9]秒", Host.Run("tap CSNinja UpdateRankCompetition", "wait 0.7", "show"));
+			s = Host.Run("wait 8", "tap CSRankBonus ClickConfirmScore", "wait 1", "show");
+			Assert.Contains("STCoinAdd: +3000", s);
+			Assert.Equal("", Host.Run("tap CSRankBonus ClickShareBtn", "wait 0.8", "tap CSShareLogic ClickCloseShareBtn")); // E8 from the reward
+			s = Host.Run("tap CSRankBonus ClickAcceptRankBonus", "wait 0.5", "show");
+			Assert.Contains("STCoin: " + Host.Servers.Logic.Players.Find(Me()).Coins, s);
+			s = Host.Run("tap CSNinja UpdateRankCompetition", "wait 1.5", "show");
+			Assert.Contains("STPoolName: 青铜组", s);
+			Assert.Contains("STDescribe: 上周【新手】1-20名的玩家会晋级到此组", s);
+			Assert.Equal("", Host.Run("tap CSNewRankStartBoard ClickSure"));
+		}
+	
+		/// <summary>Runs the lines; answers what the game logged meanwhile.</summary>
+		static string Logged(params string[] lines)
+		{
+			System.IO.TextWriter err = Console.Error;
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			Console.SetError(log);
+			UnityEngine.EngineHost.EchoLog = true;
+			try { Host.Run(lines); }
+			finally { UnityEngine.EngineHost.EchoLog = false; Console.SetError(err); }
+			return log.ToString();
+		}
+
+		[Fact]
+		public void E8ShareCapturesTheScreenForThePluginAndCountsForTheShareActivity()
+		{
+			ReturningGuest();
+			Host.Run("tap CSNinja ClickShareBtn", "wait 0.8");
+			string log = Logged("tap CSShareLogic ClickSentToFriend", "tap CSShareLogic ClickDownloadYixin", "tap CSShareLogic ClickSentToWXCircle", "wait 0.3");
+			Assert.Contains("IsYxAppInstalledEx", log); // no Yixin app: the download box, its button opens the download page
+			Assert.Contains("OpenURL: http://www.yixin.im/", log);
+			Assert.Contains("EncodeToPNG CaptureScreen", log);
+			Assert.Contains("[java] java.lang.Object.ShareImageToWx", log);
+			Assert.Equal(3, Host.Servers.Logic.Players.Find(Me()).Activities.Find(a => a.Type == 2).Status); // the share activity's reward is ready
+			Assert.Equal("no active CSShareLogic\n", Host.Run("tap CSShareLogic ClickCloseShareBtn", "wait 0.2", "tap CSShareLogic ClickCloseShareBtn"));
+		}
+
+		[Fact]
+		public void E4AGuestAskedToInviteContactsGetsTheBindPrompt()
+		{
+			ReturningGuest();
+			Host.Run("tap CSBtnManager ClickAddFriendWithID", "wait 1", "tap CSAddFriend ClickChangeToYixinInvite", "wait 0.5");
+			Assert.Equal("", Host.Run("tap CSQuickLoadingYixin ClickCloseQuickLoading"));
+		}
+	}
+
+	/// <summary>The rules the social jobs rest on, straight on the stand-in's logic: accounts made by logging in.</summary>
+	public class SocialRuleTests
+	{
+		readonly GameLogic logic = new GameLogic(new ServerOptions { PlayersFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()) });
+
+		uint Login(byte snType, string snId)
+		{
+			Table t = new Table { FuncId = 1 };
+			t.Value.Add(new[] { snType.ToString(), snId, "" });
+			return uint.Parse(logic.Handle(new Session(), t)[0].Value[0][0]);
+		}
+
+		string[][] Send(uint id, int func, params object[] args)
+		{
+			Table t = new Table { FuncId = func };
+			t.Value.Add(Array.ConvertAll(args, a => a.ToString()));
+			PlayerState p = logic.Players.Find(id);
+			return logic.Handle(new Session { Player = p, Login = p.Logins }, t)[0].Value.ToArray();
+		}
+
+		int Code(uint id, int func, params object[] args) { return int.Parse(Send(id, func, args)[0][0]); }
+
+		void Score(uint id, uint score)
+		{
+			object[] run = new object[64];
+			for (int i = 0; i < run.Length; i++) run[i] = 0;
+			run[2] = Send(id, 55, "", "", 1, 0, 0)[0][1];
+			run[4] = score;
+			Send(id, 81, run);
+		}
+
+		[Fact]
+		public void FriendRequestsAnswerTheCodesTheClientReadsAndFriendshipsAreMutual()
+		{
+			uint a = Login(0, "a"), b = Login(0, "b");
+			Assert.Equal(-5, Code(a, 5, "", a));
+			Assert.Equal(-6, Code(a, 5, "", 99999));
+			Assert.Equal(0, Code(a, 5, "", b));
+			Assert.Equal(-2, Code(a, 5, "", b));   // already in b's mailbox
+			Assert.Equal(-3, Code(b, 5, "", a));   // a asked first: b finds it in his mailbox
+			Assert.Equal(0, Code(b, 46, "", a));   // b confirms
+			Assert.Equal(a.ToString(), Send(b, 3, "")[0][0]);
+			Assert.Equal(b.ToString(), Send(a, 3, "")[0][0]);
+			Assert.Equal(-1, Code(a, 5, "", b));
+			Assert.Equal(0, Code(a, 6, "", b));
+			Assert.Empty(Send(b, 3, ""));
+			Assert.Equal(-1, Code(a, 6, "", b));
+		}
+
+		[Fact]
+		public void AGiftReachesAFriendOnceIn90MinutesAndNeverOneWhoRefuses()
+		{
+			uint a = Login(0, "a"), b = Login(0, "b"), c = Login(0, "c");
+			Send(a, 5, "", b); Send(b, 46, "", a);
+			Send(c, 7, "", b);                     // not a friend: nothing
+			Send(a, 7, "", b); Send(a, 7, "", b);
+			Assert.Single(Send(b, 9, "", 0), r => r[0] == "0");
+			logic.Advance(TimeSpan.FromMinutes(91));
+			Send(b, 42, "", 1);                    // b refuses gifts
+			Assert.Equal("1", Send(a, 3, "")[0][15]);
+			Send(a, 7, "", b);
+			Assert.Single(Send(b, 9, "", 0), r => r[0] == "0");
+		}
+
+		[Fact]
+		public void ThePoolsCloseAtMidnightRankingThoseWhoScoredAndPromotingThem()
+		{
+			uint a = Login(0, "a"), b = Login(0, "b"), idle = Login(0, "idle");
+			Score(a, 500); Score(b, 900);
+			Assert.Equal(new[] { b.ToString(), a.ToString(), idle.ToString() }, Array.ConvertAll(Send(a, 23, ""), r => r[0]));
+			DateTime now = logic.Now;
+			logic.Advance(now.Date.AddDays(1).AddMinutes(-2) - now);
+			Assert.Equal(2, Send(a, 23, "")[0].Length);      // closed until midnight
+			logic.Advance(TimeSpan.FromMinutes(3));
+			string[][] board = Send(a, 29, "");
+			Assert.Equal(new[] { a.ToString(), b.ToString(), idle.ToString() }, Array.ConvertAll(board, r => r[0])); // own row first
+			Assert.Equal("2", Send(a, 30, "")[0][9]);           // rank 2
+			Assert.Equal(-1, Code(a, 30, ""));                  // taken once
+			Assert.Empty(Send(idle, 29, ""));                   // no score, no reward
+			Assert.Equal("2", Send(a, 23, "")[0][12]);          // promoted to the second pool
+			Assert.Single(Send(idle, 23, ""));                  // the idle one stays alone in the first
+		}
+
+		[Fact]
+		public void StrangersAreTheOtherPlayersNotFriendsAndInvitesCountOnce()
+		{
+			uint a = Login(0, "a"), b = Login(0, "b"), c = Login(1, "yx-c");
+			Send(a, 5, "", b); Send(b, 46, "", a);
+			Assert.Equal(new[] { c.ToString() }, Array.ConvertAll(Send(a, 45, ""), r => r[0]));
+			Assert.Equal(7, Send(a, 45, "")[0].Length);
+			Assert.Equal(0, Code(a, 32, "", 1, "yx-new"));
+			Assert.Equal(1, Code(a, 32, "", 1, "yx-new"));
+			Assert.Equal(2, Code(a, 32, "", 1, "yx-c"));        // already plays
+			Assert.Equal(0, Code(a, 4, "", 1, "yx-c"));         // a contact who plays becomes a friend
+			Assert.Equal("1", Send(c, 3, "")[0][18]);
+		}
+	}
+}
