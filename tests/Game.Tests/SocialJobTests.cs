@@ -195,6 +195,40 @@ namespace Game.Tests
 			Host.Run("tap CSBtnManager ClickAddFriendWithID", "wait 1", "tap CSAddFriend ClickChangeToYixinInvite", "wait 0.5");
 			Assert.Equal("", Host.Run("tap CSQuickLoadingYixin ClickCloseQuickLoading"));
 		}
+
+		// A messenger account logs in on its own device through the app's code.
+		static string AppLogin(string account)
+		{
+			System.Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", "device-" + account);
+			UnityEngine.EngineHost.PlayerPrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
+			Host.Start("--yixin-app");
+			return Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickYixinLogin", "wait 0.3",
+				"send PublishChannelHandler OnGetAuthCode code-" + account, "wait 3", "show");
+		}
+
+		[Fact]
+		public void E5AMessengerAccountsStartAddsItsContactsWhoPlay()
+		{
+			AppLogin("alice");
+			AppLogin("bob");
+			PlayerState alice = Host.Servers.Logic.Players.Find(1, "alice"), bob = Host.Servers.Logic.Players.Find(1, "bob");
+			Assert.Contains(bob.Friends, f => f.Id == alice.Id && f.AddMethod == 1);
+			Assert.Contains(alice.Friends, f => f.Id == bob.Id);
+		}
+
+		[Fact]
+		public void E4InvitingAContactPays500CoinsOnceAndASecondInviteIsRefused()
+		{
+			AppLogin("bob");
+			UnityEngine.EngineHost.SendApplicationQuit();
+			Host.Start("--yixin-app");	// a returning player: logged in from the saved tokens, into the menu
+			string s = Host.Run("wait 1.5", "tap 0", "wait 3", "tap CSBtnManager ClickAddFriendWithID", "wait 1", "tap CSAddFriend ClickChangeToYixinInvite", "wait 1", "show");
+			Assert.Contains("CSFriend_Invite(Clone)/STName: contact1", s);
+			s = Host.Run("tap CSFriend_Invite ClickSendInviteBtn", "wait 1.5", "show");
+			Assert.Contains("成功邀请 [contact1] ,获得500忍币 1个饭团", s);
+			Assert.Contains("STCoin: 1500", s);
+			Assert.Contains("已经邀请过contact1", Host.Run("tap CSFriend_Invite ClickSendInviteBtn", "wait 1.5", "show"));
+		}
 	}
 
 	/// <summary>The rules the social jobs rest on, straight on the stand-in's logic: accounts made by logging in.</summary>
