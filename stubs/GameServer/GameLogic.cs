@@ -304,7 +304,8 @@ namespace GameServer
 		List<string[]> SetNickname(string name)
 		{
 			name = name.Trim();
-			if (name.Length == 0 || name.Length > 12) return One(-1, s.Jade, s.Coins);
+			// -1: empty, too long, or a name another player holds
+			if (name.Length == 0 || name.Length > 12 || s.World.Exists(n => n.Name == name)) return One(-1, s.Jade, s.Coins);
 			if (name == s.Nickname) return One(0, s.Jade, s.Coins);
 			if (s.NicknameChanges >= 2) { // the third name and later cost 300 jade (CSSetting)
 				if (s.Jade < 300) return One(-2, s.Jade, s.Coins);

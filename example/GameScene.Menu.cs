@@ -1,0 +1,46 @@
+using System;
+using UnityEngine;
+
+namespace Example
+{
+	public static partial class Scenes
+	{
+		// A prefab the menu opens, with its title and its buttons shown, its script's fields filled after.
+		static Component Board(string name, string title, params string[] buttons)
+		{
+			GameObject g = EngineHost.Prefab(name);
+			Label("Title", g.transform, title);
+			foreach (string b in buttons)
+				Button(b, g.transform, b);
+			prefabs[name] = g;
+			Component c = g.AddComponent(Scripts[name]);
+			Fill(c, g.transform);
+			return c;
+		}
+
+		/// <summary>The menu's pop-ups and panels (jobs B1-B14), with their titles and buttons.</summary>
+		static partial void BuildMenu(CSNinja ninja, CSBtnManager menu, Transform ui)
+		{
+			Board("ObjNameNinja", "NameNinja", "ClickNameInputField", "ClickNameBoardOK", "ClickNameNinja");
+			Board("Obj7DaysReward", "7DaysReward", "ClickGet7DaysReward", "ClickConfirmGetReward");
+			Board("ObjRankBonus", "RankBonus", "ClickConfirmScore", "ClickAcceptRankBonus");
+			Sizes["TrBtnEn"] = Sizes["TrBtnDis"] = Sizes["STDescribe"] = Sizes["TrSettingItems"] = 3;	// the settings tabs
+			CSSetting set = (CSSetting)Board("ObjSetting", "Setting", "ClickGameSetting", "ClickContactUs", "ClickHistory", "ClickChangeMusicOnOffState",
+				"ClickChangeSoundOnOffState", "ClickChangeFanTuanRemindState", "ClickChangeOperationModeToLeftRight",
+				"ClickChangeOperationModeToUpDown", "ClickChangeNickName", "ClickGameForun", "ClickGameCenter", "ClickUpdateHistory",
+				"ClickCloseSetting");
+			foreach (Component k in new Component[] { set.STState0, set.STState1, set.STState2 })
+				k.transform.SetParent(set.TrSettingItems[0], false);
+			set.SLQA.transform.SetParent(set.TrSettingItems[1], false);
+			Board("p_DailyMission", "DailyMission", "ClickMission", "ClickActivity", "ClickNormalReward", "ClickCloseDailyMission");
+			Board("ObjMessage", "Message", "ClickFanTuan", "ClickContinueInfo", "ClickFriendInfo", "ClickShowSystem", "ClickReadAllMsg",
+				"ClickCloseMsg");
+			Board("ObjActivityCode", "ActivityCode", "ClickActivityCode", "ClickMonthlyCard", "ClickActiveCodeInput",
+				"ClickAcceptActiveCodeGiftFromServer", "ClickBuyMonthlyCard", "ClickAcceptJade", "ClickCloseActivityCode");
+			Board("ObjSchool", "School", "ClickShowTitleMission", "ClickSchoolBackToMenu");
+			Board("ObjNinjaTitle", "NinjaTitle", "ClickCheckNextTitle", "ClickTitleExam", "ClickCloseNinjaTitle");
+			Board("ObjNextTitle", "NextTitle", "ClickCloseNextTitle");
+			Board("ObjNewTitle", "NewTitle", "ClickCloseNewTitle");
+		}
+	}
+}

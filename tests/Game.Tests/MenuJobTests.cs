@@ -1,0 +1,56 @@
+using Example;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The main menu and its daily content (jobs B1-B14), from the example's start as a returning guest.</summary>
+	public class MenuJobTests : JobTest
+	{
+		// Names the ninja on the name board the login chain opens first.
+		static string Name(string name)
+		{
+			return Host.Run("tap CSNameNinja ClickNameInputField", "wait 0.6", "type " + name, "wait 1", "tap CSNameNinja ClickNameBoardOK", "wait 1", "show");
+		}
+
+		// A returning guest named Hanzo, through the login pop-ups to the bare menu.
+		static void AtMenu()
+		{
+			ReturningGuest();
+			Name("Hanzo");
+			Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "tap CS7DaysReward ClickConfirmGetReward", "wait 0.5",
+				"tap CSOnlineNotice ClickCloseNotice", "wait 1", "tap CSRankBonus ClickConfirmScore", "wait 1",
+				"tap CSRankBonus ClickAcceptRankBonus", "wait 1");
+		}
+
+		[Fact]
+		public void B1_LoginPopUpsOpenOneAfterTheOther()
+		{
+			string s = ReturningGuest();
+			Assert.Contains("ObjNameNinja(Clone)/Title: NameNinja", s);
+			Assert.DoesNotContain("7DaysReward", s);
+			s = Name("Hanzo");
+			Assert.Contains("Obj7DaysReward(Clone)/STDaysOfReward: (1/7)", s);
+			Assert.DoesNotContain("NameNinja", s);
+			s = Host.Run("tap CS7DaysReward ClickConfirmGetReward", "wait 0.5", "show");
+			Assert.Contains("ObjOnlineNotice(Clone)/STTitle: 公告", s);
+			s = Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 1", "show");
+			Assert.Contains("ObjRankBonus(Clone)/Title: RankBonus", s);
+			Assert.Contains("STName: Hanzo", s);
+		}
+
+		[Fact]
+		public void B3_NameRefusedNamesAndRenames()
+		{
+			ReturningGuest();
+			Assert.Contains("STShowWord: 您的名字不能为空", Host.Run("tap CSNameNinja ClickNameBoardOK", "wait 0.2", "show"));
+			Assert.Contains("STShowWord: 对不起，您的名字不合法", Name("影丸")); // another player's name
+			Assert.Contains("7DaysReward", Name("Hanzo"));
+			Host.Run("tap CS7DaysReward ClickConfirmGetReward", "wait 0.5", "tap CSOnlineNotice ClickCloseNotice", "wait 1",
+				"tap CSRankBonus ClickConfirmScore", "wait 1", "tap CSRankBonus ClickAcceptRankBonus", "wait 1",
+				"tap CSBtnManager ClickSetting", "wait 0.5", "tap CSSetting ClickChangeNickName", "wait 0.3");
+			Assert.Contains("STShowWord: 恭喜你，更改名字成功！", Name("Jin"));
+			// The third name costs 300 jade: with 10 the not-enough prompt opens.
+			Assert.Contains("ObjBuyCoin(Clone)/STBuyDes: 勾玉不够", Host.Run("tap CSSetting ClickChangeNickName", "wait 0.5", "show"));
+		}
+	}
+}
