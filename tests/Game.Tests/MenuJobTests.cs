@@ -52,5 +52,19 @@ namespace Game.Tests
 			// The third name costs 300 jade: with 10 the not-enough prompt opens.
 			Assert.Contains("ObjBuyCoin(Clone)/STBuyDes: 勾玉不够", Host.Run("tap CSSetting ClickChangeNickName", "wait 0.5", "show"));
 		}
+
+		[Fact]
+		public void B4_SevenDayRewardPaysDayOneThenDayTwoOnTheNextDay()
+		{
+			ReturningGuest();
+			Name("Hanzo");
+			string s = Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "show");
+			Assert.Contains("STRewardNum: x588", s);
+			Assert.Contains("STCoin: 1588", s);
+			Host.Run("clock 24");
+			UnityEngine.EngineHost.SendApplicationQuit();
+			Assert.Contains("STDaysOfReward: (2/7)", GuestLogin());
+			Assert.Contains("STJade: 110", Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "show"));
+		}
 	}
 }
