@@ -1,4 +1,6 @@
+extern alias server;
 using Example;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -65,6 +67,42 @@ namespace Game.Tests
 			UnityEngine.EngineHost.SendApplicationQuit();
 			Assert.Contains("STDaysOfReward: (2/7)", GuestLogin());
 			Assert.Contains("STJade: 110", Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "show"));
+		}
+
+		// The stand-in's record of the device's guest.
+		static server::GameServer.PlayerState Player() { return Host.Servers.Logic.Players.Find(0, SystemInfo.deviceUniqueIdentifier); }
+
+		[Fact]
+		public void B5_ForumAndCustomerCentreOpenTheirPagesAndHistoryItsUrl()
+		{
+			AtMenu();
+			string s = Host.Run("tap CSBtnManager ClickSetting", "wait 0.5", "tap CSSetting ClickGameForun", "wait 0.5", "show");
+			Assert.Contains("ObjOnlineNotice(Clone)/STTitle: 游戏论坛", s);
+			s = Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.2", "tap CSSetting ClickGameCenter", "wait 0.5", "show");
+			Assert.Contains("ObjOnlineNotice(Clone)/STTitle: 客服中心", s);
+			Assert.DoesNotContain("游戏论坛", s);
+			Assert.DoesNotContain("ObjOnlineNotice", Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.2", "tap CSSetting ClickUpdateHistory", "show"));
+		}
+
+		[Fact]
+		public void B11_SettingsKeepTheirStateAndTheReminderReachesTheServer()
+		{
+			AtMenu();
+			string s = Host.Run("tap CSBtnManager ClickSetting", "wait 0.5", "tap CSSetting ClickChangeMusicOnOffState",
+				"tap CSSetting ClickChangeSoundOnOffState", "tap CSSetting ClickChangeFanTuanRemindState",
+				"tap CSSetting ClickChangeOperationModeToUpDown", "show");
+			Assert.Contains("STState0: 关", s);
+			Assert.Contains("STState2: 开", s);
+			Assert.Contains("STVersion: 当前版本:1.0.0", s);
+			Assert.Equal("1", PlayerPrefs.GetString("isMusicOn")); // kept inverted: "1" is off
+			Assert.Equal("1", PlayerPrefs.GetString("isSoundEffect"));
+			Assert.Equal(1, PlayerPrefs.GetInt("iOperationMode"));
+			s = Host.Run("tap CSSetting ClickContactUs", "show");
+			Assert.Contains("CSAskAndAnswer(Clone)/STTitle: Q:勾玉的作用是什么?", s);
+			Assert.DoesNotContain("STState0", s);
+			Assert.False(Player().EnergyRemind);
+			Host.Run("tap CSSetting ClickCloseSetting", "wait 0.5");
+			Assert.True(Player().EnergyRemind);
 		}
 	}
 }
