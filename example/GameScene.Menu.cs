@@ -32,7 +32,27 @@ namespace Example
 			foreach (Component k in new Component[] { set.STState0, set.STState1, set.STState2 })
 				k.transform.SetParent(set.TrSettingItems[0], false);
 			set.SLQA.transform.SetParent(set.TrSettingItems[1], false);
-			Board("p_DailyMission", "DailyMission", "ClickMission", "ClickActivity", "ClickNormalReward", "ClickCloseDailyMission");
+			Sizes["Rewards"] = 3;	// CSActivityUnit: one per GiftLooking
+			Parts["TrActivityProgress"] = Parts["TrMissionProgress"] = typeof(CSProgress);
+			Sizes["TrBtnEnable"] = Sizes["TrBtnDisable"] = Sizes["STBtnName"] = Sizes["TrItemsShow"] = 2;	// missions, activities
+			Texts["StrMission"] = new[] { "未完成", "领取奖励" };
+			CSDailyMission dm = (CSDailyMission)Board("p_DailyMission", "DailyMission", "ClickMission", "ClickActivity", "ClickNormalReward",
+				"ClickCloseNormalTreasure", "ClickCloseDailyMission");
+			dm.TrMissionItem.SetParent(dm.TrItemsShow[0], false);
+			dm.SLActivityList.transform.SetParent(dm.TrItemsShow[1], false);
+			// The menu's treasure box, moved between the camera and a hidden holder (CSOnEnable).
+			if (menu.TrTreasureBox == null) {
+				CSOnEnable box = Add<CSOnEnable>("TrTreasureBox", Tr("TreasureBoxOff", null, false));
+				box.TrEnableContainer = ui;
+				box.TrDisableContainer = box.transform.parent;
+				box.gameObject.SetActive(false);
+				menu.TrTreasureBox = box.transform;
+				menu.STTreasureTitle = Label("STTreasureTitle", box.transform, "");
+				menu.STTreasureDes = Label("STTreasureDes", box.transform, "");
+				menu.STMissionRewardCoinNum = Label("STMissionRewardCoinNum", box.transform, "");
+				menu.TrBox = Button("TrBox", box.transform, "ClickOpenBox2");
+				menu.TrCloseTreasureBox = Button("TrCloseTreasureBox", box.transform, "ClickCloseTreasureBox2");
+			}
 			Board("ObjMessage", "Message", "ClickFanTuan", "ClickContinueInfo", "ClickFriendInfo", "ClickShowSystem", "ClickReadAllMsg",
 				"ClickCloseMsg");
 			Board("ObjActivityCode", "ActivityCode", "ClickActivityCode", "ClickMonthlyCard", "ClickActiveCodeInput",

@@ -104,5 +104,25 @@ namespace Game.Tests
 			Host.Run("tap CSSetting ClickCloseSetting", "wait 0.5");
 			Assert.True(Player().EnergyRemind);
 		}
+
+		[Fact]
+		public void B6_DailyMissionPaysOnceFromThePanelAndFromTheTreasureBox()
+		{
+			AtMenu();
+			Player().DmCurrent = 2000; // what the run would have counted (the run is issue 8's)
+			string s = Host.Run("tap CSBtnManager ClickMission", "wait 1", "tap CSDailyMission ClickMission", "show");
+			Assert.Contains("STMissionDescribe: 从现在起，累计跑2000 m", s);
+			Assert.Contains("STMissionState: 领取奖励", s);
+			s = Host.Run("tap CSDailyMission ClickNormalReward", "wait 1", "tap CSDailyMission ClickCloseNormalTreasure", "show");
+			Assert.Contains("STCoin: 2588", s);
+			Assert.Contains("STMissionCompleteNum: 任务(2/3)", s);
+			Assert.Contains("STShowWord: 任务奖励已领取", Host.Run("tap CSDailyMission ClickNormalReward", "wait 1", "show"));
+			Player().DmCurrent = 300;
+			Host.Run("tap CSDailyMission ClickCloseDailyMission", "wait 0.5", "tap CSBtnManager ClickOpenTreasureBox", "wait 0.4",
+				"tap CSBtnManager ClickOpenBox2", "wait 0.4", "tap CSBtnManager ClickCloseTreasureBox2", "wait 1");
+			Assert.Equal(2u, Player().Hammers);
+			Assert.Contains("STShowWord: 任务类型不存在", Host.Run("tap CSBtnManager ClickOpenTreasureBox", "wait 0.4",
+				"tap CSBtnManager ClickOpenBox2", "wait 0.4", "tap CSBtnManager ClickCloseTreasureBox2", "wait 1", "show"));
+		}
 	}
 }
