@@ -6,14 +6,19 @@ namespace Example
 	public static partial class Scenes
 	{
 		// A prefab the menu opens, with its title and its buttons shown, its script's fields filled after.
-		static Component Board(string name, string title, params string[] buttons)
+		static Component Board(string name, string title, params string[] buttons) { return Board<Component>(name, title, null, buttons); }
+
+		// The same, with the fields set sets before the rest are filled.
+		static T Board<T>(string name, string title, Action<T> set, params string[] buttons) where T : Component
 		{
 			GameObject g = EngineHost.Prefab(name);
 			Label("Title", g.transform, title);
 			foreach (string b in buttons)
 				Button(b, g.transform, b);
 			prefabs[name] = g;
-			Component c = g.AddComponent(Scripts[name]);
+			T c = (T)g.AddComponent(Scripts[name]);
+			if (set != null)
+				set(c);
 			Fill(c, g.transform);
 			return c;
 		}
@@ -21,6 +26,13 @@ namespace Example
 		/// <summary>The menu's pop-ups and panels (jobs B1-B14), with their titles and buttons.</summary>
 		static partial void BuildMenu(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
+			// The reward dialog: four slots, each shown when a reward fills it.
+			Board<CSRewardDialog>("ObjReward", "Reward", d => {
+				d.TrRewards = new Transform[4];
+				d.STRewardDes = new SpriteText[4];
+				for (int i = 0; i < 4; i++)
+					d.STRewardDes[i] = Label("STRewardDes", d.TrRewards[i] = Tr("TrRewards" + i, d.transform, false), "");
+			}, "CloseDialog");
 			Board("ObjNameNinja", "NameNinja", "ClickNameInputField", "ClickNameBoardOK", "ClickNameNinja");
 			Board("Obj7DaysReward", "7DaysReward", "ClickGet7DaysReward", "ClickConfirmGetReward");
 			Board("ObjRankBonus", "RankBonus", "ClickConfirmScore", "ClickAcceptRankBonus");

@@ -124,5 +124,19 @@ namespace Game.Tests
 			Assert.Contains("STShowWord: 任务类型不存在", Host.Run("tap CSBtnManager ClickOpenTreasureBox", "wait 0.4",
 				"tap CSBtnManager ClickOpenBox2", "wait 0.4", "tap CSBtnManager ClickCloseTreasureBox2", "wait 1", "show"));
 		}
+
+		[Fact]
+		public void B7_ActivityRewardOpensTheRewardDialogAndTheRowGoes()
+		{
+			AtMenu();
+			string s = Host.Run("tap CSBtnManager ClickMission", "wait 1", "show");
+			Assert.Contains("CSActivityUnit(Clone)/STTitle: 新手礼包", s);
+			Assert.Contains("CSActivityUnit(Clone)/STTitle: 累计奔跑", s);
+			s = Host.Run("tap CSActivityUnit ClickReadActivityBtn", "wait 1", "show");
+			Assert.Contains("TrRewards0/STRewardDes: 忍币 x300", s);
+			Assert.Contains("TrRewards1/STRewardDes: 铁锤 x2", s);
+			Assert.Contains("STCoin: 2388", s);
+			Assert.DoesNotContain("新手礼包", s);
+		}
 	}
 }
