@@ -65,8 +65,13 @@ namespace Example
 				menu.TrBox = Button("TrBox", box.transform, "ClickOpenBox2");
 				menu.TrCloseTreasureBox = Button("TrCloseTreasureBox", box.transform, "ClickCloseTreasureBox2");
 			}
-			Board("ObjMessage", "Message", "ClickFanTuan", "ClickContinueInfo", "ClickFriendInfo", "ClickShowSystem", "ClickReadAllMsg",
-				"ClickCloseMsg");
+			Sizes["TrBtnEnable"] = Sizes["TrBtnDisable"] = Sizes["STBtnName"] = Sizes["STTips"] = Sizes["TrNoMsg"] = 4;	// the mailbox's tabs
+			Board<CSMsgControl>("ObjMessage", "Message", m => {
+				m.TrAddFriendConfirm = Tr("TrAddFriendConfirm", m.transform, false);
+				m.STAddFriendDes = Label("STAddFriendDes", m.TrAddFriendConfirm, "");
+				Button("BtnAgree", m.TrAddFriendConfirm, "ClickAgreeAddFriend");
+				Button("BtnReject", m.TrAddFriendConfirm, "ClickRejectAddFriend");
+			}, "ClickFanTuan", "ClickContinueInfo", "ClickFriendInfo", "ClickShowSystem", "ClickReadAllMsg", "ClickCloseMsg");
 			Board("ObjActivityCode", "ActivityCode", "ClickActivityCode", "ClickMonthlyCard", "ClickActiveCodeInput",
 				"ClickAcceptActiveCodeGiftFromServer", "ClickBuyMonthlyCard", "ClickAcceptJade", "ClickCloseActivityCode");
 			Board("ObjSchool", "School", "ClickShowTitleMission", "ClickSchoolBackToMenu");

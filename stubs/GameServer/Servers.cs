@@ -46,6 +46,7 @@ namespace GameServer
 			lock (mOpen)
 				foreach (TcpClient c in mOpen)
 					c.Close();
+			lock (Logic) { } // a request still being answered saves its player before the next start reads the file
 		}
 
 		void Accept(TcpListener l, Action<Stream> serve)

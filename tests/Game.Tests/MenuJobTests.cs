@@ -138,5 +138,22 @@ namespace Game.Tests
 			Assert.Contains("STCoin: 2388", s);
 			Assert.DoesNotContain("新手礼包", s);
 		}
+
+		[Fact]
+		public void B8_MailboxPaysEnergyAndGiftsAndAnswersAFriendRequest()
+		{
+			AtMenu();
+			string s = Host.Run("tap CSBtnManager ClickMessage", "wait 1", "show");
+			Assert.Contains("CSMsgUnit(Clone)/STMsg: 影丸  送来一个饭团，尽情跑吧！", s);
+			Assert.Contains("STShowWord: 饭团收取成功！", Host.Run("tap CSMsgUnit ClickReadMsgBtn", "wait 1", "show"));
+			s = Host.Run("tap CSMsgControl ClickFriendInfo", "tap CSMsgUnit ClickReadMsgBtn", "wait 0.3", "show");
+			Assert.Contains("TrAddFriendConfirm/STAddFriendDes: 确定添加月影 为好友吗？", s);
+			Assert.Contains("STShowWord: 成功添加月影 为好友!", Host.Run("tap CSMsgControl ClickAgreeAddFriend", "wait 1", "show"));
+			Assert.True(Player().Find(10006).IsFriend);
+			s = Host.Run("tap CSMsgControl ClickShowSystem", "tap CSMsgUnit ClickReadMsgBtn", "wait 1", "show");
+			Assert.Contains("TrRewards1/STRewardDes: 忍币 x500", s);
+			s = Host.Run("tap CSRewardDialog CloseDialog", "tap CSMsgControl ClickFanTuan", "tap CSMsgControl ClickReadAllMsg", "wait 1", "show");
+			Assert.Contains("STShowWord: 获得 1 个饭团，努力奔跑吧！", s);
+		}
 	}
 }
