@@ -318,11 +318,10 @@ namespace GameServer
 
 		List<string[]> Activation(uint userId, uint code)
 		{
-			const uint GiftCode = 666666; // the one gift batch of the stand-in
-			if (userId != s.Id || code != GiftCode) return One(-1);
-			if (s.UsedCodes.Contains(code)) return One(-4);
+			Reward r;
+			if (userId != s.Id || !GiftCodes.TryGetValue(code, out r)) return One(-1);
+			if (s.UsedCodes.Contains(code)) return One(-2);
 			s.UsedCodes.Add(code);
-			Reward r = new Reward { Coin = 1000, Jade = 10 };
 			Give(r);
 			return One(Reward22(r, true));
 		}

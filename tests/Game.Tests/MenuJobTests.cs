@@ -155,5 +155,26 @@ namespace Game.Tests
 			s = Host.Run("tap CSRewardDialog CloseDialog", "tap CSMsgControl ClickFanTuan", "tap CSMsgControl ClickReadAllMsg", "wait 1", "show");
 			Assert.Contains("STShowWord: 获得 1 个饭团，努力奔跑吧！", s);
 		}
+
+		// Types CODE into the activation-code field and sends it.
+		static string Code(string code)
+		{
+			return Host.Run("tap CSActivityCode ClickActiveCodeInput", "wait 0.2", "type " + code, "wait 0.3",
+				"tap CSActivityCode ClickAcceptActiveCodeGiftFromServer", "wait 1", "show");
+		}
+
+		[Fact]
+		public void B9_ActivationCodePaysOnceAndRefusesWrongAndUsedCodes()
+		{
+			AtMenu();
+			string me = Player().Id.ToString();
+			Host.Run("tap CSBtnManager ClickActivityCode", "wait 0.5", "tap CSActivityCode ClickActivityCode");
+			Assert.Contains("STShowWord: 激活码无效", Code(me.Length + me + "123456"));
+			string s = Code(me.Length + me + "666666");
+			Assert.Contains("TrRewards1/STRewardDes: 忍币 x1000", s);
+			Assert.Contains("STJade: 20", s);
+			Host.Run("tap CSRewardDialog CloseDialog", "tap CSBtnManager ClickActivityCode", "wait 0.5", "tap CSActivityCode ClickActivityCode");
+			Assert.Contains("STShowWord: 激活码无效或已被使用", Code(me.Length + me + "666666"));
+		}
 	}
 }
