@@ -72,8 +72,28 @@ namespace Example
 				Button("BtnAgree", m.TrAddFriendConfirm, "ClickAgreeAddFriend");
 				Button("BtnReject", m.TrAddFriendConfirm, "ClickRejectAddFriend");
 			}, "ClickFanTuan", "ClickContinueInfo", "ClickFriendInfo", "ClickShowSystem", "ClickReadAllMsg", "ClickCloseMsg");
-			Board("ObjActivityCode", "ActivityCode", "ClickActivityCode", "ClickMonthlyCard", "ClickActiveCodeInput",
-				"ClickAcceptActiveCodeGiftFromServer", "ClickBuyMonthlyCard", "ClickAcceptJade", "ClickCloseActivityCode");
+			Sizes["TrBtnEn"] = Sizes["TrBtnDis"] = Sizes["STDescribe"] = 2;
+			// The monthly card tab (its three stages, the confirm and bind prompts) and the activation code tab.
+			Board<CSActivityCode>("ObjActivityCode", "ActivityCode", a => {
+				a.TrSettingItems = new[] { Tr("TrSettingItems0", a.transform), Tr("TrSettingItems1", a.transform) };
+				Transform card = a.TrSettingItems[0], code = a.TrSettingItems[1];
+				a.TrMonthlyStages = new[] { Tr("Stage0", card, false), Tr("Stage1", card, false), Tr("Stage2", card, false) };
+				Button("BtnBuy", a.TrMonthlyStages[0], "ClickBuyMonthlyCard");
+				a.STJadeToAccept = Label("STJadeToAccept", a.TrMonthlyStages[1], "");
+				a.STNotAcceptTimeLeft = Label("STNotAcceptTimeLeft", a.TrMonthlyStages[1], "");
+				Button("BtnAccept", a.TrMonthlyStages[1], "ClickAcceptJade");
+				a.STAcceptTimeLeft = Label("STAcceptTimeLeft", a.TrMonthlyStages[2], "");
+				a.TrConfirmBuyCard = Tr("TrConfirmBuyCard", card, false);
+				Button("BtnConfirm", a.TrConfirmBuyCard, "ClickConfirmBuyMonthlyCard");
+				Button("BtnCancel", a.TrConfirmBuyCard, "ClickCancelBuyCard");
+				a.TrChangeToYixin = Tr("TrChangeToYixin", card, false);
+				Label("Title", a.TrChangeToYixin, "ChangeToYixin");
+				Button("BtnBind", a.TrChangeToYixin, "ClickChangeToYixin");
+				Button("BtnLater", a.TrChangeToYixin, "ClickCanleChangeYixin");
+				a.STActiveCode = Label("STActiveCode", code, "");
+				Button("BtnInput", code, "ClickActiveCodeInput");
+				Button("BtnSend", code, "ClickAcceptActiveCodeGiftFromServer");
+			}, "ClickMonthlyCard", "ClickActivityCode", "ClickCloseActivityCode");
 			Board("ObjSchool", "School", "ClickShowTitleMission", "ClickSchoolBackToMenu");
 			Board("ObjNinjaTitle", "NinjaTitle", "ClickCheckNextTitle", "ClickTitleExam", "ClickCloseNinjaTitle");
 			Board("ObjNextTitle", "NextTitle", "ClickCloseNextTitle");

@@ -176,5 +176,23 @@ namespace Game.Tests
 			Host.Run("tap CSRewardDialog CloseDialog", "tap CSBtnManager ClickActivityCode", "wait 0.5", "tap CSActivityCode ClickActivityCode");
 			Assert.Contains("STShowWord: 激活码无效或已被使用", Code(me.Length + me + "666666"));
 		}
+
+		[Fact]
+		public void B10_MonthlyCardPaysItsJadeOnceAndAGuestIsAskedToBind()
+		{
+			AtMenu();
+			Player().CardDays = 30; // a card bought before (a guest cannot pay; the channel login is issue 9's)
+			Player().CardJade = 100;
+			EngineHost.SendApplicationQuit();
+			GuestLogin();
+			string s = Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.5", "tap CSBtnManager ClickActivityCode", "wait 0.5", "show");
+			Assert.Contains("Stage1/STNotAcceptTimeLeft:  还剩 30 天未领取", s);
+			s = Host.Run("tap CSActivityCode ClickAcceptJade", "wait 1", "show");
+			Assert.Contains("TrRewards0/STRewardDes: 勾玉 x100", s);
+			Assert.Contains("STJade: 110", s);
+			Assert.Contains("Stage2/STAcceptTimeLeft:  还剩30 天,记得明天再来哦！", s);
+			s = Host.Run("tap CSRewardDialog CloseDialog", "tap CSActivityCode ClickBuyMonthlyCard", "tap CSActivityCode ClickConfirmBuyMonthlyCard", "wait 0.3", "show");
+			Assert.Contains("TrChangeToYixin/Title: ChangeToYixin", s);
+		}
 	}
 }
