@@ -52,6 +52,14 @@ namespace Example
 				"ClickCloseNormalTreasure", "ClickCloseDailyMission");
 			dm.TrMissionItem.SetParent(dm.TrItemsShow[0], false);
 			dm.SLActivityList.transform.SetParent(dm.TrItemsShow[1], false);
+			// The first menu's halves, in a container moved between the camera and a hidden holder (CSOnEnable).
+			if (menu.TrMenu_1D == null) {
+				CSOnEnable menu1 = Add<CSOnEnable>("Menu1", ui);
+				menu1.TrEnableContainer = ui;
+				menu1.TrDisableContainer = Tr("Menu1Off", null, false);
+				menu.TrMenu_1U = Tr("TrMenu_1U", menu1.transform);
+				menu.TrMenu_1D = Tr("TrMenu_1D", menu1.transform);
+			}
 			// The menu's treasure box, moved between the camera and a hidden holder (CSOnEnable).
 			if (menu.TrTreasureBox == null) {
 				CSOnEnable box = Add<CSOnEnable>("TrTreasureBox", Tr("TreasureBoxOff", null, false));
@@ -94,6 +102,8 @@ namespace Example
 				Button("BtnInput", code, "ClickActiveCodeInput");
 				Button("BtnSend", code, "ClickAcceptActiveCodeGiftFromServer");
 			}, "ClickMonthlyCard", "ClickActivityCode", "ClickCloseActivityCode");
+			Scripts["SLTitleMission"] = typeof(CSTutorialUnit);	// title missions are tutorial properties too
+			Parts["TrMenuTitle"] = typeof(CSTitleControl);
 			Board("ObjSchool", "School", "ClickShowTitleMission", "ClickSchoolBackToMenu");
 			Board("ObjNinjaTitle", "NinjaTitle", "ClickCheckNextTitle", "ClickTitleExam", "ClickCloseNinjaTitle");
 			Board("ObjNextTitle", "NextTitle", "ClickCloseNextTitle");

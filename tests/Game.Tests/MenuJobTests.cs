@@ -194,5 +194,23 @@ namespace Game.Tests
 			s = Host.Run("tap CSRewardDialog CloseDialog", "tap CSActivityCode ClickBuyMonthlyCard", "tap CSActivityCode ClickConfirmBuyMonthlyCard", "wait 0.3", "show");
 			Assert.Contains("TrChangeToYixin/Title: ChangeToYixin", s);
 		}
+
+		[Fact]
+		public void B12_SchoolListsTutorialsAndFromTitleTwoItsTitleMissions()
+		{
+			AtMenu();
+			string s = Host.Run("tap CSBtnManager ClickTutorialOnMenu", "wait 1", "show");
+			Assert.Contains("CSTutorialUnit(Clone)/STName: 跳跃训练", s);
+			Assert.Contains("CSTutorialUnit(Clone)/STState: 已通过", s);
+			Assert.Null(Player().TitleMissions); // below title 2 nothing is asked
+			Assert.DoesNotContain("ObjSchool", Host.Run("wait 1", "tap CSNinjaSchool ClickSchoolBackToMenu", "wait 1", "show"));
+			Player().Title = 3; // 中忍 (the title exam is the run's)
+			EngineHost.SendApplicationQuit();
+			GuestLogin();
+			s = Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.5", "tap CSBtnManager ClickTutorialOnMenu", "wait 1.5",
+				"tap CSNinjaSchool ClickShowTitleMission", "show");
+			Assert.Contains("CSTutorialUnit(Clone)/STName: 称号任务", s);
+			Assert.True(Player().TitleMissions[0] % 2 == 1); // InitTitleMission: the first level's pick, an odd code
+		}
 	}
 }
