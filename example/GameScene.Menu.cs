@@ -105,9 +105,26 @@ namespace Example
 			Scripts["SLTitleMission"] = typeof(CSTutorialUnit);	// title missions are tutorial properties too
 			Parts["TrMenuTitle"] = typeof(CSTitleControl);
 			Board("ObjSchool", "School", "ClickShowTitleMission", "ClickSchoolBackToMenu");
-			Board("ObjNinjaTitle", "NinjaTitle", "ClickCheckNextTitle", "ClickTitleExam", "ClickCloseNinjaTitle");
+			Sizes["ObjTitleAbility"] = Sizes["nextTitleAbility"] = 10;	// one per TitleName
+			Parts["TrCurrentTitle"] = Parts["TrNextTitle"] = typeof(CSTitleControl);
+			Board<CSNinjaTitle>("ObjNinjaTitle", "NinjaTitle", t => {
+				t.TrBtnExam = Button("TrBtnExam", t.transform, "ClickTitleExam", false);
+				t.TrMoney = Tr("TrMoney", t.TrBtnExam, false);
+				t.STExamName_Cost = Label("STExamName_Cost", t.TrMoney, "");
+				t.STExamCost = Add<CCNumericSprite>("STExamCost", t.TrMoney);
+				t.TrNoMoney = Tr("TrNoMoney", t.TrBtnExam, false);
+				t.STExamName = Label("STExamName", t.TrNoMoney, "");
+			}, "ClickCheckNextTitle", "ClickCloseNinjaTitle");
 			Board("ObjNextTitle", "NextTitle", "ClickCloseNextTitle");
-			Board("ObjNewTitle", "NewTitle", "ClickCloseNewTitle");
+			if (ninja.TrFinalBoard == null)
+				ninja.TrFinalBoard = Tr("TrFinalBoard", ui, false);	// the run's final board, hidden at the menu
+			// The new-title board (CSNinja.ObjTitleUp, and ObjNewTitle after the exam run), its accept button scaled in by a tween.
+			Scripts["ObjTitleUp"] = typeof(CSNewTitle);
+			Sizes["ObjTitleReward"] = 10;
+			Parts["TrNewTitle"] = typeof(CSTitleControl);
+			Texts["StrSwordHint"] = new[] { "解锁移雷剑", "解锁凡尊印" };
+			foreach (string name in new[] { "ObjTitleUp", "ObjNewTitle" })
+				Board<CSNewTitle>(name, "NewTitle", n => (n.TrBtnAccept = Button("TrBtnAccept", n.transform, "ClickCloseNewTitle")).localScale = Vector3.zero);
 		}
 	}
 }

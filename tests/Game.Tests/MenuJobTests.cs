@@ -212,5 +212,24 @@ namespace Game.Tests
 			Assert.Contains("CSTutorialUnit(Clone)/STName: 称号任务", s);
 			Assert.True(Player().TitleMissions[0] % 2 == 1); // InitTitleMission: the first level's pick, an odd code
 		}
+
+		[Fact]
+		public void B13_TitlePanelNextTitleAndTheNewTitleBoard()
+		{
+			AtMenu();
+			string s = Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "show");
+			Assert.Contains("TrCurrentTitle/STTitleName: 小小小", s);
+			Assert.Contains("STNextTitleDes: 下一忍阶：忍生（声望 100）", s);
+			Assert.Contains("ObjNextTitle(Clone)/STNextTitleDesAndLeve: 下一忍阶：忍生（声望 100）", Host.Run("tap CSNinjaTitle ClickCheckNextTitle", "wait 0.3", "show"));
+			s = Host.Run("tap CSNextTitleDescribe ClickCloseNextTitle", "tap CSNinjaTitle ClickCloseNinjaTitle", "wait 0.5", "show");
+			Assert.DoesNotContain("NinjaTitle", s);
+			s = Host.Run("tap CSBtnManager ClickTitleUp", "wait 3", "show");
+			Assert.Contains("TrNewTitle/STTitleName: 忍生", s);
+			Assert.Contains("TrBtnAccept/Text: [ClickCloseNewTitle]", s);
+			s = Host.Run("tap CSNewTitle ClickCloseNewTitle", "wait 0.5", "show");
+			Assert.DoesNotContain("NewTitle", s);
+			Assert.Contains("ObjNinjaTitle(Clone)/Title: NinjaTitle", s); // the title panel opens after the board
+			Assert.Equal("1", PlayerPrefs.GetString("isShowNewTitleHint")); // set "0" by the board, seen once the panel opens
+		}
 	}
 }
