@@ -52,6 +52,8 @@ namespace Example
 				"ClickCloseNormalTreasure", "ClickCloseDailyMission");
 			dm.TrMissionItem.SetParent(dm.TrItemsShow[0], false);
 			dm.SLActivityList.transform.SetParent(dm.TrItemsShow[1], false);
+			Scripts["ObjGoToAppStore"] = typeof(CSGoToAppStore);
+			Board("ObjGoToAppStore", "GoToAppStore", "ClickGoToRate", "ClickLaterRate");
 			// The first menu's halves, in a container moved between the camera and a hidden holder (CSOnEnable).
 			if (menu.TrMenu_1D == null) {
 				CSOnEnable menu1 = Add<CSOnEnable>("Menu1", ui);

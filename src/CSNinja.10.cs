@@ -783,9 +783,11 @@ public partial class CSNinja : MonoBehaviour {
                     ShowRankRewardBoard(false);
                 }
                 break;
-            // Step 4 never opens a pop-up itself, so it always falls through to the default step.
+            // Step 4 does not wait: a player who has not rated the game (server or device) is asked to, and the chain goes on.
             case 4:
                 PublicHolder.Instance.GlobalData.RefreshAddFriendReward();
+                if (!PublicHolder.Instance.GlobalData.isRatingApp && PlayerPrefs.GetString("IsRatingAppStore") != "1")
+                    Instantiate(ObjGoToAppStore);
                 break;
             default:
                 UpdateMsgNum();

@@ -605,6 +605,7 @@ public partial class CSNinja : MonoBehaviour
 	public GameObject ObjLevelUp;//等级升级
 	public GameObject ObjTitleUp;
 	public GameObject ObjOnlineNotice;//在线提示框
+	public GameObject ObjGoToAppStore;
 	public GameObject ObjQuickLooking;//sea refresh test
 	public GameObject ObjTransferGuestToYixin;
 	public GameObject ObjNameNinja;

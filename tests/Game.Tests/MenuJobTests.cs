@@ -231,5 +231,21 @@ namespace Game.Tests
 			Assert.Contains("ObjNinjaTitle(Clone)/Title: NinjaTitle", s); // the title panel opens after the board
 			Assert.Equal("1", PlayerPrefs.GetString("isShowNewTitleHint")); // set "0" by the board, seen once the panel opens
 		}
+
+		[Fact]
+		public void B14_RatePromptAtLoginUntilRatedAndRatingPaysOnce()
+		{
+			AtMenu();
+			Assert.Contains("ObjGoToAppStore(Clone)/Title: GoToAppStore", Host.Run("show"));
+			Assert.DoesNotContain("GoToAppStore", Host.Run("tap CSGoToAppStore ClickLaterRate", "wait 0.2", "show"));
+			EngineHost.SendApplicationQuit();
+			GuestLogin();
+			Assert.Contains("GoToAppStore", Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.5", "show")); // asked again next login
+			string s = Host.Run("tap CSGoToAppStore ClickGoToRate", "wait 1", "show");
+			Assert.DoesNotContain("GoToAppStore", s);
+			Assert.Contains("STCoin: 3088", s);
+			Assert.Equal("1", PlayerPrefs.GetString("IsRatingAppStore"));
+			Assert.True(Player().Rated);
+		}
 	}
 }
