@@ -52,6 +52,9 @@ namespace Example
 				"ClickCloseNormalTreasure", "ClickCloseDailyMission");
 			dm.TrMissionItem.SetParent(dm.TrItemsShow[0], false);
 			dm.SLActivityList.transform.SetParent(dm.TrItemsShow[1], false);
+			Parts["TrFriendNinja"] = typeof(CSNinjaCustomer);
+			menu.strWord = "ShowWord";	// the word test button's text
+			menu.wordTime = 2;
 			Scripts["ObjGoToAppStore"] = typeof(CSGoToAppStore);
 			Board("ObjGoToAppStore", "GoToAppStore", "ClickGoToRate", "ClickLaterRate");
 			// The first menu's halves, in a container moved between the camera and a hidden holder (CSOnEnable).

@@ -247,5 +247,22 @@ namespace Game.Tests
 			Assert.Equal("1", PlayerPrefs.GetString("IsRatingAppStore"));
 			Assert.True(Player().Rated);
 		}
+
+		[Fact]
+		public void LeftoverMenuButtonsDoWhatTheirCodeSays()
+		{
+			AtMenu();
+			CSBtnManager menu = Object.FindObjectOfType<CSBtnManager>();
+			Assert.Contains("STShowWord: ShowWord", Host.Run("tap CSGoToAppStore ClickLaterRate", "tap CSBtnManager ClickShowWord", "wait 0.2", "show"));
+			Host.Run("tap CSBtnManager ClickScreenShotTest", "wait 0.2", "tap CSBtnManager ClickShowHeadLogo");
+			Assert.NotNull(menu.MatSC1.mainTexture); // the screen read back onto MatSC1
+			Assert.Contains("TrNewTitle/STTitleName: 忍生", Host.Run("tap CSBtnManager ClickLevelUp", "wait 0.3", "show"));
+			string s = Host.Run("tap CSNewTitle ClickCloseNewTitle", "wait 0.3", "tap CSNinjaTitle ClickCloseNinjaTitle", "wait 0.5",
+				"tap CSBtnManager ClickMenuToStoreBtn", "wait 1.5", "show");
+			Assert.Contains("STOpenItemPrice0: 500", s); // the first menu faded out to the pre-run store
+			Assert.Equal("1", PlayerPrefs.GetString("isShowNewTitleHint"));
+			Host.Run("tap CSBtnManager ClickDeletePrefabs");
+			Assert.Equal("", PlayerPrefs.GetString("isShowNewTitleHint"));
+		}
 	}
 }
