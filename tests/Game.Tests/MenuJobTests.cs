@@ -45,6 +45,8 @@ namespace Game.Tests
 		{
 			ReturningGuest();
 			Assert.Contains("STShowWord: 您的名字不能为空", Host.Run("tap CSNameNinja ClickNameBoardOK", "wait 0.2", "show"));
+			Assert.Contains("STUserName: 忍者忍者忍\n", Host.Run("tap CSNameNinja ClickNameInputField", "wait 0.6", "type 忍者忍者忍者X", "wait 0.2", "show")); // 10 units, 2 a CJK
+			Host.Run("wait 1");
 			Assert.Contains("STShowWord: 对不起，您的名字不合法", Name("影丸")); // another player's name
 			Assert.Contains("7DaysReward", Name("Hanzo"));
 			Host.Run("tap CS7DaysReward ClickConfirmGetReward", "wait 0.5", "tap CSOnlineNotice ClickCloseNotice", "wait 1",
@@ -246,6 +248,11 @@ namespace Game.Tests
 			Assert.Contains("STCoin: 3088", s);
 			Assert.Equal("1", PlayerPrefs.GetString("IsRatingAppStore"));
 			Assert.True(Player().Rated);
+			// A device that forgot it (prefs deleted) is not asked either: the server's flag (isRatingApp) holds.
+			Host.Run("tap CSBtnManager ClickDeletePrefabs");
+			EngineHost.SendApplicationQuit();
+			GuestLogin();
+			Assert.DoesNotContain("GoToAppStore", Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.5", "show"));
 		}
 
 		[Fact]
