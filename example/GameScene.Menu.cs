@@ -8,7 +8,7 @@ namespace Example
 		// A prefab the menu opens, with its title and its buttons shown, its script's fields filled after.
 		static Component Board(string name, string title, params string[] buttons) { return Board<Component>(name, title, null, buttons); }
 
-		// The same, with the fields set sets before the rest are filled.
+		// The same, with some fields set by set before Fill fills the rest.
 		static T Board<T>(string name, string title, Action<T> set, params string[] buttons) where T : Component
 		{
 			GameObject g = EngineHost.Prefab(name);
@@ -52,9 +52,6 @@ namespace Example
 				"ClickCloseNormalTreasure", "ClickCloseDailyMission");
 			dm.TrMissionItem.SetParent(dm.TrItemsShow[0], false);
 			dm.SLActivityList.transform.SetParent(dm.TrItemsShow[1], false);
-			Parts["TrFriendNinja"] = typeof(CSNinjaCustomer);
-			menu.strWord = "ShowWord";	// the word test button's text
-			menu.wordTime = 2;
 			Scripts["ObjGoToAppStore"] = typeof(CSGoToAppStore);
 			Board("ObjGoToAppStore", "GoToAppStore", "ClickGoToRate", "ClickLaterRate");
 			// The first menu's halves, in a container moved between the camera and a hidden holder (CSOnEnable).
@@ -130,6 +127,10 @@ namespace Example
 			Texts["StrSwordHint"] = new[] { "解锁移雷剑", "解锁凡尊印" };
 			foreach (string name in new[] { "ObjTitleUp", "ObjNewTitle" })
 				Board<CSNewTitle>(name, "NewTitle", n => (n.TrBtnAccept = Button("TrBtnAccept", n.transform, "ClickCloseNewTitle")).localScale = Vector3.zero);
+			// The leftover test buttons: the word test's text, the head logo's holder.
+			menu.strWord = "ShowWord";
+			menu.wordTime = 2;
+			Parts["TrFriendNinja"] = typeof(CSNinjaCustomer);
 		}
 	}
 }

@@ -71,6 +71,16 @@ namespace Game.Tests
 			Assert.Contains("STJade: 110", Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "show"));
 		}
 
+		// The app quits and starts again (the stand-in's players saved first, a change made here with them); the notice closed.
+		static void Restart()
+		{
+			lock (Host.Servers.Logic)
+				Host.Servers.Logic.Players.Save();
+			EngineHost.SendApplicationQuit();
+			GuestLogin();
+			Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.5");
+		}
+
 		// The stand-in's record of the device's guest.
 		static server::GameServer.PlayerState Player() { return Host.Servers.Logic.Players.Find(0, SystemInfo.deviceUniqueIdentifier); }
 
@@ -185,9 +195,8 @@ namespace Game.Tests
 			AtMenu();
 			Player().CardDays = 30; // a card bought before (a guest cannot pay; the channel login is issue 9's)
 			Player().CardJade = 100;
-			EngineHost.SendApplicationQuit();
-			GuestLogin();
-			string s = Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.5", "tap CSBtnManager ClickActivityCode", "wait 0.5", "show");
+			Restart();
+			string s = Host.Run("tap CSBtnManager ClickActivityCode", "wait 0.5", "show");
 			Assert.Contains("Stage1/STNotAcceptTimeLeft:  还剩 30 天未领取", s);
 			s = Host.Run("tap CSActivityCode ClickAcceptJade", "wait 1", "show");
 			Assert.Contains("TrRewards0/STRewardDes: 勾玉 x100", s);
@@ -207,9 +216,8 @@ namespace Game.Tests
 			Assert.Null(Player().TitleMissions); // below title 2 nothing is asked
 			Assert.DoesNotContain("ObjSchool", Host.Run("wait 1", "tap CSNinjaSchool ClickSchoolBackToMenu", "wait 1", "show"));
 			Player().Title = 3; // 中忍 (the title exam is the run's)
-			EngineHost.SendApplicationQuit();
-			GuestLogin();
-			s = Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.5", "tap CSBtnManager ClickTutorialOnMenu", "wait 1.5",
+			Restart();
+			s = Host.Run("tap CSBtnManager ClickTutorialOnMenu", "wait 1.5",
 				"tap CSNinjaSchool ClickShowTitleMission", "show");
 			Assert.Contains("CSTutorialUnit(Clone)/STName: 称号任务", s);
 			Assert.True(Player().TitleMissions[0] % 2 == 1); // InitTitleMission: the first level's pick, an odd code
@@ -240,9 +248,8 @@ namespace Game.Tests
 			AtMenu();
 			Assert.Contains("ObjGoToAppStore(Clone)/Title: GoToAppStore", Host.Run("show"));
 			Assert.DoesNotContain("GoToAppStore", Host.Run("tap CSGoToAppStore ClickLaterRate", "wait 0.2", "show"));
-			EngineHost.SendApplicationQuit();
-			GuestLogin();
-			Assert.Contains("GoToAppStore", Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.5", "show")); // asked again next login
+			Restart();
+			Assert.Contains("GoToAppStore", Host.Run("show")); // asked again next login
 			string s = Host.Run("tap CSGoToAppStore ClickGoToRate", "wait 1", "show");
 			Assert.DoesNotContain("GoToAppStore", s);
 			Assert.Contains("STCoin: 3088", s);
@@ -250,9 +257,8 @@ namespace Game.Tests
 			Assert.True(Player().Rated);
 			// A device that forgot it (prefs deleted) is not asked either: the server's flag (isRatingApp) holds.
 			Host.Run("tap CSBtnManager ClickDeletePrefabs");
-			EngineHost.SendApplicationQuit();
-			GuestLogin();
-			Assert.DoesNotContain("GoToAppStore", Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 0.5", "show"));
+			Restart();
+			Assert.DoesNotContain("GoToAppStore", Host.Run("show"));
 		}
 
 		[Fact]
