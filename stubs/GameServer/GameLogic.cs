@@ -283,7 +283,8 @@ namespace GameServer
 		List<string[]> SetNickname(string name)
 		{
 			name = name.Trim();
-			if (name.Length == 0 || name.Length > 12) return One(-1, s.Jade, s.Coins);
+			// -1: empty, too long, or a name another player holds
+			if (name.Length == 0 || name.Length > 12 || s.World.Exists(n => n.Name == name)) return One(-1, s.Jade, s.Coins);
 			if (name == s.Nickname) return One(0, s.Jade, s.Coins);
 			if (s.NicknameChanges >= 2) { // the third name and later cost 300 jade (CSSetting)
 				if (s.Jade < 300) return One(-2, s.Jade, s.Coins);
@@ -296,11 +297,10 @@ namespace GameServer
 
 		List<string[]> Activation(uint userId, uint code)
 		{
-			const uint GiftCode = 666666; // the one gift batch of the stand-in
-			if (userId != s.Id || code != GiftCode) return One(-1);
-			if (s.UsedCodes.Contains(code)) return One(-4);
+			Reward r;
+			if (userId != s.Id || !GiftCodes.TryGetValue(code, out r)) return One(-1);
+			if (s.UsedCodes.Contains(code)) return One(-2);
 			s.UsedCodes.Add(code);
-			Reward r = new Reward { Coin = 1000, Jade = 10 };
 			Give(r);
 			return One(Reward22(r, true));
 		}
