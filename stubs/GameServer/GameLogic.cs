@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using DataFormat;
 
 namespace GameServer
@@ -284,7 +285,7 @@ namespace GameServer
 		{
 			name = name.Trim();
 			// -1: empty, too long, or a name another player holds
-			if (name.Length == 0 || name.Length > 12 || s.World.Exists(n => n.Name == name)) return One(-1, s.Jade, s.Coins);
+			if (name.Length == 0 || name.Length > 12 || Players.Accounts.Values.Any(p => p != s && p.Nickname == name)) return One(-1, s.Jade, s.Coins);
 			if (name == s.Nickname) return One(0, s.Jade, s.Coins);
 			if (s.NicknameChanges >= 2) { // the third name and later cost 300 jade (CSSetting)
 				if (s.Jade < 300) return One(-2, s.Jade, s.Coins);

@@ -20,14 +20,17 @@ namespace Game.Tests
 			ReturningGuest();
 			Name("Hanzo");
 			Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "tap CS7DaysReward ClickConfirmGetReward", "wait 0.5",
-				"tap CSOnlineNotice ClickCloseNotice", "wait 1", "tap CSRankBonus ClickConfirmScore", "wait 1",
-				"tap CSRankBonus ClickAcceptRankBonus", "wait 1");
+				"tap CSOnlineNotice ClickCloseNotice", "wait 1");
 		}
 
 		[Fact]
 		public void B1_LoginPopUpsOpenOneAfterTheOther()
 		{
-			string s = ReturningGuest();
+			GuestLogin();
+			Play(Me(), 1000);	// a run on the first day: its pool's rank is paid once the day closes
+			Host.Servers.Logic.Advance(System.TimeSpan.FromHours(24));
+			EngineHost.SendApplicationQuit();
+			string s = GuestLogin();
 			Assert.Contains("ObjNameNinja(Clone)/Title: NameNinja", s);
 			Assert.DoesNotContain("7DaysReward", s);
 			s = Name("Hanzo");
@@ -47,10 +50,10 @@ namespace Game.Tests
 			Assert.Contains("STShowWord: 您的名字不能为空", Host.Run("tap CSNameNinja ClickNameBoardOK", "wait 0.2", "show"));
 			Assert.Contains("STUserName: 忍者忍者忍\n", Host.Run("tap CSNameNinja ClickNameInputField", "wait 0.6", "type 忍者忍者忍者X", "wait 0.2", "show")); // 10 units, 2 a CJK
 			Host.Run("wait 1");
+			Other("影丸", 0);
 			Assert.Contains("STShowWord: 对不起，您的名字不合法", Name("影丸")); // another player's name
 			Assert.Contains("7DaysReward", Name("Hanzo"));
 			Host.Run("tap CS7DaysReward ClickConfirmGetReward", "wait 0.5", "tap CSOnlineNotice ClickCloseNotice", "wait 1",
-				"tap CSRankBonus ClickConfirmScore", "wait 1", "tap CSRankBonus ClickAcceptRankBonus", "wait 1",
 				"tap CSBtnManager ClickSetting", "wait 0.5", "tap CSSetting ClickChangeNickName", "wait 0.3");
 			Assert.Contains("STShowWord: 恭喜你，更改名字成功！", Name("Jin"));
 			// The third name costs 300 jade: with 10 the not-enough prompt opens.
@@ -126,7 +129,7 @@ namespace Game.Tests
 			Assert.Contains("STMissionDescribe: 从现在起，累计跑2000 m", s);
 			Assert.Contains("STMissionState: 领取奖励", s);
 			s = Host.Run("tap CSDailyMission ClickNormalReward", "wait 1", "tap CSDailyMission ClickCloseNormalTreasure", "show");
-			Assert.Contains("STCoin: 2588", s);
+			Assert.Contains("STCoin: 2088", s);
 			Assert.Contains("STMissionCompleteNum: 任务(2/3)", s);
 			Assert.Contains("STShowWord: 任务奖励已领取", Host.Run("tap CSDailyMission ClickNormalReward", "wait 1", "show"));
 			Player().DmCurrent = 300;
@@ -147,7 +150,7 @@ namespace Game.Tests
 			s = Host.Run("tap CSActivityUnit ClickReadActivityBtn", "wait 1", "show");
 			Assert.Contains("TrRewards0/STRewardDes: 忍币 x300", s);
 			Assert.Contains("TrRewards1/STRewardDes: 铁锤 x2", s);
-			Assert.Contains("STCoin: 2388", s);
+			Assert.Contains("STCoin: 1888", s);
 			Assert.DoesNotContain("新手礼包", s);
 		}
 
@@ -155,13 +158,20 @@ namespace Game.Tests
 		public void B8_MailboxPaysEnergyAndGiftsAndAnswersAFriendRequest()
 		{
 			AtMenu();
+			uint kage = Other("影丸", 0), sakura = Other("小樱", 0), tsuki = Other("月影", 0);
+			foreach (uint friend in new[] { kage, sakura }) {
+				Befriend(friend);
+				Send(friend, 7, "", Me().ToString());	// a friend's rice ball
+			}
+			Send(tsuki, 5, "", Me().ToString());	// a friend request
+			Restart();	// the mailbox is read at login
 			string s = Host.Run("tap CSBtnManager ClickMessage", "wait 1", "show");
 			Assert.Contains("CSMsgUnit(Clone)/STMsg: 影丸  送来一个饭团，尽情跑吧！", s);
 			Assert.Contains("STShowWord: 饭团收取成功！", Host.Run("tap CSMsgUnit ClickReadMsgBtn", "wait 1", "show"));
 			s = Host.Run("tap CSMsgControl ClickFriendInfo", "tap CSMsgUnit ClickReadMsgBtn", "wait 0.3", "show");
 			Assert.Contains("TrAddFriendConfirm/STAddFriendDes: 确定添加月影 为好友吗？", s);
 			Assert.Contains("STShowWord: 成功添加月影 为好友!", Host.Run("tap CSMsgControl ClickAgreeAddFriend", "wait 1", "show"));
-			Assert.True(Player().Find(10006).IsFriend);
+			Assert.NotNull(Player().Find(tsuki));
 			s = Host.Run("tap CSMsgControl ClickShowSystem", "tap CSMsgUnit ClickReadMsgBtn", "wait 1", "show");
 			Assert.Contains("TrRewards1/STRewardDes: 忍币 x500", s);
 			s = Host.Run("tap CSRewardDialog CloseDialog", "tap CSMsgControl ClickFanTuan", "tap CSMsgControl ClickReadAllMsg", "wait 1", "show");
@@ -252,7 +262,7 @@ namespace Game.Tests
 			Assert.Contains("GoToAppStore", Host.Run("show")); // asked again next login
 			string s = Host.Run("tap CSGoToAppStore ClickGoToRate", "wait 1", "show");
 			Assert.DoesNotContain("GoToAppStore", s);
-			Assert.Contains("STCoin: 3088", s);
+			Assert.Contains("STCoin: 2588", s);
 			Assert.Equal("1", PlayerPrefs.GetString("IsRatingAppStore"));
 			Assert.True(Player().Rated);
 			// A device that forgot it (prefs deleted) is not asked either: the server's flag (isRatingApp) holds.

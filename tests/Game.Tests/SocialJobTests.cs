@@ -14,46 +14,6 @@ namespace Game.Tests
 	/// </summary>
 	public class SocialJobTests : JobTest
 	{
-		/// <summary>A request of the player with that id, answered by the running stand-in as the game's would be.</summary>
-		static List<string[]> Send(uint id, int func, params string[] args)
-		{
-			Table t = new Table { FuncId = func };
-			t.Value.Add(args);
-			PlayerState p = Host.Servers.Logic.Players.Find(id);
-			return Host.Servers.Logic.Handle(new Session { Player = p, Login = p.Logins }, t)[0].Value;
-		}
-
-		/// <summary>Another device's guest: logs in, takes a name and, for a score, plays one run.</summary>
-		static uint Other(string name, uint score)
-		{
-			Session p = new Session();
-			Table login = new Table { FuncId = 1 };
-			login.Value.Add(new[] { "0", "device-" + name, "" });
-			Host.Servers.Logic.Handle(p, login);
-			Send(p.Player.Id, 22, "", name);
-			return score > 0 ? Play(p.Player.Id, score) : p.Player.Id;
-		}
-
-		/// <summary>A run as the game reports it: started, then finished with the score.</summary>
-		static uint Play(uint id, uint score)
-		{
-			string[] run = new string[64];
-			for (int i = 0; i < run.Length; i++) run[i] = "0";
-			run[2] = Send(id, 55, "", "", "1", "0", "0")[0][1];
-			run[4] = score.ToString();
-			Send(id, 81, run);
-			return id;
-		}
-
-		static uint Me() { return Host.Servers.Logic.Players.Find(0, UnityEngine.SystemInfo.deviceUniqueIdentifier).Id; }
-
-		/// <summary>The other player asks the device's player to be friends, who says yes.</summary>
-		static void Befriend(uint other)
-		{
-			Send(other, 5, "", Me().ToString());
-			Send(Me(), 46, "", other.ToString());
-		}
-
 		/// <summary>The device's guest starts again (the game reads friends and ranks at its start).</summary>
 		static string Again()
 		{
