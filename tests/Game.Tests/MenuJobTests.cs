@@ -217,6 +217,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void B10_AChannelAccountsCardStaysUnpaidUntilThePayServerMarksItPaid()
+		{
+			Host.Start("--yixin-app");
+			Host.Servers.Logic.Players.Login(1, "carol").Passed.Add(0);	// played before
+			Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickYixinLogin", "wait 0.3", "send PublishChannelHandler OnGetAuthCode code-carol", "wait 3");
+			string buy = "tap CSActivityCode ClickBuyMonthlyCard", confirm = "tap CSActivityCode ClickConfirmBuyMonthlyCard";
+			Host.Run("tap CSBtnManager ClickActivityCode", "wait 0.5", buy, confirm, "wait 1", "send PublishChannelHandler NativePayCallBack 0", "wait 1");
+			Assert.Equal(0, Host.Servers.Logic.Players.Find(1, "carol").CardDays);	// unpaid: no card
+			Host.Run(buy, confirm, "wait 1");
+			Host.Servers.Pay.MarkPaid("order2");
+			string s = Host.Run("send PublishChannelHandler NativePayCallBack 0", "wait 1.5", "show");
+			Assert.Contains("恭喜你成功购买月卡！", s);
+			Assert.Contains("还剩 30 天未领取", s);
+		}
+
+		[Fact]
 		public void B12_SchoolListsTutorialsAndFromTitleTwoItsTitleMissions()
 		{
 			AtMenu();
