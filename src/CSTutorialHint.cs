@@ -58,6 +58,7 @@ public class CSTutorialHint : MonoBehaviour
 	public void ShowTutorialAnimation(int finger, int wordTag)
 	{
 		ShowWords(wordTag);
+		CSNinja.isTutorialNotControl = false;
 		ObjFingers[finger - 1].SetActive(true);
 	}
 
@@ -112,11 +113,16 @@ public class CSTutorialHint : MonoBehaviour
 		CSBtnManager.singleBtnManager.GamePlay();
 	}
 
+	/// <summary>
+	/// Back to the menu; a lesson taken from the school goes back to the school.
+	/// </summary>
 	public void BackToTutorialScene()
 	{
+		bool isFirstPlay = CSNinja.singleNinja.isFirstPlayGame;
 		ObjResult.SetActive(false);
 		PublicHolder.Instance.GlobalData.theGameState = GameState.GameMenu;
 		CSBtnManager.singleBtnManager.EndSceneMenuShow();
-		CSBtnManager.singleBtnManager.ClickTutorial();
+		if (!isFirstPlay)
+			CSBtnManager.singleBtnManager.ClickTutorial();
 	}
 }

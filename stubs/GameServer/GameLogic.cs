@@ -107,11 +107,10 @@ namespace GameServer
 			case 13:
 				if (!s.Passed.Contains(I(a, 1)) && !s.Unlocked.Contains(I(a, 1))) s.Unlocked.Add(I(a, 1));
 				return One(0);
-			case 14: { // PassTutorial: a first pass answers 0, a repeated one -1
-				bool first = !s.Passed.Contains(I(a, 1));
-				if (first) s.Passed.Add(I(a, 1));
+			case 14: { // PassTutorial: the first pass gives the lesson's reward; each answer carries the totals
+				if (!s.Passed.Contains(I(a, 1))) { s.Passed.Add(I(a, 1)); s.Jade += LessonJade; s.Fame += LessonFame; }
 				s.Unlocked.Remove(I(a, 1));
-				return One(first ? 0 : -1, s.Fame, s.Title, s.Jade, s.Coins);
+				return One(0, s.Fame, s.Title, s.Jade, s.Coins);
 			}
 			case 15: return AddCoinByJade(I(a, 1));
 			case 16: return One(0, s.Jade, s.Coins);

@@ -12,7 +12,7 @@ namespace Game.Tests
 	/// </summary>
 	public class StartJobTests : JobTest
 	{
-		// What the game itself sends once the device's guest has played before: tutorial 0 passed and a name.
+		// What the game itself sends once the device's guest has played before: tutorial 0 passed (its reward: 5 jade) and a name.
 		static void ReturningPlayer(string name)
 		{
 			server::GameServer.Session session = new server::GameServer.Session();
@@ -64,7 +64,7 @@ namespace Game.Tests
 			string s = Host.Run("wait 1.5", "tap CSLoading ClickGuestLogin", "wait 4", "show");
 			Assert.Equal("Game", Application.loadedLevelName);
 			Assert.Contains("STCoin: 1000", s);
-			Assert.Contains("STJade: 10", s);
+			Assert.Contains("STJade: 15", s);
 			Assert.Contains("STDaysOfReward: (1/7)", s); // the first pop-up of the login chain
 			// Claim it and close the notice: the rank board names the player.
 			s = Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "tap CS7DaysReward ClickConfirmGetReward",

@@ -1,0 +1,118 @@
+using UnityEngine;
+
+namespace Example
+{
+	public static partial class Scenes
+	{
+		/// <summary>
+		/// The run: the camera in screen pixels with a touch area in front of the world while the run's
+		/// panel is up, the two tracks the ninja runs on (the heights CSCoin tests), hit boxes on the
+		/// level's pieces, and the run's labels and panels under the objects the code shows them with.
+		/// </summary>
+		static partial void BuildRun(CSNinja ninja, CSBtnManager menu, Transform ui)
+		{
+			ui.GetComponent<Camera>().orthographicSize = 120;
+			ui.position = new Vector3(0, 0, -100);
+			Parts["TrFriendNinja"] = typeof(CSNinjaCustomer);
+			ninja.theBlack_noTrans = Art(Go("theBlack_noTrans", ui));
+			ninja.flUpYvalue = -32;
+			ninja.flDownYvalue = -78;
+			foreach (GameObject p in ninja.csEnemy.Prefabs)
+				p.GetComponent<BoxCollider>().size = p.CompareTag("tutorialHint") ? new Vector3(10, 400, 10) : new Vector3(30, 30, 10);
+
+			// A collected coin flies to the coin mark (CSNinja.TrCoinDes) and counts when it arrives.
+			Scripts["p_coinTrail"] = typeof(CSCoin_Trail);
+			Prefab("p_coinTrail", typeof(CSCoin_Trail)).GetComponent<CSCoin_Trail>().speed = 500;
+
+			// The menu's lower half sits in a panel the run hides and ShowMenu1 brings back (a menu
+			// builder that sets TrMenu_1D replaces it).
+			CSOnEnable menu1 = Add<CSOnEnable>("Menu1", ui);
+			menu1.TrEnableContainer = ui;
+			menu1.TrDisableContainer = ninja.TrGameUI.GetComponent<CSOnEnable>().TrDisableContainer;
+			menu.TrMenu_1D = Tr("TrMenu_1D", menu1.transform);
+
+			Transform game = ninja.TrGameUI;
+			Transform area = Tr("ScreenArea", game);
+			area.tag = "screenArea";
+			area.localPosition = new Vector3(0, 0, 10);
+			area.gameObject.AddComponent<BoxCollider>().size = new Vector3(400, 240, 1);
+			ninja.STScore = Add<CCNumericSprite>("STScore", game);
+			// The treasures picked up in the run, in a strip the code slides in.
+			Transform strip = Tr("TreasuresInGame", game);
+			ninja.TrTreasuresInGame = new Transform[Sizes["TrTreasuresInGame"]];
+			for (int i = 0; i < ninja.TrTreasuresInGame.Length; i++)
+				ninja.TrTreasuresInGame[i] = Tr("TrTreasuresInGame" + i, strip);
+
+			menu.Btn_pause = Button("Btn_pause", game, "ClickPauseBtn").gameObject;
+			Button("BtnWeaponAttack", game, "ClickWeaponAttack");
+			// The bought opening items: 0 wind, 1 fire, 2 thunder (ClickOpenBtn0..2), shown by scale.
+			ninja.ObjOpenBtnContainer = Go("ObjOpenBtnContainer", game);
+			ninja.ObjOpenBtns = new GameObject[Sizes["ObjOpenBtns"]];
+			for (int i = 0; i < ninja.ObjOpenBtns.Length; i++) {
+				ninja.ObjOpenBtns[i] = Button("ObjOpenBtns" + i, ninja.ObjOpenBtnContainer.transform, "ClickOpenBtn" + i).gameObject;
+				ninja.ObjOpenBtns[i].transform.localScale = Vector3.zero;
+			}
+			ninja.csEnemy.TrDisMark = Tr("TrDisMark", game, false);
+			ninja.csEnemy.STDistance = Add<SpriteText>("STDistance", ninja.csEnemy.TrDisMark);
+
+			// The pause panel, and the 3-2-1 count after it.
+			Transform off = menu1.TrDisableContainer;
+			CSOnEnable resume = Add<CSOnEnable>("ObjResume", off);
+			resume.TrEnableContainer = ui;
+			resume.TrDisableContainer = off;
+			resume.gameObject.SetActive(false);
+			menu.ObjResume = resume.gameObject;
+			Button("BtnResume", resume.transform, "ClickResumeBtn");
+			menu.TrBtnHome = Button("TrBtnHome", resume.transform, "ClickResumeSceneToMenu");
+			menu.STCountDownNumber = Add<CCNumericSprite>("STCountDownNumber", ui);
+			menu.STCountDownNumber.transform.localScale = Vector3.zero;
+
+			// The final board: score, distance and coins on the left, the buttons below.
+			CSOnEnable board = Add<CSOnEnable>("TrFinalBoard", off);
+			board.TrEnableContainer = ui;
+			board.TrDisableContainer = off;
+			board.gameObject.SetActive(false);
+			ninja.TrFinalBoard = board.transform;
+			Transform left = ninja.TrFinalBoardLeft = Tr("TrFinalBoardLeft", board.transform);
+			ninja.STFinalScore = Add<CCNumericSprite>("STFinalScore", left);
+			ninja.STFinalDistance = Add<SpriteText>("STFinalDistance", left);
+			ninja.STFinalCoinGet = Add<SpriteText>("STFinalCoinGet", left);
+			ninja.STFinalCoinAdd = Add<SpriteText>("STFinalCoinAdd", left);
+			ninja.TrScoreAdd = Tr("TrScoreAdd", left);
+			ninja.STScoreAdd = Add<SpriteText>("STScoreAdd", ninja.TrScoreAdd);
+			ninja.PSBestScore = Add<PackedSprite>("PSBestScore", Tr("BestScore", left));
+			Label("Text", ninja.PSBestScore.transform, "新纪录");
+			ninja.PSYourTitle = Add<PackedSprite>("PSYourTitle", left);
+			Fill(ninja.PSYourTitle.gameObject.AddComponent<CSTitleControl>(), ninja.PSYourTitle.transform);
+			ninja.STFame = Add<SpriteText>("STFame", left);
+			ninja.TrfinalBoardRight = Tr("TrfinalBoardRight", board.transform);
+			Transform btns = ninja.TrfinalBoardBtn = Tr("TrfinalBoardBtn", board.transform);
+			Button("BtnScoreDetail", btns, "ClickScoreDetail");
+			Button("BtnSkipScoreAdd", btns, "ClickSkipScoreAdd");
+			Button("BtnEndSceneToMenu", btns, "ClickEndSceneToMenu");
+			ninja.TrShareBtn = Button("TrShareBtn", btns, "ClickShareBtn");
+
+			// The lesson overlay (CSNinja.ObjTutorial): hint words by word tag, the coin task, the result.
+			GameObject tut = prefabs["ObjTutorial"] = EngineHost.Prefab("ObjTutorial");
+			CSTutorialHint hint = tut.AddComponent<CSTutorialHint>();
+			hint.theBlack = Art(Go("theBlack", tut.transform, false));
+			hint.STWords = Add<SpriteText>("STWords", tut.transform);
+			hint.StrWords = new[] { "忍者会自己奔跑", "点屏幕右边：跳起", "点屏幕左边：翻到线下",
+				"收集线下的金币", "训练完成",
+				"金币攒满能量后点技能键", "点技能键放出技能", "吃到道具就有本领", "跳起后再点右边：二段跳", "用学到的一切跑到终点" };
+			hint.ObjPassCondition = Go("ObjPassCondition", tut.transform, false);
+			Label("Text", hint.ObjPassCondition.transform, "收集金币");
+			hint.STCurrentCoin = Add<CCNumericSprite>("STCurrentCoin", hint.ObjPassCondition.transform);
+			hint.ObjResult = Go("ObjResult", tut.transform, false);
+			hint.ObjResult.AddComponent<CSFirstPassTutorial>();
+			Label("Text", hint.ObjResult.transform, "训练结束");
+			Button("BtnRetry", hint.ObjResult.transform, "ClickRetryFirstTutorial");
+			Button("BtnFinish", hint.ObjResult.transform, "ClickFinishFirstTutorial");
+			hint.ObjResultFail = Go("ObjResultFail", hint.ObjResult.transform, false);
+			Label("Text", hint.ObjResultFail.transform, "失败了");
+			Sizes["ObjFingers"] = 3;
+			Fill(hint, tut.transform);
+			ninja.ObjTutorial = tut;
+		}
+	}
+}
