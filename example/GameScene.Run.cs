@@ -9,12 +9,27 @@ namespace Example
 		/// panel is up, the two tracks the ninja runs on (the heights CSCoin tests), hit boxes on the
 		/// level's pieces, and the run's labels and panels under the objects the code shows them with.
 		/// </summary>
+		// A prefab carrying the scripts, their fields filled; the field of that name gets it.
+		static void Kit(string name, params System.Type[] scripts)
+		{
+			GameObject g = prefabs[name] = Art(EngineHost.Prefab(name));
+			Scripts[name] = scripts[0];
+			foreach (System.Type t in scripts) {
+				Component c = g.AddComponent(t);
+				if (t.Assembly == typeof(CSNinja).Assembly)
+					Fill(c, g.transform);
+			}
+		}
+
 		static partial void BuildRun(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
 			ui.GetComponent<Camera>().orthographicSize = 120;
 			ui.position = new Vector3(0, 0, -100);
 			Parts["TrFriendNinja"] = typeof(CSNinjaCustomer);
 			ninja.theBlack_noTrans = Art(Go("theBlack_noTrans", ui));
+			// The ninja's body is moved by the code; it falls only where the code lets it (deaths).
+			ninja.rigidbody.isKinematic = true;
+			ninja.rigidbody.useGravity = false;
 			ninja.flUpYvalue = -32;
 			ninja.flDownYvalue = -78;
 			foreach (GameObject p in ninja.csEnemy.Prefabs)
@@ -30,6 +45,32 @@ namespace Example
 			menu1.TrEnableContainer = ui;
 			menu1.TrDisableContainer = ninja.TrGameUI.GetComponent<CSOnEnable>().TrDisableContainer;
 			menu.TrMenu_1D = Tr("TrMenu_1D", menu1.transform);
+
+			// What the run's pickups, skills and scene changes make, with the scripts the code reaches.
+			Kit("ObjClearScreen", typeof(CSClearScreen));
+			Kit("protectExp", typeof(CSClearScreen));
+			Kit("ZhenYuan", typeof(CSFollowPos), typeof(ParticleEmitter));
+			Kit("ObjCoinFollow", typeof(CSFollowPos));
+			Kit("thuShield", typeof(CSFollowPos), typeof(CSI_thuShield));
+			Kit("protectShield", typeof(CSFollowPos), typeof(CSProShield));
+			Kit("PreFireBuff", typeof(CSFollowPos), typeof(CSSkillFireBuff));
+			Kit("PreFireBuff_Blue", typeof(CSFollowPos), typeof(CSSkillFireBuff));
+			Kit("TianLun", typeof(CSFollowPos), typeof(CSTianLun));
+			Kit("Dragon", typeof(CSI_Dragon));
+			Kit("EnemyToScore", typeof(CSEnemyToScore));
+			Kit("ObjGameCharacter", typeof(CSReuseablePicture));
+			Kit("ObjParLine", typeof(ParticleSystem));
+			Kit("ObjHornCD", typeof(CSChangeBGCD));
+			Kit("p_smokefoot", typeof(CSResueableFootSmoke), typeof(PackedSprite));
+			Parts["Transporter"] = typeof(CSDragonMove);	// the dragons, TrDragon in the run
+			Parts["TrNinjaLevel"] = typeof(CSProgress);	// the score detail's level bar
+			Parts["TrAnim_SkillName"] = typeof(CSSkillNameControl);
+			CSOnEnable cloud = Add<CSOnEnable>("ObjCloud", ui);
+			cloud.TrEnableContainer = ui;
+			cloud.TrDisableContainer = ninja.TrGameUI.GetComponent<CSOnEnable>().TrDisableContainer;
+			Fill(cloud.gameObject.AddComponent<CSCloudControl>(), cloud.transform);
+			cloud.gameObject.SetActive(false);
+			ninja.ObjCloud = cloud.gameObject;
 
 			Transform game = ninja.TrGameUI;
 			Transform area = Tr("ScreenArea", game);
@@ -54,6 +95,14 @@ namespace Example
 			}
 			ninja.csEnemy.TrDisMark = Tr("TrDisMark", game, false);
 			ninja.csEnemy.STDistance = Add<SpriteText>("STDistance", ninja.csEnemy.TrDisMark);
+
+			// The continue panel counts down itself (CSContinueNinjaLogic); the scene's older counter
+			// (CSCountDown), which nothing starts, stays off.
+			ui.Find("CountDown").gameObject.SetActive(false);
+
+			// The speed mode's lock (best score below 500000) and its first-time notice.
+			Label("Text", (menu.ObjUnlockSpeedMode = prefabs["ObjUnlockSpeedMode"] = EngineHost.Prefab("ObjUnlockSpeedMode")).transform, "速度模式：最高分达到500000开启");
+			Label("Text", (menu.ObjOpenSpeedMode = prefabs["ObjOpenSpeedMode"] = EngineHost.Prefab("ObjOpenSpeedMode")).transform, "速度模式已开启");
 
 			// The pause panel, and the 3-2-1 count after it.
 			Transform off = menu1.TrDisableContainer;
@@ -80,8 +129,8 @@ namespace Example
 			ninja.STFinalCoinAdd = Add<SpriteText>("STFinalCoinAdd", left);
 			ninja.TrScoreAdd = Tr("TrScoreAdd", left);
 			ninja.STScoreAdd = Add<SpriteText>("STScoreAdd", ninja.TrScoreAdd);
-			ninja.PSBestScore = Add<PackedSprite>("PSBestScore", Tr("BestScore", left));
-			Label("Text", ninja.PSBestScore.transform, "新纪录");
+			ninja.PSBestScore = Add<PackedSprite>("PSBestScore", Art(Go("BestScore", left)).transform);
+			ninja.PSBestScore.transform.parent.localScale = Vector3.zero;
 			ninja.PSYourTitle = Add<PackedSprite>("PSYourTitle", left);
 			Fill(ninja.PSYourTitle.gameObject.AddComponent<CSTitleControl>(), ninja.PSYourTitle.transform);
 			ninja.STFame = Add<SpriteText>("STFame", left);
@@ -91,6 +140,27 @@ namespace Example
 			Button("BtnSkipScoreAdd", btns, "ClickSkipScoreAdd");
 			Button("BtnEndSceneToMenu", btns, "ClickEndSceneToMenu");
 			ninja.TrShareBtn = Button("TrShareBtn", btns, "ClickShareBtn");
+
+			// The continue panel (CSNinja.ObjContinueLogic): five slots, each a helper to pick.
+			GameObject ctu = prefabs["ObjContinueLogic"] = EngineHost.Prefab("ObjContinueLogic");
+			CSContinueNinjaLogic logic = ctu.AddComponent<CSContinueNinjaLogic>();
+			for (int i = 0; i < logic.TrAllCharacters.Length; i++) {
+				Transform slot = logic.TrAllCharacters[i] = Button("TrAllCharacters" + i, ctu.transform, "ClickCtuCharacter" + i);
+				logic.TrFriends[i] = Tr("TrFriends", slot);
+				logic.TrFreeHints[i] = Tr("TrFreeHints", slot);
+				Label("Text", logic.TrFreeHints[i], "免费");
+				logic.TrContinueHeadIcon[i] = Art(Go("TrContinueHeadIcon", slot)).transform;
+				logic.STContinueFnName[i] = Add<SpriteText>("STContinueFnName", slot);
+				logic.STContinueLv[i] = Add<CCNumericSprite>("STContinueLv", slot);
+				logic.PSContinueHead[i] = Add<PackedSprite>("PSContinueHead", slot);
+				logic.PSWeapon[i] = Art(Go("PSWeapon", slot)).AddComponent<CSReuseablePicture>();
+				Fill(logic.PSWeapon[i], logic.PSWeapon[i].transform);
+				logic.PSMoneyLogo[i] = Add<PackedSprite>("PSMoneyLogo", slot);
+				logic.STContinuePrice[i] = Add<CCNumericSprite>("STContinuePrice", logic.PSMoneyLogo[i].transform);
+			}
+			Button("BtnSkip", ctu.transform, "ClickSkipBtn");
+			Fill(logic, ctu.transform);
+			ninja.ObjContinueLogic = ctu;
 
 			// The lesson overlay (CSNinja.ObjTutorial): hint words by word tag, the coin task, the result.
 			GameObject tut = prefabs["ObjTutorial"] = EngineHost.Prefab("ObjTutorial");

@@ -266,7 +266,7 @@ public enum GameMode
 	Normal,
 	Tutorial,
 	Battle,
-	Single,
+	Single = Normal,	// the single-player run: pickups, continues and missions count in it (CSNinja.7.cs)
 	Adventure,
 }
 

@@ -1,9 +1,24 @@
 // Stand-in game server: the run (tutorial pass, start, continue, finish, title exam).
+using System;
+
 namespace GameServer
 {
 	public partial class GameLogic
 	{
 		// The first lesson's reward (the school lists it as 勾玉+5 声望+10).
 		const int LessonJade = 5, LessonFame = 10;
+
+		/// <summary>
+		/// The continues of a finished run, from its partner field (CSNinja.8.cs: 0 none, n continues
+		/// with a friend first, 4 + n with a stranger first): a stranger costs 100 coins, each own
+		/// ninja after the first continue its jade (CSNinja.ninjaPrice).
+		/// </summary>
+		void PayContinues(int round)
+		{
+			if (round > 4)
+				s.Coins -= Math.Min(s.Coins, 100UL);
+			for (int k = 0; k < (round > 4 ? round - 4 : round) - 1; k++)
+				s.Jade -= Math.Min(s.Jade, ContinueJade[Math.Min(k, ContinueJade.Length - 1)]);
+		}
 	}
 }

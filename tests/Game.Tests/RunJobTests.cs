@@ -1,4 +1,8 @@
+extern alias server;
+using System;
 using Example;
+using server::GameServer;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -9,6 +13,29 @@ namespace Game.Tests
 	/// </summary>
 	public class RunJobTests : JobTest
 	{
+		// The device's guest on the stand-in server.
+		static PlayerState Me { get { return Host.Servers.Logic.Players.Find(0, SystemInfo.deviceUniqueIdentifier); } }
+
+		// A guest who played the tutorial once, with the server's account changed first; the second start gets the menu.
+		static void ReturningGuestWith(Action<PlayerState> change)
+		{
+			GuestLogin();
+			change(Me);
+			Host.Servers.Logic.Players.Save();
+			EngineHost.SendApplicationQuit();
+			GuestLogin();
+		}
+
+		// Frames in half seconds until show prints the text (at most the seconds given); answers that screen.
+		static string Until(string text, float seconds)
+		{
+			string s = "";
+			for (float t = 0; t < seconds && !s.Contains(text); t += 0.5f)
+				s = Host.Run("wait 0.5", "show");
+			Assert.Contains(text, s);
+			return s;
+		}
+
 		[Fact]
 		public void FirstTutorialTeachesJumpAndFlipThenFinishingPaysTheLessonAndOpensTheMenu()
 		{
@@ -23,6 +50,30 @@ namespace Game.Tests
 			s = Host.Run("tap CSFirstPassTutorial ClickFinishFirstTutorial", "wait 1.5", "show");
 			Assert.DoesNotContain("ObjResult", s);
 			Assert.Contains("STJade: 15", s);
+		}
+	
+
+		[Fact]
+		public void SpeedRunOpensAtABestOf500000AndStartTakesARiceBallForAToken()
+		{
+			ReturningGuestWith(p => p.BestScore = 600000);
+			Assert.Contains("速度模式已开启", Host.Run("tap CSBtnManager ClickWindNextBtn", "wait 0.2", "show"));
+			Host.Run("tap CSBtnManager ClickWindNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Until("TrGameUI/STScore:", 8);
+			Assert.True(PublicHolder.Instance.GlobalData.isSpeedMode);
+			Assert.Equal(4, Me.Energy);
+			Assert.Equal(Me.RunToken, PublicHolder.Instance.GlobalData.GameToken);
+		}
+
+		[Fact]
+		public void SpeedModeIsLockedBelow500000AndPlayWithoutRiceBallsOpensTheEnergyShop()
+		{
+			ReturningGuestWith(p => { p.Energy = 0; p.Messages.Clear(); });
+			Assert.Contains("最高分达到500000开启", Host.Run("tap CSBtnManager ClickWindNextBtn", "wait 0.2", "show"));
+			string s = Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn", "wait 1.5", "show");
+			Assert.Contains("p_buyEnergy(Clone)/STNextEnergyTime", s);
+			Assert.DoesNotContain("TrGameUI/STScore", s);
+			Assert.Equal(0u, Me.RunToken);
 		}
 	}
 }
