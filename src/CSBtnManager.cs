@@ -515,7 +515,6 @@ public class CSBtnManager : MonoBehaviour {
 	bool isTutorialResume = false;
 	public void ClickPlayBtn()
 	{
-Debug.Log("DBG play notwork="+isBtnNotWork+" mode="+PublicHolder.Instance.GlobalData.theGameMode+" energy="+PublicHolder.Instance.GlobalData.Energy.Energy);
 		if(isBtnNotWork)
 		{
 			return;
@@ -604,7 +603,6 @@ Debug.Log("DBG play notwork="+isBtnNotWork+" mode="+PublicHolder.Instance.Global
 	
 	void OnStartGame(bool isSuccess, DataFormat.Table tab)
 	{
-Debug.Log("DBG onstart "+isSuccess+" "+(tab!=null&&tab.Value.Count>0?string.Join(",",tab.Value[0]):"-"));
 		CSCallBackEvent.singleCallBack.isHideWaitCircle = true;
 		PublicHolder.Instance.NetworkCallback.Callback_StartGame_Event -= OnStartGame;
 		
