@@ -75,5 +75,38 @@ namespace Game.Tests
 			Assert.DoesNotContain("TrGameUI/STScore", s);
 			Assert.Equal(0u, Me.RunToken);
 		}
+	
+
+		[Fact]
+		public void DeathOffersFriendsFreeAndStrangersForCoinsAndAStrangerRunsOn()
+		{
+			ReturningGuest();
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			string s = Until("[ClickSkipBtn]", 45);
+			Assert.Contains("TrAllCharacters0/STContinueFnName: 影丸", s);       // a friend: free
+			Assert.Contains("TrAllCharacters3/STContinueFnName: 雷鸣", s);       // a stranger (GetStrangerToContinue)
+			Assert.Contains("PSMoneyLogo/STContinuePrice: 100", s);
+			s = Host.Run("tap CSContinueNinjaLogic ClickCtuCharacter3", "wait 1", "show");
+			Assert.DoesNotContain("[ClickSkipBtn]", s);
+			Assert.Equal(900UL, PublicHolder.Instance.GlobalData.Bank.Coins);
+			Assert.NotEqual(s, Host.Run("wait 1", "show"));                    // the score runs on
+		}
+
+		[Fact]
+		public void CountdownEndsTheRunAndTheBoardShowsWhatTheServerKeptThenTheMenu()
+		{
+			ReturningGuest();
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Until("[ClickSkipBtn]", 45);
+			string s = Until("TrFinalBoardLeft/STFinalScore", 13);             // the 10 s countdown ends alone
+			Assert.Contains("[ClickEndSceneToMenu]", s);
+			Assert.True(Me.BestScore > 0);
+			Assert.Equal(0u, Me.RunToken);
+			s = Host.Run("tap CSNinja ClickSkipScoreAdd", "tap CSNinja ClickScoreDetail", "wait 0.5", "show");
+			Assert.Contains("ObjScoreDetail(Clone)/STTotal: " + Me.BestScore, s);
+			s = Host.Run("tap CSScoreDetail ClickCloseScoreDetail", "tap CSBtnManager ClickEndSceneToMenu", "wait 1.5", "show");
+			Assert.DoesNotContain("STFinalScore", s);
+			Assert.Contains("STCoin: " + Me.Coins, s);
+		}
 	}
 }
