@@ -87,7 +87,10 @@ namespace Example
 			menu.Btn_pause = Button("Btn_pause", game, "ClickPauseBtn").gameObject;
 			Button("BtnWeaponAttack", game, "ClickWeaponAttack");
 			// The bought opening items: 0 wind, 1 fire, 2 thunder (ClickOpenBtn0..2), shown by scale.
-			ninja.ObjOpenBtnContainer = Go("ObjOpenBtnContainer", game);
+			CSOnEnable opens = Add<CSOnEnable>("ObjOpenBtnContainer", game);
+			opens.TrEnableContainer = game;
+			opens.TrDisableContainer = ninja.TrGameUI.GetComponent<CSOnEnable>().TrDisableContainer;
+			ninja.ObjOpenBtnContainer = opens.gameObject;
 			ninja.ObjOpenBtns = new GameObject[Sizes["ObjOpenBtns"]];
 			for (int i = 0; i < ninja.ObjOpenBtns.Length; i++) {
 				ninja.ObjOpenBtns[i] = Button("ObjOpenBtns" + i, ninja.ObjOpenBtnContainer.transform, "ClickOpenBtn" + i).gameObject;

@@ -23,6 +23,7 @@ namespace Game.Tests
 			change(Me);
 			Host.Servers.Logic.Players.Save();
 			EngineHost.SendApplicationQuit();
+			CSNinja.isTutorialNotControl = CSNinja.isFreeMove = false;   // a new process starts with the class's statics
 			GuestLogin();
 		}
 
@@ -107,6 +108,31 @@ namespace Game.Tests
 			s = Host.Run("tap CSScoreDetail ClickCloseScoreDetail", "tap CSBtnManager ClickEndSceneToMenu", "wait 1.5", "show");
 			Assert.DoesNotContain("STFinalScore", s);
 			Assert.Contains("STCoin: " + Me.Coins, s);
+		}
+	
+
+		[Fact]
+		public void PlayJumpsUsesABoughtThunderPausesResumesAndQuitsWithoutUpload()
+		{
+			ReturningGuestWith(p => { });
+			Host.Run("tap CSNinja ClickOpenItem2", "wait 1");                  // C7: a thunder ball for 800 coins
+			Assert.Equal(1, Me.OpenItems[2]);
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Assert.Contains("ObjOpenBtns2/Text: [ClickOpenBtn2]", Until("TrGameUI/STScore:", 8));
+			Host.Run("touch 700 300", "wait 0.2");
+			Assert.True(CSNinja.singleNinja.transform.position.y > CSNinja.singleNinja.flUpYvalue);   // a jump
+			string s = Host.Run("tap CSBtnManager ClickOpenBtn2", "tap CSBtnManager ClickWeaponAttack", "wait 0.3", "show");
+			Assert.DoesNotContain("[ClickOpenBtn2]", s);
+			s = Host.Run("tap CSBtnManager ClickPauseBtn", "wait 0.5", "show");
+			Assert.Contains("[ClickResumeBtn]", s);
+			Assert.Equal(0, Time.timeScale);
+			Assert.Contains("STCountDownNumber: 3", Host.Run("tap CSBtnManager ClickResumeBtn", "show"));
+			Assert.Contains("[ClickPauseBtn]", Host.Run("wait 3", "show"));
+			Assert.Equal(1, Time.timeScale);
+			Assert.Contains("[ClickResumeSceneToMenu]", Host.Run("pause", "wait 0.2", "show"));   // the app went to the background
+			s = Host.Run("resume", "tap CSBtnManager ClickResumeSceneToMenu", "wait 1.5", "show");
+			Assert.DoesNotContain("TrGameUI/STScore", s);
+			Assert.Equal(0u, Me.BestScore);                                    // nothing uploaded
 		}
 	}
 }
