@@ -103,6 +103,9 @@ namespace Example
 			// (CSCountDown), which nothing starts, stays off.
 			ui.Find("CountDown").gameObject.SetActive(false);
 
+			// The forced-quit dialog's texts by hint (CSForceQuit.StrForceHint).
+			Texts["StrForceHint"] = new[] { "数据异常，请重新登录", "账号已在别处登录，请重新登录", "账号已被禁止", "非法传输，请重新登录" };
+
 			// The speed mode's lock (best score below 500000) and its first-time notice.
 			Label("Text", (menu.ObjUnlockSpeedMode = prefabs["ObjUnlockSpeedMode"] = EngineHost.Prefab("ObjUnlockSpeedMode")).transform, "速度模式：最高分达到500000开启");
 			Label("Text", (menu.ObjOpenSpeedMode = prefabs["ObjOpenSpeedMode"] = EngineHost.Prefab("ObjOpenSpeedMode")).transform, "速度模式已开启");

@@ -1,6 +1,7 @@
 extern alias server;
 using System;
 using Example;
+using server::DataFormat;
 using server::GameServer;
 using UnityEngine;
 using Xunit;
@@ -133,6 +134,25 @@ namespace Game.Tests
 			s = Host.Run("resume", "tap CSBtnManager ClickResumeSceneToMenu", "wait 1.5", "show");
 			Assert.DoesNotContain("TrGameUI/STScore", s);
 			Assert.Equal(0u, Me.BestScore);                                    // nothing uploaded
+		}
+	
+
+		[Fact]
+		public void ALoginElsewhereDuringTheRunEndsItInAForcedQuitBackToLoading()
+		{
+			ReturningGuest();
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Until("TrGameUI/STScore:", 8);
+			// The same account logs in on another device.
+			Table login = new Table { FuncId = 1 };
+			login.Value.Add(new[] { "0", SystemInfo.deviceUniqueIdentifier });
+			Host.Servers.Logic.Handle(new Session(), login);
+			Until("[ClickSkipBtn]", 45);
+			string s = Host.Run("tap CSContinueNinjaLogic ClickSkipBtn", "wait 1.5", "show");
+			Assert.Contains("STForceHint: 账号已在别处登录，请重新登录( Error:-2)", s);
+			Assert.DoesNotContain("STFinalScore", s);
+			Host.Run("tap CSForceQuit ClickForceQuit", "wait 2");
+			Assert.Equal("Loading", Application.loadedLevelName);
 		}
 	}
 }
