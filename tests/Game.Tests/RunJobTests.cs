@@ -154,5 +154,78 @@ namespace Game.Tests
 			Host.Run("tap CSForceQuit ClickForceQuit", "wait 2");
 			Assert.Equal("Loading", Application.loadedLevelName);
 		}
+	
+	}
+
+	/// <summary>The stand-in server's rules the run rests on: rice balls, continues, the finish verdicts.</summary>
+	public class RunRuleTests : JobTest
+	{
+		Session session = new Session();
+
+		string[] Ask(int func, params object[] args)
+		{
+			Table t = new Table { FuncId = func };
+			t.Value.Add(Array.ConvertAll(args, x => Convert.ToString(x, System.Globalization.CultureInfo.InvariantCulture)));
+			return Host.Servers.Logic.Handle(session, t)[0].Value[0];
+		}
+
+		// FinishGame3 as CSNinja.8.cs sends it: id, device, token, times, score, coin, ..., partner round at 62.
+		string[] Finish(uint token, uint score, uint coin, int round = 0)
+		{
+			object[] a = new object[120];
+			for (int i = 0; i < a.Length; i++) a[i] = 0;
+			a[2] = token; a[4] = score; a[5] = coin; a[62] = round;
+			return Ask(81, a);
+		}
+
+		PlayerState LoggedIn()
+		{
+			Host.Start();
+			Ask(1, 0, "device-1");
+			return session.Player;
+		}
+
+		[Fact]
+		public void EachRunTakesARiceBallAndNoneLeftAnswersMinus5()
+		{
+			PlayerState p = LoggedIn();
+			p.Energy = 1;
+			Assert.Equal("0", Ask(55, p.Id, "dev", 1, 0, 0)[0]);
+			Assert.Equal(0, p.Energy);
+			Assert.Equal("-5", Ask(55, p.Id, "dev", 1, 0, 0)[0]);
+		}
+
+		[Fact]
+		public void FinishKeepsTheBestScoreAndRefusesAForeignTokenOrALoginSinceTheStart()
+		{
+			PlayerState p = LoggedIn();
+			uint token = uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]);
+			Assert.Equal("-1", Finish(token + 1, 5000, 10)[0]);
+			string[] r = Finish(token, 5000, 10);
+			Assert.Equal(new[] { "0", "5000" }, r[..2]);
+			Assert.Equal("1010", r[3]);
+			Assert.Equal("-1", Finish(token, 5000, 10)[0]);               // a token serves one finish
+			token = uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]);
+			Assert.Equal("0", Finish(token, 3000, 0)[0]);
+			Assert.Equal(5000u, p.BestScore);                            // a lower score keeps the best
+			token = uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]);
+			Ask(1, 0, "device-1");                                       // the account logs in again
+			Assert.Equal("-2", Finish(token, 9000, 0)[0]);
+			Assert.Equal(5000u, p.BestScore);
+		}
+
+		[Fact]
+		public void ContinuesCostAStrangersCoinsAndOwnNinjasJadeAndAnExamContinueShortOfJadeIsRefused()
+		{
+			PlayerState p = LoggedIn();
+			p.Jade = 20;
+			Assert.Equal("0", Finish(uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]), 100, 0, 4 + 2)[0]);  // a stranger, then one own ninja
+			Assert.Equal(900UL, p.Coins);
+			Assert.Equal(17UL, p.Jade);
+			Assert.Equal("0", Finish(uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]), 100, 0, 3)[0]);      // a friend (free), then two own
+			Assert.Equal(4UL, p.Jade);
+			Assert.Equal(new[] { "-3", "4", "900" }, Ask(65, p.Id, 1, 3, 0));                              // the second exam continue: 10 jade
+			Assert.Equal(new[] { "0", "1", "900" }, Ask(65, p.Id, 1, 2, 0));
+		}
 	}
 }
