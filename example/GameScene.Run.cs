@@ -106,6 +106,10 @@ namespace Example
 			// The forced-quit dialog's texts by hint (CSForceQuit.StrForceHint).
 			Texts["StrForceHint"] = new[] { "数据异常，请重新登录", "账号已在别处登录，请重新登录", "账号已被禁止", "非法传输，请重新登录" };
 
+			// The title panel, as far as the exam needs it: a picture per TitleName, the titles shown.
+			Sizes["ObjTitleAbility"] = 10;
+			Parts["TrCurrentTitle"] = Parts["TrNextTitle"] = typeof(CSTitleControl);
+
 			// The speed mode's lock (best score below 500000) and its first-time notice.
 			Label("Text", (menu.ObjUnlockSpeedMode = prefabs["ObjUnlockSpeedMode"] = EngineHost.Prefab("ObjUnlockSpeedMode")).transform, "速度模式：最高分达到500000开启");
 			Label("Text", (menu.ObjOpenSpeedMode = prefabs["ObjOpenSpeedMode"] = EngineHost.Prefab("ObjOpenSpeedMode")).transform, "速度模式已开启");

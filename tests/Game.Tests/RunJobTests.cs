@@ -21,9 +21,12 @@ namespace Game.Tests
 		static void ReturningGuestWith(Action<PlayerState> change)
 		{
 			GuestLogin();
-			change(Me);
-			Host.Servers.Logic.Players.Save();
+			lock (Host.Servers.Logic) {                                  // as the server's own thread changes it
+				change(Me);
+				Host.Servers.Logic.Players.Save();
+			}
 			EngineHost.SendApplicationQuit();
+			Host.Run("wait 0.5");
 			CSNinja.isTutorialNotControl = CSNinja.isFreeMove = false;   // a new process starts with the class's statics
 			GuestLogin();
 		}
@@ -154,7 +157,28 @@ namespace Game.Tests
 			Host.Run("tap CSForceQuit ClickForceQuit", "wait 2");
 			Assert.Equal("Loading", Application.loadedLevelName);
 		}
-	
+
+		[Fact]
+		public void TitleExamShortOfCoinsIsRefusedThenPaidItRunsToItsResult()
+		{
+			ReturningGuestWith(p => { p.Title = 2; p.Fame = 1500; p.Coins = 50; });
+			Assert.Contains("ObjNinjaTitle(Clone)/STExamName: 中忍考试", Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "show"));
+			Assert.Contains("STShowWord: 忍币不足", Host.Run("tap CSNinjaTitle ClickTitleExam", "wait 0.5", "show"));    // the server's -2
+			Assert.Contains("ObjBuyCoin(Clone)", Host.Run("tap CSNinjaTitle ClickTitleExam", "wait 0.5", "show"));     // now the local check
+			Assert.Equal(50UL, Me.Coins);
+			lock (Host.Servers.Logic) {
+				Me.Coins = 1000;
+				Host.Servers.Logic.Players.Save();
+			}
+			EngineHost.SendApplicationQuit();
+			Host.Run("wait 0.5");                                         // the server answers the quit's last requests
+			GuestLogin();
+			Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "tap CSNinjaTitle ClickTitleExam", "wait 0.5");
+			Assert.Equal(900UL, Me.Coins);                                        // the exam's 100 coins
+			Assert.True(PublicHolder.Instance.GlobalData.isTitleExam);
+			Until("[ClickPauseBtn]", 8);
+			Assert.Contains("BtnFinish/Text: [ClickFinishFirstTutorial]", Until("ObjResultFail/Text", 45));
+		}
 	}
 
 	/// <summary>The stand-in server's rules the run rests on: rice balls, continues, the finish verdicts.</summary>
