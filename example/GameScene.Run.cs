@@ -172,6 +172,14 @@ namespace Example
 			Fill(logic, ctu.transform);
 			ninja.ObjContinueLogic = ctu;
 
+			// The tournament panel: nothing in the code opens it (CSBtnManager.ClickNinjaWars is empty).
+			CSNinjaWarsInterface wars = Add<CSNinjaWarsInterface>("NinjaWars", ui);
+			Button("BtnCoinEntry", wars.transform, "ClickCoinEntry");
+			Button("BtnJadeEntry", wars.transform, "ClickJadeEntry");
+			Button("BtnClose", wars.transform, "ClickCloseNinjaWars");
+			Fill(wars, wars.transform);
+			wars.gameObject.SetActive(false);
+
 			// The lesson overlay (CSNinja.ObjTutorial): hint words by word tag, the coin task, the result.
 			GameObject tut = prefabs["ObjTutorial"] = EngineHost.Prefab("ObjTutorial");
 			CSTutorialHint hint = tut.AddComponent<CSTutorialHint>();

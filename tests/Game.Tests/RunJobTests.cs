@@ -179,6 +179,22 @@ namespace Game.Tests
 			Until("[ClickPauseBtn]", 8);
 			Assert.Contains("BtnFinish/Text: [ClickFinishFirstTutorial]", Until("ObjResultFail/Text", 45));
 		}
+
+		[Fact]
+		public void NinjaWarsPanelEntersTheRunMenuOrCloses()
+		{
+			ReturningGuest();
+			GameObject wars = Array.Find(EngineHost.Objects, g => g.name == "NinjaWars");   // opened as its opener would (none in the code)
+			wars.SetActive(true);
+			Assert.Contains("[ClickCoinEntry]", Host.Run("wait 0.2", "show"));
+			Assert.DoesNotContain("[ClickCoinEntry]", Host.Run("tap CSNinjaWarsInterface ClickCoinEntry", "wait 0.5", "show"));
+			Assert.False(wars.activeSelf);
+			wars.SetActive(true);
+			PublicHolder.Instance.GlobalData.theGameMode = GameMode.Battle;
+			Host.Run("tap CSNinjaWarsInterface ClickCloseNinjaWars", "wait 0.2");
+			Assert.Equal(GameMode.Normal, PublicHolder.Instance.GlobalData.theGameMode);
+			Assert.Null(GameObject.Find("NinjaWars"));
+		}
 	}
 
 	/// <summary>The stand-in server's rules the run rests on: rice balls, continues, the finish verdicts.</summary>
