@@ -195,6 +195,18 @@ namespace Game.Tests
 			Assert.Equal(GameMode.Normal, PublicHolder.Instance.GlobalData.theGameMode);
 			Assert.Null(GameObject.Find("NinjaWars"));
 		}
+
+		[Fact]
+		public void AfterAFriendsContinueAnOwnNinjaContinuesForJade()
+		{
+			ReturningGuestWith(p => { p.Title = 3; p.Fame = 1600; p.NinjaLv[1] = 1; });   // 中忍 owning a second ninja
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Until("[ClickSkipBtn]", 45);
+			Host.Run("tap CSContinueNinjaLogic ClickCtuCharacter0");            // a friend: free
+			Assert.Contains("PSMoneyLogo/STContinuePrice: 3", Until("[ClickSkipBtn]", 45));
+			Assert.DoesNotContain("[ClickSkipBtn]", Host.Run("wait 1", "tap CSContinueNinjaLogic ClickCtuCharacter0", "wait 0.5", "show"));
+			Assert.Equal(12UL, PublicHolder.Instance.GlobalData.Bank.Jades);   // FinishGame3 keeps it (RunRuleTests)
+		}
 	}
 
 	/// <summary>The stand-in server's rules the run rests on: rice balls, continues, the finish verdicts.</summary>
