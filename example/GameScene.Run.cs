@@ -4,11 +4,6 @@ namespace Example
 {
 	public static partial class Scenes
 	{
-		/// <summary>
-		/// The run: the camera in screen pixels with a touch area in front of the world while the run's
-		/// panel is up, the two tracks the ninja runs on (the heights CSCoin tests), hit boxes on the
-		/// level's pieces, and the run's labels and panels under the objects the code shows them with.
-		/// </summary>
 		// A prefab carrying the scripts, their fields filled; the field of that name gets it.
 		static void Kit(string name, params System.Type[] scripts)
 		{
@@ -21,6 +16,11 @@ namespace Example
 			}
 		}
 
+		/// <summary>
+		/// The run: the camera in screen pixels with a touch area in front of the world while the run's
+		/// panel is up, the two tracks the ninja runs on (the heights CSCoin tests), hit boxes on the
+		/// level's pieces, and the run's labels and panels under the objects the code shows them with.
+		/// </summary>
 		static partial void BuildRun(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
 			ui.GetComponent<Camera>().orthographicSize = 120;
@@ -36,14 +36,15 @@ namespace Example
 				p.GetComponent<BoxCollider>().size = p.CompareTag("tutorialHint") ? new Vector3(10, 400, 10) : new Vector3(30, 30, 10);
 
 			// A collected coin flies to the coin mark (CSNinja.TrCoinDes) and counts when it arrives.
-			Scripts["p_coinTrail"] = typeof(CSCoin_Trail);
-			Prefab("p_coinTrail", typeof(CSCoin_Trail)).GetComponent<CSCoin_Trail>().speed = 500;
+			Kit("p_coinTrail", typeof(CSCoin_Trail));
+			prefabs["p_coinTrail"].GetComponent<CSCoin_Trail>().speed = 500;
 
 			// The menu's lower half sits in a panel the run hides and ShowMenu1 brings back (a menu
 			// builder that sets TrMenu_1D replaces it).
+			Transform off = ninja.TrGameUI.GetComponent<CSOnEnable>().TrDisableContainer;
 			CSOnEnable menu1 = Add<CSOnEnable>("Menu1", ui);
 			menu1.TrEnableContainer = ui;
-			menu1.TrDisableContainer = ninja.TrGameUI.GetComponent<CSOnEnable>().TrDisableContainer;
+			menu1.TrDisableContainer = off;
 			menu.TrMenu_1D = Tr("TrMenu_1D", menu1.transform);
 
 			// What the run's pickups, skills and scene changes make, with the scripts the code reaches.
@@ -67,7 +68,7 @@ namespace Example
 			Parts["TrAnim_SkillName"] = typeof(CSSkillNameControl);
 			CSOnEnable cloud = Add<CSOnEnable>("ObjCloud", ui);
 			cloud.TrEnableContainer = ui;
-			cloud.TrDisableContainer = ninja.TrGameUI.GetComponent<CSOnEnable>().TrDisableContainer;
+			cloud.TrDisableContainer = off;
 			Fill(cloud.gameObject.AddComponent<CSCloudControl>(), cloud.transform);
 			cloud.gameObject.SetActive(false);
 			ninja.ObjCloud = cloud.gameObject;
@@ -89,7 +90,7 @@ namespace Example
 			// The bought opening items: 0 wind, 1 fire, 2 thunder (ClickOpenBtn0..2), shown by scale.
 			CSOnEnable opens = Add<CSOnEnable>("ObjOpenBtnContainer", game);
 			opens.TrEnableContainer = game;
-			opens.TrDisableContainer = ninja.TrGameUI.GetComponent<CSOnEnable>().TrDisableContainer;
+			opens.TrDisableContainer = off;
 			ninja.ObjOpenBtnContainer = opens.gameObject;
 			ninja.ObjOpenBtns = new GameObject[Sizes["ObjOpenBtns"]];
 			for (int i = 0; i < ninja.ObjOpenBtns.Length; i++) {
@@ -115,7 +116,6 @@ namespace Example
 			Label("Text", (menu.ObjOpenSpeedMode = prefabs["ObjOpenSpeedMode"] = EngineHost.Prefab("ObjOpenSpeedMode")).transform, "速度模式已开启");
 
 			// The pause panel, and the 3-2-1 count after it.
-			Transform off = menu1.TrDisableContainer;
 			CSOnEnable resume = Add<CSOnEnable>("ObjResume", off);
 			resume.TrEnableContainer = ui;
 			resume.TrDisableContainer = off;

@@ -1,5 +1,6 @@
 extern alias server;
 using System;
+using System.Reflection;
 using Example;
 using server::DataFormat;
 using server::GameServer;
@@ -17,6 +18,19 @@ namespace Game.Tests
 		// The device's guest on the stand-in server.
 		static PlayerState Me { get { return Host.Servers.Logic.Players.Find(0, SystemInfo.deviceUniqueIdentifier); } }
 
+		public RunJobTests() { FreshStatics(); }
+
+		// As a new process: the run's static state (CSNinja, CSEnemyInit) back to its start values.
+		static void FreshStatics()
+		{
+			foreach (Type t in new[] { typeof(CSNinja), typeof(CSEnemyInit) }) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!f.IsLiteral && !f.IsInitOnly)
+						f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				t.TypeInitializer?.Invoke(null, null);
+			}
+		}
+
 		// A guest who played the tutorial once, with the server's account changed first; the second start gets the menu.
 		static void ReturningGuestWith(Action<PlayerState> change)
 		{
@@ -27,7 +41,7 @@ namespace Game.Tests
 			}
 			EngineHost.SendApplicationQuit();
 			Host.Run("wait 0.5");
-			CSNinja.isTutorialNotControl = CSNinja.isFreeMove = false;   // a new process starts with the class's statics
+			FreshStatics();
 			GuestLogin();
 		}
 
@@ -85,7 +99,7 @@ namespace Game.Tests
 		[Fact]
 		public void DeathOffersFriendsFreeAndStrangersForCoinsAndAStrangerRunsOn()
 		{
-			ReturningGuest();
+			ReturningGuestWith(p => { });
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			string s = Until("[ClickSkipBtn]", 45);
 			Assert.Contains("TrAllCharacters0/STContinueFnName: 影丸", s);       // a friend: free
@@ -100,7 +114,7 @@ namespace Game.Tests
 		[Fact]
 		public void CountdownEndsTheRunAndTheBoardShowsWhatTheServerKeptThenTheMenu()
 		{
-			ReturningGuest();
+			ReturningGuestWith(p => { });
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			Until("[ClickSkipBtn]", 45);
 			string s = Until("TrFinalBoardLeft/STFinalScore", 13);             // the 10 s countdown ends alone
@@ -143,7 +157,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALoginElsewhereDuringTheRunEndsItInAForcedQuitBackToLoading()
 		{
-			ReturningGuest();
+			ReturningGuestWith(p => { });
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			Until("TrGameUI/STScore:", 8);
 			// The same account logs in on another device.
@@ -183,7 +197,7 @@ namespace Game.Tests
 		[Fact]
 		public void NinjaWarsPanelEntersTheRunMenuOrCloses()
 		{
-			ReturningGuest();
+			ReturningGuestWith(p => { });
 			GameObject wars = Array.Find(EngineHost.Objects, g => g.name == "NinjaWars");   // opened as its opener would (none in the code)
 			wars.SetActive(true);
 			Assert.Contains("[ClickCoinEntry]", Host.Run("wait 0.2", "show"));
