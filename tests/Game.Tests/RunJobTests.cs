@@ -1,0 +1,297 @@
+extern alias server;
+using System;
+using System.Reflection;
+using Example;
+using server::DataFormat;
+using server::GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The run (jobs D1-D7, B13's exam): the tutorial, normal and speed runs, continues, the score
+	/// upload and forced quits, through the real scripts and the stand-in servers.
+	/// </summary>
+	public class RunJobTests : JobTest
+	{
+		// The device's guest on the stand-in server.
+		static PlayerState Me { get { return Host.Servers.Logic.Players.Find(0, SystemInfo.deviceUniqueIdentifier); } }
+
+		public RunJobTests() { FreshStatics(); }
+
+		// As a new process: the run's static state (CSNinja, CSEnemyInit) back to its start values.
+		static void FreshStatics()
+		{
+			foreach (Type t in new[] { typeof(CSNinja), typeof(CSEnemyInit) }) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!f.IsLiteral && !f.IsInitOnly)
+						f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				t.TypeInitializer?.Invoke(null, null);
+			}
+		}
+
+		// A guest who played the tutorial once, with the server's account changed first; the second start gets the menu.
+		static void ReturningGuestWith(Action<PlayerState> change)
+		{
+			GuestLogin();
+			lock (Host.Servers.Logic) {                                  // as the server's own thread changes it
+				change(Me);
+				Host.Servers.Logic.Players.Save();
+			}
+			EngineHost.SendApplicationQuit();
+			Host.Run("wait 0.5");
+			FreshStatics();
+			GuestLogin();
+		}
+
+		// Frames in half seconds until show prints the text (at most the seconds given); answers that screen.
+		static string Until(string text, float seconds)
+		{
+			string s = "";
+			for (float t = 0; t < seconds && !s.Contains(text); t += 0.5f)
+				s = Host.Run("wait 0.5", "show");
+			Assert.Contains(text, s);
+			return s;
+		}
+
+		[Fact]
+		public void FirstTutorialTeachesJumpAndFlipThenFinishingPaysTheLessonAndOpensTheMenu()
+		{
+			GuestLogin();
+			Assert.Contains("STWords: 点屏幕右边：跳起", Host.Run("wait 8", "show"));
+			Assert.Contains("STWords: 点屏幕左边：翻到线下", Host.Run("touch 700 300", "wait 4.5", "show"));
+			string s = Host.Run("touch 100 300", "wait 4.5", "show");
+			Assert.Contains("ObjPassCondition/Text: 收集金币", s);
+			s = Host.Run("wait 4", "show");
+			Assert.Contains("[ClickFinishFirstTutorial]", s);
+			Assert.Contains("STJade: 10", s);
+			s = Host.Run("tap CSFirstPassTutorial ClickFinishFirstTutorial", "wait 1.5", "show");
+			Assert.DoesNotContain("ObjResult", s);
+			Assert.Contains("STJade: 15", s);
+		}
+	
+
+		[Fact]
+		public void SpeedRunOpensAtABestOf500000AndStartTakesARiceBallForAToken()
+		{
+			ReturningGuestWith(p => p.BestScore = 600000);
+			Assert.Contains("速度模式已开启", Host.Run("tap CSBtnManager ClickWindNextBtn", "wait 0.2", "show"));
+			Host.Run("tap CSBtnManager ClickWindNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Until("TrGameUI/STScore:", 8);
+			Assert.True(PublicHolder.Instance.GlobalData.isSpeedMode);
+			Assert.Equal(4, Me.Energy);
+			Assert.Equal(Me.RunToken, PublicHolder.Instance.GlobalData.GameToken);
+		}
+
+		[Fact]
+		public void SpeedModeIsLockedBelow500000AndPlayWithoutRiceBallsOpensTheEnergyShop()
+		{
+			ReturningGuestWith(p => { p.Energy = 0; p.Messages.Clear(); });
+			Assert.Contains("最高分达到500000开启", Host.Run("tap CSBtnManager ClickWindNextBtn", "wait 0.2", "show"));
+			string s = Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn", "wait 1.5", "show");
+			Assert.Contains("p_buyEnergy(Clone)/STNextEnergyTime", s);
+			Assert.DoesNotContain("TrGameUI/STScore", s);
+			Assert.Equal(0u, Me.RunToken);
+		}
+	
+
+		[Fact]
+		public void DeathOffersFriendsFreeAndStrangersForCoinsAndAStrangerRunsOn()
+		{
+			ReturningGuestWith(p => { });
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			string s = Until("[ClickSkipBtn]", 45);
+			Assert.Contains("TrAllCharacters0/STContinueFnName: 影丸", s);       // a friend: free
+			Assert.Contains("TrAllCharacters3/STContinueFnName: 雷鸣", s);       // a stranger (GetStrangerToContinue)
+			Assert.Contains("PSMoneyLogo/STContinuePrice: 100", s);
+			s = Host.Run("tap CSContinueNinjaLogic ClickCtuCharacter3", "wait 1", "show");
+			Assert.DoesNotContain("[ClickSkipBtn]", s);
+			Assert.Equal(900UL, PublicHolder.Instance.GlobalData.Bank.Coins);
+			Assert.NotEqual(s, Host.Run("wait 1", "show"));                    // the score runs on
+		}
+
+		[Fact]
+		public void CountdownEndsTheRunAndTheBoardShowsWhatTheServerKeptThenTheMenu()
+		{
+			ReturningGuestWith(p => { });
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Until("[ClickSkipBtn]", 45);
+			string s = Until("TrFinalBoardLeft/STFinalScore", 13);             // the 10 s countdown ends alone
+			Assert.Contains("[ClickEndSceneToMenu]", s);
+			Assert.True(Me.BestScore > 0);
+			Assert.Equal(0u, Me.RunToken);
+			s = Host.Run("tap CSNinja ClickSkipScoreAdd", "tap CSNinja ClickScoreDetail", "wait 0.5", "show");
+			Assert.Contains("ObjScoreDetail(Clone)/STTotal: " + Me.BestScore, s);
+			s = Host.Run("tap CSScoreDetail ClickCloseScoreDetail", "tap CSBtnManager ClickEndSceneToMenu", "wait 1.5", "show");
+			Assert.DoesNotContain("STFinalScore", s);
+			Assert.Contains("STCoin: " + Me.Coins, s);
+		}
+	
+
+		[Fact]
+		public void PlayJumpsUsesABoughtThunderPausesResumesAndQuitsWithoutUpload()
+		{
+			ReturningGuestWith(p => { });
+			Host.Run("tap CSNinja ClickOpenItem2", "wait 1");                  // C7: a thunder ball for 800 coins
+			Assert.Equal(1, Me.OpenItems[2]);
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Assert.Contains("ObjOpenBtns2/Text: [ClickOpenBtn2]", Until("TrGameUI/STScore:", 8));
+			Host.Run("touch 700 300", "wait 0.2");
+			Assert.True(CSNinja.singleNinja.transform.position.y > CSNinja.singleNinja.flUpYvalue);   // a jump
+			string s = Host.Run("tap CSBtnManager ClickOpenBtn2", "tap CSBtnManager ClickWeaponAttack", "wait 0.3", "show");
+			Assert.DoesNotContain("[ClickOpenBtn2]", s);
+			s = Host.Run("tap CSBtnManager ClickPauseBtn", "wait 0.5", "show");
+			Assert.Contains("[ClickResumeBtn]", s);
+			Assert.Equal(0, Time.timeScale);
+			Assert.Contains("STCountDownNumber: 3", Host.Run("tap CSBtnManager ClickResumeBtn", "show"));
+			Assert.Contains("[ClickPauseBtn]", Host.Run("wait 3", "show"));
+			Assert.Equal(1, Time.timeScale);
+			Assert.Contains("[ClickResumeSceneToMenu]", Host.Run("pause", "wait 0.2", "show"));   // the app went to the background
+			s = Host.Run("resume", "tap CSBtnManager ClickResumeSceneToMenu", "wait 1.5", "show");
+			Assert.DoesNotContain("TrGameUI/STScore", s);
+			Assert.Equal(0u, Me.BestScore);                                    // nothing uploaded
+		}
+	
+
+		[Fact]
+		public void ALoginElsewhereDuringTheRunEndsItInAForcedQuitBackToLoading()
+		{
+			ReturningGuestWith(p => { });
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Until("TrGameUI/STScore:", 8);
+			// The same account logs in on another device.
+			Table login = new Table { FuncId = 1 };
+			login.Value.Add(new[] { "0", SystemInfo.deviceUniqueIdentifier });
+			Host.Servers.Logic.Handle(new Session(), login);
+			Until("[ClickSkipBtn]", 45);
+			string s = Host.Run("tap CSContinueNinjaLogic ClickSkipBtn", "wait 1.5", "show");
+			Assert.Contains("STForceHint: 账号已在别处登录，请重新登录( Error:-2)", s);
+			Assert.DoesNotContain("STFinalScore", s);
+			Host.Run("tap CSForceQuit ClickForceQuit", "wait 2");
+			Assert.Equal("Loading", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void TitleExamShortOfCoinsIsRefusedThenPaidItRunsToItsResult()
+		{
+			ReturningGuestWith(p => { p.Title = 2; p.Fame = 1500; p.Coins = 50; });
+			Assert.Contains("ObjNinjaTitle(Clone)/STExamName: 中忍考试", Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "show"));
+			Assert.Contains("STShowWord: 忍币不足", Host.Run("tap CSNinjaTitle ClickTitleExam", "wait 0.5", "show"));    // the server's -2
+			Assert.Contains("ObjBuyCoin(Clone)", Host.Run("tap CSNinjaTitle ClickTitleExam", "wait 0.5", "show"));     // now the local check
+			Assert.Equal(50UL, Me.Coins);
+			lock (Host.Servers.Logic) {
+				Me.Coins = 1000;
+				Host.Servers.Logic.Players.Save();
+			}
+			EngineHost.SendApplicationQuit();
+			Host.Run("wait 0.5");                                         // the server answers the quit's last requests
+			GuestLogin();
+			Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "tap CSNinjaTitle ClickTitleExam", "wait 0.5");
+			Assert.Equal(900UL, Me.Coins);                                        // the exam's 100 coins
+			Assert.True(PublicHolder.Instance.GlobalData.isTitleExam);
+			Until("[ClickPauseBtn]", 8);
+			Assert.Contains("BtnFinish/Text: [ClickFinishFirstTutorial]", Until("ObjResultFail/Text", 45));
+		}
+
+		[Fact]
+		public void NinjaWarsPanelEntersTheRunMenuOrCloses()
+		{
+			ReturningGuestWith(p => { });
+			GameObject wars = Array.Find(EngineHost.Objects, g => g.name == "NinjaWars");   // opened as its opener would (none in the code)
+			wars.SetActive(true);
+			Assert.Contains("[ClickCoinEntry]", Host.Run("wait 0.2", "show"));
+			Assert.DoesNotContain("[ClickCoinEntry]", Host.Run("tap CSNinjaWarsInterface ClickCoinEntry", "wait 0.5", "show"));
+			Assert.False(wars.activeSelf);
+			wars.SetActive(true);
+			PublicHolder.Instance.GlobalData.theGameMode = GameMode.Battle;
+			Host.Run("tap CSNinjaWarsInterface ClickCloseNinjaWars", "wait 0.2");
+			Assert.Equal(GameMode.Normal, PublicHolder.Instance.GlobalData.theGameMode);
+			Assert.Null(GameObject.Find("NinjaWars"));
+		}
+
+		[Fact]
+		public void AfterAFriendsContinueAnOwnNinjaContinuesForJade()
+		{
+			ReturningGuestWith(p => { p.Title = 3; p.Fame = 1600; p.NinjaLv[1] = 1; });   // 中忍 owning a second ninja
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Until("[ClickSkipBtn]", 45);
+			Host.Run("tap CSContinueNinjaLogic ClickCtuCharacter0");            // a friend: free
+			Assert.Contains("PSMoneyLogo/STContinuePrice: 3", Until("[ClickSkipBtn]", 45));
+			Assert.DoesNotContain("[ClickSkipBtn]", Host.Run("wait 1", "tap CSContinueNinjaLogic ClickCtuCharacter0", "wait 0.5", "show"));
+			Assert.Equal(12UL, PublicHolder.Instance.GlobalData.Bank.Jades);   // FinishGame3 keeps it (RunRuleTests)
+		}
+	}
+
+	/// <summary>The stand-in server's rules the run rests on: rice balls, continues, the finish verdicts.</summary>
+	public class RunRuleTests : JobTest
+	{
+		Session session = new Session();
+
+		string[] Ask(int func, params object[] args)
+		{
+			Table t = new Table { FuncId = func };
+			t.Value.Add(Array.ConvertAll(args, x => Convert.ToString(x, System.Globalization.CultureInfo.InvariantCulture)));
+			return Host.Servers.Logic.Handle(session, t)[0].Value[0];
+		}
+
+		// FinishGame3 as CSNinja.8.cs sends it: id, device, token, times, score, coin, ..., partner round at 62.
+		string[] Finish(uint token, uint score, uint coin, int round = 0)
+		{
+			object[] a = new object[120];
+			for (int i = 0; i < a.Length; i++) a[i] = 0;
+			a[2] = token; a[4] = score; a[5] = coin; a[62] = round;
+			return Ask(81, a);
+		}
+
+		PlayerState LoggedIn()
+		{
+			Host.Start();
+			Ask(1, 0, "device-1");
+			return session.Player;
+		}
+
+		[Fact]
+		public void EachRunTakesARiceBallAndNoneLeftAnswersMinus5()
+		{
+			PlayerState p = LoggedIn();
+			p.Energy = 1;
+			Assert.Equal("0", Ask(55, p.Id, "dev", 1, 0, 0)[0]);
+			Assert.Equal(0, p.Energy);
+			Assert.Equal("-5", Ask(55, p.Id, "dev", 1, 0, 0)[0]);
+		}
+
+		[Fact]
+		public void FinishKeepsTheBestScoreAndRefusesAForeignTokenOrALoginSinceTheStart()
+		{
+			PlayerState p = LoggedIn();
+			uint token = uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]);
+			Assert.Equal("-1", Finish(token + 1, 5000, 10)[0]);
+			string[] r = Finish(token, 5000, 10);
+			Assert.Equal(new[] { "0", "5000" }, r[..2]);
+			Assert.Equal("1010", r[3]);
+			Assert.Equal("-1", Finish(token, 5000, 10)[0]);               // a token serves one finish
+			token = uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]);
+			Assert.Equal("0", Finish(token, 3000, 0)[0]);
+			Assert.Equal(5000u, p.BestScore);                            // a lower score keeps the best
+			token = uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]);
+			Ask(1, 0, "device-1");                                       // the account logs in again
+			Assert.Equal("-2", Finish(token, 9000, 0)[0]);
+			Assert.Equal(5000u, p.BestScore);
+		}
+
+		[Fact]
+		public void ContinuesCostAStrangersCoinsAndOwnNinjasJadeAndAnExamContinueShortOfJadeIsRefused()
+		{
+			PlayerState p = LoggedIn();
+			p.Jade = 20;
+			Assert.Equal("0", Finish(uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]), 100, 0, 4 + 2)[0]);  // a stranger, then one own ninja
+			Assert.Equal(900UL, p.Coins);
+			Assert.Equal(17UL, p.Jade);
+			Assert.Equal("0", Finish(uint.Parse(Ask(55, p.Id, "dev", 1, 0, 0)[1]), 100, 0, 3)[0]);      // a friend (free), then two own
+			Assert.Equal(4UL, p.Jade);
+			Assert.Equal(new[] { "-3", "4", "900" }, Ask(65, p.Id, 1, 3, 0));                              // the second exam continue: 10 jade
+			Assert.Equal(new[] { "0", "1", "900" }, Ask(65, p.Id, 1, 2, 0));
+		}
+	}
+}
