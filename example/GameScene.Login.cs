@@ -10,7 +10,6 @@ namespace Example
 		/// </summary>
 		static partial void BuildLogin(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
-			Texts["StrForceHint"] = new[] { "版本错误", "验证错误" };	// CSForceQuit by the start's answer: -1 version, -2 verification
 			CSSetting setting = Prefab("ObjSetting", typeof(CSSetting)).GetComponent<CSSetting>();
 			Button("BtnYixinLogin", setting.TrGuestLogin, "ClickYixinLogin");
 			Button("BtnChangeYixinID", setting.TrYixinLogin, "ClickChangeYixinID");

@@ -219,7 +219,7 @@ namespace Game.Tests
 			server::DataFormat.Table t = new server::DataFormat.Table { FuncId = 1 };
 			t.Value.Add(new[] { "1", "yixin13", "other-device" });
 			Host.Servers.Logic.Handle(new server::GameServer.Session(), t);
-			Assert.Contains("验证错误( Error:-2)", Host.Run("tap CSBtnManager ClickPlayBtn", "wait 1", "show"));
+			Assert.Contains("账号已在别处登录，请重新登录( Error:-2)", Host.Run("tap CSBtnManager ClickPlayBtn", "wait 1", "show"));
 			string s = Host.Run("tap CSForceQuit ClickForceQuit", "wait 1.5", "tap 0", "wait 1", "show");
 			Assert.Contains("[ClickYixinLogin]", s);
 			Assert.Equal("", PlayerPrefs.GetString("RefreshTokenYixin"));

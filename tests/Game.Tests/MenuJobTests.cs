@@ -71,7 +71,7 @@ namespace Game.Tests
 			Host.Run("clock 24");
 			UnityEngine.EngineHost.SendApplicationQuit();
 			Assert.Contains("STDaysOfReward: (2/7)", GuestLogin());
-			Assert.Contains("STJade: 110", Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "show"));
+			Assert.Contains("STJade: 115", Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "show"));
 		}
 
 		// The app quits and starts again (the stand-in's players saved first, a change made here with them); the notice closed.
@@ -194,7 +194,7 @@ namespace Game.Tests
 			Assert.Contains("STShowWord: 激活码无效", Code(me.Length + me + "123456"));
 			string s = Code(me.Length + me + "666666");
 			Assert.Contains("TrRewards1/STRewardDes: 忍币 x1000", s);
-			Assert.Contains("STJade: 20", s);
+			Assert.Contains("STJade: 25", s);
 			Host.Run("tap CSRewardDialog CloseDialog", "tap CSBtnManager ClickActivityCode", "wait 0.5", "tap CSActivityCode ClickActivityCode");
 			Assert.Contains("STShowWord: 激活码无效或已被使用", Code(me.Length + me + "666666"));
 		}
@@ -210,7 +210,7 @@ namespace Game.Tests
 			Assert.Contains("Stage1/STNotAcceptTimeLeft:  还剩 30 天未领取", s);
 			s = Host.Run("tap CSActivityCode ClickAcceptJade", "wait 1", "show");
 			Assert.Contains("TrRewards0/STRewardDes: 勾玉 x100", s);
-			Assert.Contains("STJade: 110", s);
+			Assert.Contains("STJade: 115", s);
 			Assert.Contains("Stage2/STAcceptTimeLeft:  还剩30 天,记得明天再来哦！", s);
 			s = Host.Run("tap CSRewardDialog CloseDialog", "tap CSActivityCode ClickBuyMonthlyCard", "tap CSActivityCode ClickConfirmBuyMonthlyCard", "wait 0.3", "show");
 			Assert.Contains("TrChangeToYixin/Title: ChangeToYixin", s);

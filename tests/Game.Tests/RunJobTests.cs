@@ -31,10 +31,12 @@ namespace Game.Tests
 			}
 		}
 
-		// A guest who played the tutorial once, with the server's account changed first; the second start gets the menu.
+		// A guest who played the tutorial once, among other players, with the server's account changed first; the second start gets the menu.
 		static void ReturningGuestWith(Action<PlayerState> change)
 		{
 			GuestLogin();
+			Befriend(Other("影丸", 0));	// another player a friend, and one a stranger: the continues they lend
+			Other("雷鸣", 0);
 			lock (Host.Servers.Logic) {                                  // as the server's own thread changes it
 				change(Me);
 				Host.Servers.Logic.Players.Save();
@@ -103,9 +105,9 @@ namespace Game.Tests
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			string s = Until("[ClickSkipBtn]", 45);
 			Assert.Contains("TrAllCharacters0/STContinueFnName: 影丸", s);       // a friend: free
-			Assert.Contains("TrAllCharacters3/STContinueFnName: 雷鸣", s);       // a stranger (GetStrangerToContinue)
+			Assert.Contains("TrAllCharacters1/STContinueFnName: 雷鸣", s);       // a stranger (GetStrangerToContinue)
 			Assert.Contains("PSMoneyLogo/STContinuePrice: 100", s);
-			s = Host.Run("tap CSContinueNinjaLogic ClickCtuCharacter3", "wait 1", "show");
+			s = Host.Run("tap CSContinueNinjaLogic ClickCtuCharacter1", "wait 1", "show");
 			Assert.DoesNotContain("[ClickSkipBtn]", s);
 			Assert.Equal(900UL, PublicHolder.Instance.GlobalData.Bank.Coins);
 			Assert.NotEqual(s, Host.Run("wait 1", "show"));                    // the score runs on
@@ -176,7 +178,7 @@ namespace Game.Tests
 		public void TitleExamShortOfCoinsIsRefusedThenPaidItRunsToItsResult()
 		{
 			ReturningGuestWith(p => { p.Title = 2; p.Fame = 1500; p.Coins = 50; });
-			Assert.Contains("ObjNinjaTitle(Clone)/STExamName: 中忍考试", Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "show"));
+			Assert.Contains("TrNoMoney/STExamName: 中忍考试", Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "show"));
 			Assert.Contains("STShowWord: 忍币不足", Host.Run("tap CSNinjaTitle ClickTitleExam", "wait 0.5", "show"));    // the server's -2
 			Assert.Contains("ObjBuyCoin(Clone)", Host.Run("tap CSNinjaTitle ClickTitleExam", "wait 0.5", "show"));     // now the local check
 			Assert.Equal(50UL, Me.Coins);
