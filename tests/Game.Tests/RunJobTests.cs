@@ -99,7 +99,7 @@ namespace Game.Tests
 	
 
 		[Fact]
-		public void DeathOffersFriendsFreeAndStrangersForCoinsAndAStrangerRunsOn()
+		public void DeathOffersFriendsFreeAndStrangersForCoinsAStrangerRunsOnAndIsAskedToBeAFriend()
 		{
 			ReturningGuestWith(p => { });
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
@@ -111,6 +111,10 @@ namespace Game.Tests
 			Assert.DoesNotContain("[ClickSkipBtn]", s);
 			Assert.Equal(900UL, PublicHolder.Instance.GlobalData.Bank.Coins);
 			Assert.NotEqual(s, Host.Run("wait 1", "show"));                    // the score runs on
+			// E6: at the end the final board names the stranger, who can be asked to be a friend.
+			Until("STContinueName: 雷鸣", 50);
+			Assert.Contains("己向玩家 雷鸣 发送邀请", Host.Run("tap CSContinueInfo ClickAddNetFriend", "wait 1.5", "show"));
+			Assert.Contains(Host.Servers.Logic.Players.Find(0, "device-雷鸣").Messages, m => m.Type == Codes.MsgFriendConfirm && m.Sender == Me.Id);
 		}
 
 		[Fact]
