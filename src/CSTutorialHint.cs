@@ -122,7 +122,8 @@ public class CSTutorialHint : MonoBehaviour
 		ObjResult.SetActive(false);
 		PublicHolder.Instance.GlobalData.theGameState = GameState.GameMenu;
 		CSBtnManager.singleBtnManager.EndSceneMenuShow();
+		// The menu drops the old school at the end of this frame; the new one opens a moment later.
 		if (!isFirstPlay)
-			CSBtnManager.singleBtnManager.ClickTutorial();
+			CSBtnManager.singleBtnManager.Invoke("ClickTutorial", 0.1f);
 	}
 }

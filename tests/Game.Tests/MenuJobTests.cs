@@ -61,6 +61,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void B2_ANewDayInsideOneSessionComesWithTheNextRunsStart()
+		{
+			AtMenu();
+			Host.Run("clock 24", "tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn", "wait 9",
+				"tap CSBtnManager ClickPauseBtn", "wait 0.5", "tap CSBtnManager ClickResumeSceneToMenu");
+			string s = Host.Run("wait 5", "show");
+			Assert.Contains("STDaysOfReward: (2/7)", s);
+			Assert.Contains("STDayNums0: 已领取", s);
+			Assert.Contains("STJade: 115", Host.Run("tap CS7DaysReward ClickGet7DaysReward", "wait 1", "show"));
+		}
+
+		[Fact]
 		public void B4_SevenDayRewardPaysDayOneThenDayTwoOnTheNextDay()
 		{
 			ReturningGuest();
@@ -240,6 +252,14 @@ namespace Game.Tests
 			Assert.Contains("CSTutorialUnit(Clone)/STName: 跳跃训练", s);
 			Assert.Contains("CSTutorialUnit(Clone)/STState: 已通过", s);
 			Assert.Null(Player().TitleMissions); // below title 2 nothing is asked
+			// A row plays its lesson; its result board leads back to the school.
+			s = Host.Run("wait 1", "tap CSTutorialUnit ClickPlayTutorial", "wait 20", "show");
+			Assert.Contains("ObjTutorial(Clone)/STWords: 点屏幕右边：跳起", s);
+			s = Host.Run("touch 700 300", "wait 4.5", "touch 100 300", "wait 8.5", "show");
+			Assert.Contains("ObjResult/Text: 训练结束", s);
+			s = Host.Run("tap CSFirstPassTutorial ClickFinishFirstTutorial", "wait 4", "show");
+			Assert.Contains("ObjSchool(Clone)/Title: School", s);
+			Assert.DoesNotContain("ObjResult", s);
 			Assert.DoesNotContain("ObjSchool", Host.Run("wait 1", "tap CSNinjaSchool ClickSchoolBackToMenu", "wait 1", "show"));
 			Player().Title = 3; // 中忍 (the title exam is the run's)
 			Restart();
