@@ -127,6 +127,7 @@ namespace Game.Tests
 			Assert.Contains("[ClickEndSceneToMenu]", s);
 			Assert.True(Me.BestScore > 0);
 			Assert.Equal(0u, Me.RunToken);
+			Assert.Contains("STFinalDistance: " + Me.DmCurrent + "\n", s); // the daily mission (run 2000 m) counts the run
 			s = Host.Run("tap CSNinja ClickSkipScoreAdd", "tap CSNinja ClickScoreDetail", "wait 0.5", "show");
 			Assert.Contains("ObjScoreDetail(Clone)/STTotal: " + Me.BestScore, s);
 			s = Host.Run("tap CSScoreDetail ClickCloseScoreDetail", "tap CSBtnManager ClickEndSceneToMenu", "wait 1.5", "show");
