@@ -54,6 +54,8 @@ namespace Example
 			Kit("ObjCoinFollow", typeof(CSFollowPos));
 			Kit("thuShield", typeof(CSFollowPos), typeof(CSI_thuShield));
 			Kit("protectShield", typeof(CSFollowPos), typeof(CSProShield));
+			Scripts["StartFirePrefab"] = typeof(CSSkillFire);
+			Scripts["FireBallPrefab"] = typeof(CSSkillFireBall);
 			Kit("PreFireBuff", typeof(CSFollowPos), typeof(CSSkillFireBuff));
 			Kit("PreFireBuff_Blue", typeof(CSFollowPos), typeof(CSSkillFireBuff));
 			Kit("TianLun", typeof(CSFollowPos), typeof(CSTianLun));
@@ -66,6 +68,11 @@ namespace Example
 			Parts["Transporter"] = typeof(CSDragonMove);	// the dragons, TrDragon in the run
 			Parts["TrNinjaLevel"] = typeof(CSProgress);	// the score detail's level bar
 			Parts["TrAnim_SkillName"] = typeof(CSSkillNameControl);
+			// The sword skill's name plays on the clone's child SkillNameAnim, four name sprites.
+			Sizes["TrSkillName"] = 4;
+			Parts["TrSkillName"] = typeof(PackedSprite);
+			GameObject skillName = Art(Go("SkillNameAnim", (prefabs["ObjSkillName"] = EngineHost.Prefab("ObjSkillName")).transform));
+			Fill(skillName.AddComponent<CSSkillNameControl>(), skillName.transform);
 			CSOnEnable cloud = Add<CSOnEnable>("ObjCloud", ui);
 			cloud.TrEnableContainer = ui;
 			cloud.TrDisableContainer = off;

@@ -69,7 +69,7 @@ namespace Example
 				Sizes[f] = 7;
 			Sizes["STNinjaUpgrade"] = 4;
 			Sizes["STNinjaUpgrade_Next"] = 2;
-			ShopBoard<CSCharacterControl>("ObjCharacter", (c, t) => Strip(c, t, 7),
+			ShopBoard<CSCharacterControl>("ObjCharacter", (c, t) => { Strip(c, t, 7); c.ObjUpEffect_Ninja = EngineHost.Prefab("ObjUpEffect_Ninja"); },
 				"ClickCharacter1", "ClickCharacter2", "ClickCharacter3", "ClickCharacter4", "ClickCharacter5", "ClickCharacter6",
 				"ClickCharacter7", "ClickChooseNinja", "ClickUpgradeNinja", "ClickCloseCharacter", "ClickShowJade", "ClickShowCoins");
 			foreach (string f in new[] { "TrWepLockLogo", "TrWepUseLogo", "PSWeapons" })

@@ -62,6 +62,7 @@ namespace Example
 
 			CSNinja ninja = Add<CSNinja>("Ninja", null);
 			ninja.gameObject.AddComponent<Rigidbody>();
+			ninja.gameObject.AddComponent<MeshRenderer>();	// the body the code fades (UpdateMatAValue)
 			ninja.NinjaColider = ninja.gameObject.AddComponent<CapsuleCollider>();
 			ninja.NinjaAnim = Add<SmoothMoves.BoneAnimation>("NinjaAnim", ninja.transform);
 			Art(ninja.NinjaAnim.gameObject);

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Network wait UI (singleCallBack). Callers raise isShowWaitCircle / isHideWaitCircle and the
-/// next Update shows or hides TrNetConnectedBoard, the board with the wait circle; a hide and a
-/// later show in one frame leave it shown. ShowWaitBuy/HideWaitBuy do the same for a purchase.
+/// next Update shows or hides TrNetConnectedBoard, the board with the wait circle, as the last
+/// raise in the frame asks. ShowWaitBuy/HideWaitBuy do the same for a purchase.
 /// </summary>
 public class CSCallBackEvent : MonoBehaviour
 {
@@ -11,8 +11,9 @@ public class CSCallBackEvent : MonoBehaviour
 
 	public Transform TrNetConnectedBoard;
 	public GameObject ObjWaitBuy;
-	public bool isShowWaitCircle;
-	public bool isHideWaitCircle;
+	private bool? waitCircle;
+	public bool isShowWaitCircle { get { return waitCircle == true; } set { if (value) waitCircle = true; } }
+	public bool isHideWaitCircle { get { return waitCircle == false; } set { if (value) waitCircle = false; } }
 
 	void Awake()
 	{
@@ -21,15 +22,10 @@ public class CSCallBackEvent : MonoBehaviour
 
 	void Update()
 	{
-		if (isHideWaitCircle)
+		if (waitCircle != null)
 		{
-			isHideWaitCircle = false;
-			TrNetConnectedBoard.gameObject.SetActive(false);
-		}
-		if (isShowWaitCircle)
-		{
-			isShowWaitCircle = false;
-			TrNetConnectedBoard.gameObject.SetActive(true);
+			TrNetConnectedBoard.gameObject.SetActive(waitCircle.Value);
+			waitCircle = null;
 		}
 	}
 

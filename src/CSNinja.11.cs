@@ -486,8 +486,7 @@ public partial class CSNinja : MonoBehaviour
 	{
 		
 		
-		// Every login result ends the subscription, so each OnGuestToYixinLogin call receives one
-		// result only.
+		// A login result ends the subscription; a missing app keeps it for the web login's result.
 		PublishChannelHandler.Singleton.EventOnLoginProgressCallBack -= Singleton_EventOnLoginProgressCallBack;
 		switch(loginStatus)
 		{
@@ -516,6 +515,7 @@ public partial class CSNinja : MonoBehaviour
 			{
 				theQuickLoading = (GameObject)Instantiate(ObjQuickLooking);	
 			}
+			PublishChannelHandler.Singleton.EventOnLoginProgressCallBack += Singleton_EventOnLoginProgressCallBack;
 			break;
 		case CCChannelLoginStatus.Status_WebAuthCancel:
 			break;

@@ -19,7 +19,6 @@ public class CSQuickLoadingYixin : MonoBehaviour
 	void ClickWebLogin()
 	{
 		PublicHolder.Instance.PublishChannelHanderer.DoWebLogin();
-		Destroy(gameObject);
 	}
 
 	void ClickCloseQuickLoading()

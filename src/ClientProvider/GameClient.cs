@@ -30,6 +30,7 @@ namespace ClientProvider
 		// Bumped by every Enable, Disable and loss, so threads of an older connection stay quiet.
 		int mGeneration;
 		Queue<byte[]> mSendQueue = new Queue<byte[]>();
+		bool mSending;	// the send thread is writing a frame it took from the queue
 
 		/// <summary>Drops any old connection and its unsent requests, then connects in the background.</summary>
 		public void Enable(string ip, int port)
@@ -42,11 +43,19 @@ namespace ClientProvider
 			t.Start();
 		}
 
-		/// <summary>Closes the connection and drops what was not sent; no status event.</summary>
+		/// <summary>Sends what is queued (a second at most), then closes the connection; no status event.</summary>
 		public void Disable()
 		{
-			lock (mLock)
+			lock (mLock) {
+				while (mSocket != null && (mSendQueue.Count > 0 || mSending) && Monitor.Wait(mLock, 1000)) {
+				}
+				try {
+					if (mSocket != null)
+						mSocket.Shutdown(SocketShutdown.Send);	// the server reads what was sent before the end
+				} catch (SocketException) {
+				}
 				Close();
+			}
 		}
 
 		/// <summary>True while the connection is up.</summary>
@@ -120,12 +129,18 @@ namespace ClientProvider
 					if (gen != mGeneration)
 						return;
 					frame = mSendQueue.Dequeue();
+					mSending = true;
 				}
 				try {
 					s.Send(frame);
 				} catch (Exception) {
 					s.Close(); // the receive thread reports the loss
 					return;
+				} finally {
+					lock (mLock) {
+						mSending = false;
+						Monitor.PulseAll(mLock);
+					}
 				}
 			}
 		}

@@ -239,6 +239,7 @@ namespace GameServer
 			s.DmIndex = 0;
 			s.DmCurrent = 0;
 			s.EggIndex = 0;
+			s.ExchangeUsed = new bool[2];	// the doubled first coin exchanges come back
 			for (int d = 0; d < s.FeedsLeft.Length; d++) s.FeedsLeft[d] = 3;
 			if (s.CardDays > 0) { s.CardDays--; s.CardJade += 100; }
 		}

@@ -46,6 +46,9 @@ namespace GameServer
 		{
 			mGame?.Stop();
 			mHttp?.Stop();
+			// A connection its client closed ends by itself once what it sent is answered.
+			for (int i = 0; i < 20 && mOpen.Count > 0; i++)
+				Thread.Sleep(50);
 			lock (mOpen)
 				foreach (TcpClient c in mOpen)
 					c.Close();
@@ -134,6 +137,10 @@ namespace GameServer
 					break;
 				case "/sauth":
 					answer = SignIn.Sauth(Get(args, "channel"), Get(args, "sessionid"), Get(args, "username"));
+					break;
+				case "/notice":
+					// The login notice GetCurrentOnlineNoticeInfo names: a plain page with its text.
+					answer = "欢迎来到忍者世界！每天登录都有奖励，连续登录7天可领取大礼包。";
 					break;
 				case "/oauth/authorize":
 					location = SignIn.Authorize(Get(args, "client_id"));

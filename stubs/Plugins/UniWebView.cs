@@ -18,6 +18,8 @@ public class UniWebView : MonoBehaviour
 	public bool backButtonEnable, bouncesEnable, zoomEnable, autoShowWhenLoadComplete;
 
 	WWW loading;
+	SpriteText page;	// the loaded page's text, on screen while shown
+	bool shown;
 
 	public void CleanCookie() { }
 
@@ -27,9 +29,9 @@ public class UniWebView : MonoBehaviour
 
 	public void SetShowSpinnerWhenLoading(bool show) { }
 
-	public void Show() { }
+	public void Show() { shown = true; if (page != null) page.gameObject.SetActive(true); }
 
-	public void Hide() { }
+	public void Hide() { shown = false; if (page != null) page.gameObject.SetActive(false); }
 
 	// Loads through the device's network (the engine's WWW), which reaches only this machine.
 	public void Load() { loading = new WWW(url); }
@@ -46,7 +48,12 @@ public class UniWebView : MonoBehaviour
 			if (OnReceivedMessage != null) OnReceivedMessage(this, new UniWebViewMessage(next));
 			return;
 		}
-		if (w.error == null && autoShowWhenLoadComplete) Show();
+		if (w.error == null) {
+			if (page == null) (page = new GameObject("WebPage").AddComponent<SpriteText>()).transform.parent = transform;
+			page.Text = w.text;
+			page.gameObject.SetActive(shown);
+			if (autoShowWhenLoadComplete) Show();
+		}
 		if (OnLoadComplete != null) OnLoadComplete(this, w.error == null, w.error);
 	}
 }
