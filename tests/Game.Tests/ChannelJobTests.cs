@@ -177,17 +177,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GuestBindsToAnExistingAccountWhichIsThenUsed()
+		public void GuestBindsThroughTheWebLoginToAnExistingAccountWhichIsThenUsed()
 		{
-			Ready("--yixin-app");
-			AppLogin("yixin10", 1);
-			uint existing = Account("yixin10").Id;
+			Ready();
+			Host.Run("tap CSLoading ClickYixinLogin", "wait 0.3", "tap CSQuickLoadingYixin ClickWebLogin", "wait 4");
+			uint existing = Account("yixin01").Id;
 			EngineHost.SendApplicationQuit();
 			PlayerPrefs.DeleteAll();	// a guest on this device from now on
-			GuestLogin("--yixin-app");
+			GuestLogin();
 			EngineHost.SendApplicationQuit();
-			Host.Start("--yixin-app");
-			Assert.Contains("[ClickGuestToYixin]", BindInGame("yixin10"));
+			Host.Start();
+			Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickGuestLogin", "wait 4", "tap CSBtnManager ClickSetting", "wait 0.3");
+			Assert.Contains("[ClickWebLogin]", Host.Run("tap CSSetting ClickYixinLogin", "wait 0.3", "show"));	// no app: the web login
+			string s = Host.Run("tap CSQuickLoadingYixin ClickWebLogin", "wait 3", "show");
+			Assert.Contains("[ClickGuestToYixin]", s);
+			Assert.DoesNotContain("[ClickWebLogin]", s);
 			Host.Run("tap CSGuestToYixin ClickGuestToYixin", "wait 1.5", "tap 0", "wait 5");
 			Assert.Equal(existing, PublicHolder.Instance.GlobalData.myId);
 		}

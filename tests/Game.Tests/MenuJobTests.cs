@@ -38,6 +38,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("NameNinja", s);
 			s = Host.Run("tap CS7DaysReward ClickConfirmGetReward", "wait 0.5", "show");
 			Assert.Contains("ObjOnlineNotice(Clone)/STTitle: 公告", s);
+			Assert.Contains("ObjOnlineNotice(Clone)/WebPage: 欢迎", s);	// the notice page the server names
 			s = Host.Run("tap CSOnlineNotice ClickCloseNotice", "wait 1", "show");
 			Assert.Contains("ObjRankBonus(Clone)/Title: RankBonus", s);
 			Assert.Contains("STName: Hanzo", s);

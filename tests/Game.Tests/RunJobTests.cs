@@ -120,7 +120,7 @@ namespace Game.Tests
 		[Fact]
 		public void CountdownEndsTheRunAndTheBoardShowsWhatTheServerKeptThenTheMenu()
 		{
-			ReturningGuestWith(p => { });
+			ReturningGuestWith(p => p.OpenItems[1] = 1);
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			Until("[ClickSkipBtn]", 45);
 			string s = Until("TrFinalBoardLeft/STFinalScore", 13);             // the 10 s countdown ends alone
@@ -128,6 +128,8 @@ namespace Game.Tests
 			Assert.True(Me.BestScore > 0);
 			Assert.Equal(0u, Me.RunToken);
 			Assert.Contains("STFinalDistance: " + Me.DmCurrent + "\n", s); // the daily mission (run 2000 m) counts the run
+			Assert.DoesNotContain("TrNetConnectedBoard", s);                    // the upload's wait circle went with its reply
+			Assert.Equal(0, Me.OpenItems[1]);                                   // the scroll bought before is used up
 			s = Host.Run("tap CSNinja ClickSkipScoreAdd", "tap CSNinja ClickScoreDetail", "wait 0.5", "show");
 			Assert.Contains("ObjScoreDetail(Clone)/STTotal: " + Me.BestScore, s);
 			s = Host.Run("tap CSScoreDetail ClickCloseScoreDetail", "tap CSBtnManager ClickEndSceneToMenu", "wait 1.5", "show");
@@ -139,15 +141,21 @@ namespace Game.Tests
 		[Fact]
 		public void PlayJumpsUsesABoughtThunderPausesResumesAndQuitsWithoutUpload()
 		{
-			ReturningGuestWith(p => { });
+			ReturningGuestWith(p => p.OpenItems[3] = 1);                     // a fire ball bought before
 			Host.Run("tap CSNinja ClickOpenItem2", "wait 1");                  // C7: a thunder ball for 800 coins
 			Assert.Equal(1, Me.OpenItems[2]);
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			Assert.Contains("ObjOpenBtns2/Text: [ClickOpenBtn2]", Until("TrGameUI/STScore:", 8));
 			Host.Run("touch 700 300", "wait 0.2");
 			Assert.True(CSNinja.singleNinja.transform.position.y > CSNinja.singleNinja.flUpYvalue);   // a jump
-			string s = Host.Run("tap CSBtnManager ClickOpenBtn2", "tap CSBtnManager ClickWeaponAttack", "wait 0.3", "show");
+			string s = Host.Run("tap CSBtnManager ClickOpenBtn2", "tap CSBtnManager ClickOpenBtn1", "wait 0.3", "show");
 			Assert.DoesNotContain("[ClickOpenBtn2]", s);
+			Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(typeof(CSSkillFire)));   // the fires circle the ninja
+			PublicHolder.Instance.GlobalData.isSkillReady = true;              // the sword's skill charged
+			Host.Run("tap CSBtnManager ClickWeaponAttack", "wait 0.5");
+			Assert.Equal(0.1f, Time.timeScale);                                // the skill's slow motion
+			Host.Run("wait 2");
+			Assert.Equal(1, Time.timeScale);
 			s = Host.Run("tap CSBtnManager ClickPauseBtn", "wait 0.5", "show");
 			Assert.Contains("[ClickResumeBtn]", s);
 			Assert.Equal(0, Time.timeScale);

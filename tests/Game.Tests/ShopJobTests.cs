@@ -75,6 +75,10 @@ namespace Game.Tests
 			s = Host.Run("tap CSBtnManager ClickShowCoins", "wait 0.3", "tap CSBuyDialog ClickBuyView0", "tap CSBuyDialog ClickConfirmChangeCoin", "wait 0.8", "show");
 			Assert.Contains("STBuyDes: 勾玉不够", s);
 			Assert.Equal(3000UL, Player.Coins);
+			Host.Run("clock 24");
+			EngineHost.SendApplicationQuit();
+			Menu();                                                            // the next day the first exchange is doubled again
+			Assert.Contains("STCoinNum: 2000", Host.Run("tap CSBtnManager ClickShowCoins", "wait 0.3", "tap CSBuyDialog ClickBuyView0", "show"));
 		}
 
 		[Fact]
