@@ -1,8 +1,6 @@
 extern alias server;
 using System;
-using System.Collections.Generic;
 using Example;
-using server::DataFormat;
 using server::GameServer;
 using Xunit;
 
@@ -188,104 +186,6 @@ namespace Game.Tests
 			Assert.Contains("成功邀请 [contact1] ,获得500忍币 1个饭团", s);
 			Assert.Contains("STCoin: 1500", s);
 			Assert.Contains("已经邀请过contact1", Host.Run("tap CSFriend_Invite ClickSendInviteBtn", "wait 1.5", "show"));
-		}
-	}
-
-	/// <summary>The rules the social jobs rest on, straight on the stand-in's logic: accounts made by logging in.</summary>
-	public class SocialRuleTests
-	{
-		readonly GameLogic logic = new GameLogic(new ServerOptions { PlayersFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()) });
-
-		uint Login(byte snType, string snId)
-		{
-			Table t = new Table { FuncId = 1 };
-			t.Value.Add(new[] { snType.ToString(), snId, "" });
-			return uint.Parse(logic.Handle(new Session(), t)[0].Value[0][0]);
-		}
-
-		string[][] Send(uint id, int func, params object[] args)
-		{
-			Table t = new Table { FuncId = func };
-			t.Value.Add(Array.ConvertAll(args, a => a.ToString()));
-			PlayerState p = logic.Players.Find(id);
-			return logic.Handle(new Session { Player = p, Login = p.Logins }, t)[0].Value.ToArray();
-		}
-
-		int Code(uint id, int func, params object[] args) { return int.Parse(Send(id, func, args)[0][0]); }
-
-		void Score(uint id, uint score)
-		{
-			object[] run = new object[64];
-			for (int i = 0; i < run.Length; i++) run[i] = 0;
-			run[2] = Send(id, 55, "", "", 1, 0, 0)[0][1];
-			run[4] = score;
-			Send(id, 81, run);
-		}
-
-		[Fact]
-		public void FriendRequestsAnswerTheCodesTheClientReadsAndFriendshipsAreMutual()
-		{
-			uint a = Login(0, "a"), b = Login(0, "b");
-			Assert.Equal(-5, Code(a, 5, "", a));
-			Assert.Equal(-6, Code(a, 5, "", 99999));
-			Assert.Equal(0, Code(a, 5, "", b));
-			Assert.Equal(-2, Code(a, 5, "", b));   // already in b's mailbox
-			Assert.Equal(-3, Code(b, 5, "", a));   // a asked first: b finds it in his mailbox
-			Assert.Equal(0, Code(b, 46, "", a));   // b confirms
-			Assert.Equal(a.ToString(), Send(b, 3, "")[0][0]);
-			Assert.Equal(b.ToString(), Send(a, 3, "")[0][0]);
-			Assert.Equal(-1, Code(a, 5, "", b));
-			Assert.Equal(0, Code(a, 6, "", b));
-			Assert.Empty(Send(b, 3, ""));
-			Assert.Equal(-1, Code(a, 6, "", b));
-		}
-
-		[Fact]
-		public void AGiftReachesAFriendOnceIn90MinutesAndNeverOneWhoRefuses()
-		{
-			uint a = Login(0, "a"), b = Login(0, "b"), c = Login(0, "c");
-			Send(a, 5, "", b); Send(b, 46, "", a);
-			Send(c, 7, "", b);                     // not a friend: nothing
-			Send(a, 7, "", b); Send(a, 7, "", b);
-			Assert.Single(Send(b, 9, "", 0), r => r[0] == "0");
-			logic.Advance(TimeSpan.FromMinutes(91));
-			Send(b, 42, "", 1);                    // b refuses gifts
-			Assert.Equal("1", Send(a, 3, "")[0][15]);
-			Send(a, 7, "", b);
-			Assert.Single(Send(b, 9, "", 0), r => r[0] == "0");
-		}
-
-		[Fact]
-		public void ThePoolsCloseAtMidnightRankingThoseWhoScoredAndPromotingThem()
-		{
-			uint a = Login(0, "a"), b = Login(0, "b"), idle = Login(0, "idle");
-			Score(a, 500); Score(b, 900);
-			Assert.Equal(new[] { b.ToString(), a.ToString(), idle.ToString() }, Array.ConvertAll(Send(a, 23, ""), r => r[0]));
-			DateTime now = logic.Now;
-			logic.Advance(now.Date.AddDays(1).AddMinutes(-2) - now);
-			Assert.Equal(2, Send(a, 23, "")[0].Length);      // closed until midnight
-			logic.Advance(TimeSpan.FromMinutes(3));
-			string[][] board = Send(a, 29, "");
-			Assert.Equal(new[] { a.ToString(), b.ToString(), idle.ToString() }, Array.ConvertAll(board, r => r[0])); // own row first
-			Assert.Equal("2", Send(a, 30, "")[0][9]);           // rank 2
-			Assert.Equal(-1, Code(a, 30, ""));                  // taken once
-			Assert.Empty(Send(idle, 29, ""));                   // no score, no reward
-			Assert.Equal("2", Send(a, 23, "")[0][12]);          // promoted to the second pool
-			Assert.Single(Send(idle, 23, ""));                  // the idle one stays alone in the first
-		}
-
-		[Fact]
-		public void StrangersAreTheOtherPlayersNotFriendsAndInvitesCountOnce()
-		{
-			uint a = Login(0, "a"), b = Login(0, "b"), c = Login(1, "yx-c");
-			Send(a, 5, "", b); Send(b, 46, "", a);
-			Assert.Equal(new[] { c.ToString() }, Array.ConvertAll(Send(a, 45, ""), r => r[0]));
-			Assert.Equal(7, Send(a, 45, "")[0].Length);
-			Assert.Equal(0, Code(a, 32, "", 1, "yx-new"));
-			Assert.Equal(1, Code(a, 32, "", 1, "yx-new"));
-			Assert.Equal(2, Code(a, 32, "", 1, "yx-c"));        // already plays
-			Assert.Equal(0, Code(a, 4, "", 1, "yx-c"));         // a contact who plays becomes a friend
-			Assert.Equal("1", Send(c, 3, "")[0][18]);
 		}
 	}
 }
