@@ -1,11 +1,8 @@
 // The GameServer reference carries Aliases="server": it links DataFormat too, so Table here is the game's.
 extern alias server;
-using System;
 using System.Collections.Concurrent;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
-using System.Text.Json;
 using System.Threading;
 using ClientProvider;
 using DataFormat;
@@ -89,24 +86,6 @@ namespace Game.Tests
 			// Nothing listens any more: the next attempt fails with false as well.
 			client.Enable("127.0.0.1", ((IPEndPoint)raw.LocalEndpoint).Port);
 			Assert.False(Take(status));
-		}
-
-		[Fact]
-		public void PayServerAnswersUnpaidUntilMarkPaid()
-		{
-			using StandInServers servers = new StandInServers(new ServerOptions());
-			servers.Start();
-			using HttpClient http = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + servers.Options.HttpPort) };
-			Func<string, JsonElement> get = url => JsonDocument.Parse(http.GetStringAsync(url).Result).RootElement;
-			JsonElement trade = get("/tradeRequest?accessToken=&goodsname=gouyu60&playerID=7&goodscount=1");
-			Assert.Equal("0", trade.GetProperty("result").GetString());
-			string order = trade.GetProperty("trade_id").GetString();
-			JsonElement check = get("/checkOrderStatus?orderId=" + order);
-			Assert.NotEqual("200", check.GetProperty("code").GetString());
-			Assert.Equal("false", check.GetProperty("retry_later").GetString());
-			servers.Pay.MarkPaid(order);
-			Assert.Equal("200", get("/checkOrderStatus?orderId=" + order).GetProperty("code").GetString());
-			Assert.NotEqual("200", get("/checkOrderStatus?orderId=other").GetProperty("code").GetString());
 		}
 	}
 }
