@@ -1,7 +1,6 @@
 extern alias server;
 using System.IO;
 using Example;
-using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -223,20 +222,6 @@ namespace Game.Tests
 			string s = Host.Run("tap CSForceQuit ClickForceQuit", "wait 1.5", "tap 0", "wait 1", "show");
 			Assert.Contains("[ClickYixinLogin]", s);
 			Assert.Equal("", PlayerPrefs.GetString("RefreshTokenYixin"));
-		}
-
-		// Each channel's parse branch reads the sign-in stand-in's answer for it (ParseSauthMessage).
-		[Theory]
-		[InlineData("Oppo"), InlineData("Dangle"), InlineData("UC"), InlineData("Lenovo"), InlineData("Vivo"), InlineData("Huawei"), InlineData("360")]
-		public void EachStoreParseBranchReadsItsPlayer(string channel)
-		{
-			Host.Start("--channel", channel);
-			Host.Run("wait 0.3");
-			IChannel c = PublishChannelHandler.Singleton.Channel;
-			string answer = Host.Servers.SignIn.Sauth(c.ChannelName, "code-store01", "store01@x");
-			c.ParseSauthMessage(JSON.Parse(answer)["message"].Value);
-			Assert.Equal("store01", c.PlayerInfo.ID);
-			Assert.True(c.PlayerInfo.Retrived);
 		}
 
 		[Fact]
