@@ -150,8 +150,6 @@ namespace GameServer
 					break;
 			}
 			bool icon = path.StartsWith("/icon/");
-			if (icon)
-				Interlocked.Increment(ref SignIn.IconsServed);
 			byte[] data = icon ? SignIn.BlankIcon : Encoding.UTF8.GetBytes(answer ?? "not found");
 			byte[] headers = Encoding.ASCII.GetBytes("HTTP/1.1 " + (answer == null ? "404 Not Found" : location != null ? "302 Found\r\nLocation: " + location : "200 OK") +
 				"\r\nContent-Type: " + (icon ? "image/png" : "text/plain; charset=utf-8") + "\r\nContent-Length: " + data.Length + "\r\nConnection: close\r\n\r\n");

@@ -65,12 +65,14 @@ namespace Game.Tests
 		{
 			Ready("--yixin-app");
 			AppLogin("yixin03");
-			Assert.True(Host.Servers.SignIn.IconsServed > 0);
+			string icon = Path.Combine(Application.persistentDataPath, "yixin03.png");
+			System.DateTime cached = File.GetLastWriteTimeUtc(icon);
+			Assert.True(File.Exists(icon));
 			EngineHost.SendApplicationQuit();
 			Ready("--yixin-app");
 			Assert.Contains(InGame, Host.Run("wait 3", "show"));
 			Assert.Equal(2, Account("yixin03").Logins);
-			Assert.Equal(0, Host.Servers.SignIn.IconsServed);
+			Assert.Equal(cached, File.GetLastWriteTimeUtc(icon));	// not downloaded again
 		}
 
 		[Fact]
