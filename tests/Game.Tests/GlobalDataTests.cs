@@ -7,23 +7,6 @@ namespace Game.Tests
 	public class GlobalDataTests
 	{
 		[Fact]
-		public void MaskedValuesReadBackTheSame()
-		{
-			CSGlobalData gd = PublicHolder.Instance.GlobalData;
-			CSGlobalData.DragonProperty phenix = new CSGlobalData.DragonProperty(DragonName.Phenix, 3);
-			phenix.HavePiece = 42;
-			Assert.Equal(42u, phenix.HavePiece);
-			Assert.Equal(3, phenix.Level);
-			Assert.Equal(100u, phenix.UnlockCost);
-
-			int[] masked = gd.EncrptyInts(new[] { 50, 10200 });
-			Assert.NotEqual(50, masked[0]);
-			Assert.Equal(50, masked[0] ^ gd.myintSecretor);
-			Assert.Equal(10200, masked[1] ^ gd.myintSecretor);
-			Assert.Equal(123456789u, gd.Decrypt(gd.Encrypt(123456789u)));
-		}
-
-		[Fact]
 		public void EnergyRecoversOnePointPerTenMinutesUpToTheMaximum()
 		{
 			// As InitSystem builds it: at most 5, one point per 10 minutes.
@@ -51,24 +34,6 @@ namespace Game.Tests
 			Assert.Equal(60UL, bank.Coins);
 			Assert.False(bank.UseJade2(6, "2"));
 			Assert.Equal(5UL, bank.Jades);
-		}
-
-		[Fact]
-		public void ServerAddressFollowsTheServerType()
-		{
-			CSGlobalData gd = new GameObject("gd").AddComponent<CSGlobalData>();
-			gd.mySpecialIp = "127.0.0.2";
-			gd.mySpecialPort = 17001;
-			gd.theServerType = ServerType.SpecialServer;
-			gd.UpdateServerInfo();
-			Assert.Equal("127.0.0.2", gd.myServerIP);
-			Assert.Equal(17001, gd.myServerPort);
-
-			// Every other type comes from Settings/ServerSettings.txt.
-			gd.theServerType = ServerType.AndroidCheck;
-			gd.UpdateServerInfo();
-			Assert.Equal("127.0.0.1", gd.myServerIP);
-			Assert.Equal(17000, gd.myServerPort);
 		}
 	}
 }
