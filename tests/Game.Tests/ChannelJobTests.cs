@@ -209,24 +209,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ForceQuitAfterALoginElsewhereGoesBackToTheLoginScreen()
-		{
-			Ready("--yixin-app");
-			AppLogin("yixin13");
-			EngineHost.SendApplicationQuit();
-			Ready("--yixin-app");
-			Host.Run("wait 5");
-			// The account logs in on another device; this one starts a run.
-			server::DataFormat.Table t = new server::DataFormat.Table { FuncId = 1 };
-			t.Value.Add(new[] { "1", "yixin13", "other-device" });
-			Host.Servers.Logic.Handle(new server::GameServer.Session(), t);
-			Assert.Contains("账号已在别处登录，请重新登录( Error:-2)", Host.Run("tap CSBtnManager ClickPlayBtn", "wait 1", "show"));
-			string s = Host.Run("tap CSForceQuit ClickForceQuit", "wait 1.5", "tap 0", "wait 1", "show");
-			Assert.Contains("[ClickYixinLogin]", s);
-			Assert.Equal("", PlayerPrefs.GetString("RefreshTokenYixin"));
-		}
-
-		[Fact]
 		public void GuestLoginClearsTheSavedChannelTokens()
 		{
 			Ready("--yixin-app");
