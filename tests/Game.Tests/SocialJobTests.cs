@@ -150,8 +150,8 @@ namespace Game.Tests
 		public void E4AGuestAskedToInviteContactsGetsTheBindPrompt()
 		{
 			ReturningGuest();
-			Host.Run("tap CSBtnManager ClickAddFriendWithID", "wait 1", "tap CSAddFriend ClickChangeToYixinInvite", "wait 0.5");
-			Assert.Equal("", Host.Run("tap CSQuickLoadingYixin ClickCloseQuickLoading"));
+			string s = Host.Run("tap CSBtnManager ClickAddFriendWithID", "wait 1", "tap CSAddFriend ClickChangeToYixinInvite", "wait 0.5", "show");
+			Assert.Contains("BtnWebLogin/Text: [ClickWebLogin]", s); // the messenger's login, to bind the guest
 		}
 
 		// A messenger account logs in on its own device through the app's code.
