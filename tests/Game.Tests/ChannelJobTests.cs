@@ -28,12 +28,6 @@ namespace Game.Tests
 
 		static server::GameServer.PlayerState Account(string snId) { return Host.Servers.Logic.Players.Find(1, snId); }
 
-		// The messenger app answers the login with the code for the account.
-		static string AppLogin(string account, float wait = 3)
-		{
-			return Host.Run("tap CSLoading ClickYixinLogin", "wait 0.3", "send PublishChannelHandler OnGetAuthCode code-" + account, "wait " + wait, "show");
-		}
-
 		[Fact]
 		public void WebLoginWithoutTheAppEntersTheGameWithTheFriendList()
 		{

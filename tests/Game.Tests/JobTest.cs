@@ -39,24 +39,27 @@ namespace Game.Tests
 			return GuestLogin(options);
 		}
 
-		/// <summary>A request of the player with that id, answered by the running stand-in as the game's would be.</summary>
+		/// <summary>From the login screen: the messenger app answers the login with the code for the account; answers the screen.</summary>
+		protected static string AppLogin(string account, float wait = 3)
+		{
+			return Host.Run("tap CSLoading ClickYixinLogin", "wait 0.3", "send PublishChannelHandler OnGetAuthCode code-" + account, "wait " + wait, "show");
+		}
+
+		/// <summary>A request of the player with that id (0: a connection not logged in), answered by the running stand-in as the game's would be.</summary>
 		protected static List<string[]> Send(uint id, int func, params string[] args)
 		{
 			Table t = new Table { FuncId = func };
 			t.Value.Add(args);
 			PlayerState p = Host.Servers.Logic.Players.Find(id);
-			return Host.Servers.Logic.Handle(new Session { Player = p, Login = p.Logins }, t)[0].Value;
+			return Host.Servers.Logic.Handle(new Session { Player = p, Login = p == null ? 0 : p.Logins }, t)[0].Value;
 		}
 
 		/// <summary>Another device's guest: logs in, takes a name and, for a score, plays one run.</summary>
 		protected static uint Other(string name, uint score)
 		{
-			Session p = new Session();
-			Table login = new Table { FuncId = 1 };
-			login.Value.Add(new[] { "0", "device-" + name, "" });
-			Host.Servers.Logic.Handle(p, login);
-			Send(p.Player.Id, 22, "", name);
-			return score > 0 ? Play(p.Player.Id, score) : p.Player.Id;
+			uint id = uint.Parse(Send(0, 1, "0", "device-" + name, "")[0][0]);
+			Send(id, 22, "", name);
+			return score > 0 ? Play(id, score) : id;
 		}
 
 		/// <summary>A run as the game reports it: started, then finished with the score.</summary>

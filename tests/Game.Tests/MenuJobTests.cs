@@ -233,7 +233,8 @@ namespace Game.Tests
 		{
 			Host.Start("--yixin-app");
 			Host.Servers.Logic.Players.Login(1, "carol").Passed.Add(0);	// played before
-			Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickYixinLogin", "wait 0.3", "send PublishChannelHandler OnGetAuthCode code-carol", "wait 3");
+			Host.Run("wait 1.5", "tap 0", "wait 0.5");
+			AppLogin("carol");
 			string buy = "tap CSActivityCode ClickBuyMonthlyCard", confirm = "tap CSActivityCode ClickConfirmBuyMonthlyCard";
 			Host.Run("tap CSBtnManager ClickActivityCode", "wait 0.5", buy, confirm, "wait 1", "send PublishChannelHandler NativePayCallBack 0", "wait 1");
 			Assert.Equal(0, Host.Servers.Logic.Players.Find(1, "carol").CardDays);	// unpaid: no card

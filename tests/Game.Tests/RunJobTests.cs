@@ -2,7 +2,6 @@ extern alias server;
 using System;
 using System.Reflection;
 using Example;
-using server::DataFormat;
 using server::GameServer;
 using UnityEngine;
 using Xunit;
@@ -168,9 +167,7 @@ namespace Game.Tests
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			Until("TrGameUI/STScore:", 8);
 			// The same account logs in on another device.
-			Table login = new Table { FuncId = 1 };
-			login.Value.Add(new[] { "0", SystemInfo.deviceUniqueIdentifier });
-			Host.Servers.Logic.Handle(new Session(), login);
+			Send(0, 1, "0", SystemInfo.deviceUniqueIdentifier);
 			Until("[ClickSkipBtn]", 45);
 			string s = Host.Run("tap CSContinueNinjaLogic ClickSkipBtn", "wait 1.5", "show");
 			Assert.Contains("STForceHint: 账号已在别处登录，请重新登录( Error:-2)", s);

@@ -26,8 +26,8 @@ namespace Game.Tests
 			seed?.Invoke(p);
 			if (channelId == null)
 				return Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickGuestLogin", "wait 2.5", "show");
-			return Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickYixinLogin", "wait 0.3",
-				"send PublishChannelHandler OnGetAuthCode code-" + channelId, "wait 3", "show");
+			Host.Run("wait 1.5", "tap 0", "wait 0.5");
+			return AppLogin(channelId);
 		}
 
 		static string Buy(int offer) { return Host.Run("tap CSBtnManager ClickShowJade", "wait 0.3", "tap CSBuyDialog ClickBuyView" + offer, "tap CSBuyDialog ClickConfirmBuyJade", "wait 0.8", "show"); }

@@ -155,20 +155,20 @@ namespace Game.Tests
 		}
 
 		// A messenger account logs in on its own device through the app's code.
-		static string AppLogin(string account)
+		static void AppLoginOnItsDevice(string account)
 		{
 			System.Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", "device-" + account);
 			UnityEngine.EngineHost.PlayerPrefsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
 			Host.Start("--yixin-app");
-			return Host.Run("wait 1.5", "tap 0", "wait 0.5", "tap CSLoading ClickYixinLogin", "wait 0.3",
-				"send PublishChannelHandler OnGetAuthCode code-" + account, "wait 3", "show");
+			Host.Run("wait 1.5", "tap 0", "wait 0.5");
+			AppLogin(account);
 		}
 
 		[Fact]
 		public void E5AMessengerAccountsStartAddsItsContactsWhoPlay()
 		{
-			AppLogin("alice");
-			AppLogin("bob");
+			AppLoginOnItsDevice("alice");
+			AppLoginOnItsDevice("bob");
 			PlayerState alice = Host.Servers.Logic.Players.Find(1, "alice"), bob = Host.Servers.Logic.Players.Find(1, "bob");
 			Assert.Contains(bob.Friends, f => f.Id == alice.Id && f.AddMethod == 1);
 			Assert.Contains(alice.Friends, f => f.Id == bob.Id);
@@ -177,7 +177,7 @@ namespace Game.Tests
 		[Fact]
 		public void E4InvitingAContactPays500CoinsOnceAndASecondInviteIsRefused()
 		{
-			AppLogin("bob");
+			AppLoginOnItsDevice("bob");
 			UnityEngine.EngineHost.SendApplicationQuit();
 			Host.Start("--yixin-app");	// a returning player: logged in from the saved tokens, into the menu
 			string s = Host.Run("wait 1.5", "tap 0", "wait 3", "tap CSBtnManager ClickAddFriendWithID", "wait 1", "tap CSAddFriend ClickChangeToYixinInvite", "wait 1", "show");

@@ -1,6 +1,4 @@
-extern alias server;
 using Example;
-using server::DataFormat;
 using UnityEngine;
 using Xunit;
 
@@ -15,12 +13,9 @@ namespace Game.Tests
 		// What the game itself sends once the device's guest has played before: tutorial 0 passed (its reward: 5 jade) and a name.
 		static void ReturningPlayer(string name)
 		{
-			server::GameServer.Session session = new server::GameServer.Session();
-			foreach (string[] req in new[] { new[] { "1", "0", SystemInfo.deviceUniqueIdentifier }, new[] { "14", "", "0" }, new[] { "22", "", name } }) {
-				Table t = new Table { FuncId = int.Parse(req[0]) };
-				t.Value.Add(new[] { req[1], req[2] });
-				Host.Servers.Logic.Handle(session, t);
-			}
+			uint id = uint.Parse(Send(0, 1, "0", SystemInfo.deviceUniqueIdentifier)[0][0]);
+			Send(id, 14, "", "0");
+			Send(id, 22, "", name);
 		}
 
 		[Fact]
