@@ -93,7 +93,6 @@ namespace GameServer
 			case 9: return MessageRows(I(a, 1));
 			case 10: return ExecMessage(I(a, 1), a[2], a[3]);
 			case 11: s.Energy += s.Messages.RemoveAll(m => m.Type == Codes.MsgEnergy); return One(s.Energy, EnergySeconds());
-			case 12: return One(string.Join(",", s.Passed), string.Join(",", s.Unlocked));
 			case 13:
 				if (!s.Passed.Contains(I(a, 1)) && !s.Unlocked.Contains(I(a, 1))) s.Unlocked.Add(I(a, 1));
 				return One(0);
@@ -131,12 +130,10 @@ namespace GameServer
 			case 31: Progress(2, 1); return One(0); // ExecSystemActivity: a share was made
 			case 32: return Invite(a[2]);
 			case 33: return s.Invited.ConvertAll(x => new[] { x });
-			case 34: case 35: case 36: case 37: s.Log.Add(id + ":" + string.Join(" ", a)); return One(0);
 			case 38: // CheckAccount(kind, id): 0 = that account (kind 0 guest, else a channel account) holds a player
 				return One(Players.Find(I(a, 0) == 0 ? (byte)0 : (byte)1, a[1]) != null ? 0 : 1);
 			case 39: // SwitchAccount(device, snType, snId): the guest's progress goes to the channel account
 				return One(Players.Switch(a[0], byte.Parse(a[1], Inv), a[2]) ? 0 : -1);
-			case 40: return string.IsNullOrEmpty(options.Maintenance) ? new List<string[]>() : One(options.Maintenance);
 			case 41: return Activation(U(a, 1), U(a, 2));
 			case 42: s.RejectEnergy = I(a, 1) != 0; return One(0);
 			case 43: return LoginRecord();
@@ -150,16 +147,9 @@ namespace GameServer
 			}
 			case 47: s.Messages.RemoveAll(m => m.Type == Codes.MsgFriendConfirm && m.Sender == U(a, 1)); return One(0);
 			case 48: return FriendBonus();
-			case 49: {
-				if (string.IsNullOrEmpty(options.PublishedVersion)) return new List<string[]>();
-				string[] v = (options.PublishedVersion + "..").Split('.');
-				return One(v[0], v[1], v[2], options.NewVersionUrl, 1);
-			}
 			case 50: return s.TitleMissions == null ? new List<string[]>() : One(s.TitleMissions);
-			case 51: case 52: // Init/UnlockTitleMission: a level still locked (0) takes the new tag
-				if (id == 51 || s.TitleMissions == null) s.TitleMissions = new int[4];
-				for (int i = 0; i < 4; i++)
-					if (s.TitleMissions[i] == 0) s.TitleMissions[i] = I(a, i + 1);
+			case 51: // InitTitleMission: each title-mission level's tag (0: not reached)
+				s.TitleMissions = new[] { I(a, 1), I(a, 2), I(a, 3), I(a, 4) };
 				return One(s.TitleMissions);
 			case 54: return TakeTaskReward();
 			case 55: return StartGame(I(a, 3), I(a, 4));
@@ -268,7 +258,7 @@ namespace GameServer
 			for (int i = 0; i < 5; i++) r.Add(s.NinjaSword[i]);       // 14-18
 			r.Add(s.SwordLv);                                         // 19-29
 			for (int d = 1; d <= 4; d++) r.Add(s.DragonLv[d]);       // 30-33
-			for (int i = 0; i < 5; i++) r.Add(s.Hammers);             // 34-38: Hammer is the only treasure named, its slot is not fixed
+			r.AddRange(new object[] { s.Hammers, 0, 0, 0, 0 });      // 34-38: the treasures, TreasureName.Hammer first
 			r.Add(s.OpenItems);                                       // 39-43
 			r.AddRange(new object[] { s.Pieces, s.Coins, s.Jade, s.Energy, EnergySeconds(), string.Join(",", s.Passed),
 				string.Join(",", s.Unlocked), 0, 0, s.EnergyRemind, s.RejectEnergy, 0, s.Title,
