@@ -1,6 +1,5 @@
 // Stand-in for EZGUI 1.x (Above and Beyond Software): sprites, SpriteText, UIButton input and UIScrollList as the scripts use them.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public struct POINTER_INFO
@@ -39,14 +38,11 @@ public class SpriteText : MonoBehaviour
 
 public class UIButton : SpriteRoot
 {
-	public MonoBehaviour scriptWithMethodToInvoke;
-	public string methodToInvoke = "";
 	EZInputDelegate inputDelegate;
 
 	public void SetInputDelegate(EZInputDelegate del) { inputDelegate = del; }
 
-	// What a finger tap does: the input delegate gets a TAP with the hit on this button's collider, then
-	// methodToInvoke (no argument) is called on scriptWithMethodToInvoke.
+	// What a finger tap does: the input delegate gets a TAP with the hit on this button's collider.
 	public void Tap()
 	{
 		POINTER_INFO ptr = new POINTER_INFO();
@@ -54,12 +50,6 @@ public class UIButton : SpriteRoot
 		Collider c = GetComponent<Collider>();
 		if (c != null) c.Raycast(new Ray(c.bounds.center, Vector3.forward), out ptr.hitInfo, float.PositiveInfinity);
 		if (inputDelegate != null) inputDelegate(ref ptr);
-		if (scriptWithMethodToInvoke == null || string.IsNullOrEmpty(methodToInvoke)) return;
-		for (System.Type t = scriptWithMethodToInvoke.GetType(); t != null; t = t.BaseType)
-		{
-			MethodInfo m = t.GetMethod(methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
-			if (m != null) { m.Invoke(scriptWithMethodToInvoke, null); return; }
-		}
 	}
 }
 
