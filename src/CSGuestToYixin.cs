@@ -8,21 +8,18 @@ using UnityEngine;
 /// </summary>
 public class CSGuestToYixin : MonoBehaviour
 {
-    void ClickTransferSure()
-    {
+    void ClickTransferSure() {
         CSGlobalData gd = PublicHolder.Instance.GlobalData;
         gd.client.SwitchAccount(gd.DeviceInfo, (byte)PublishChannelHandler.Singleton.Channel.ChannelCode, PublishChannelHandler.Singleton.PlayerInfo.ID, true);
         ClickGuestToYixin();
     }
 
-    void ClickTransferCancel()
-    {
+    void ClickTransferCancel() {
         PublishChannelHandler.Singleton.ClearLocalSettings();
         Destroy(gameObject);
     }
 
-    void ClickGuestToYixin()
-    {
+    void ClickGuestToYixin() {
         CSNinja.singleNinja.DoYixinLogin();
         Destroy(gameObject);
     }
