@@ -43,8 +43,12 @@ public enum RotateState
 
 public enum NinjaName
 { 
-    XiaoHei = 0, AJMD,	//athene
-	TieJia, XiaoShimei, monkey, Sigui,	//zero day
+    XiaoHei = 0,
+    AJMD,	//athene
+	TieJia,
+	XiaoShimei,	//zero day
+	monkey,
+	Sigui,
 	Baifa,		//white hair
 	Heibai,
     Nr_DWMS,
