@@ -171,7 +171,7 @@ namespace ClientProvider
 				if (h != null)
 					h(isConnected);
 			} catch (Exception ex) {
-				Console.Error.WriteLine("ConnectStatusChanged: " + ex);
+				UnityEngine.Debug.LogError("ConnectStatusChanged: " + ex);
 			}
 		}
 
