@@ -4,7 +4,7 @@ using System.IO;
 namespace Example
 {
 	/// <summary>
-	/// dotnet run --project example -- [--maintenance TEXT] [--version X.Y.Z] [--frozen] [--no-server] [--device ID] [FILE]
+	/// dotnet run --project example -- [--maintenance TEXT] [--version X.Y.Z] [--frozen] [--no-server] [--players FILE] [--device ID] [--channel NAME] [--yixin-app] [FILE]
 	/// Reads typed lines from FILE or standard input until "quit" or the end.
 	/// </summary>
 	public static class Program
