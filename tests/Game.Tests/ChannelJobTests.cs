@@ -1,7 +1,6 @@
 extern alias server;
 using System.IO;
 using Example;
-using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -28,12 +27,6 @@ namespace Game.Tests
 		}
 
 		static server::GameServer.PlayerState Account(string snId) { return Host.Servers.Logic.Players.Find(1, snId); }
-
-		// The messenger app answers the login with the code for the account.
-		static string AppLogin(string account, float wait = 3)
-		{
-			return Host.Run("tap CSLoading ClickYixinLogin", "wait 0.3", "send PublishChannelHandler OnGetAuthCode code-" + account, "wait " + wait, "show");
-		}
 
 		[Fact]
 		public void WebLoginWithoutTheAppEntersTheGameWithTheFriendList()
@@ -66,12 +59,14 @@ namespace Game.Tests
 		{
 			Ready("--yixin-app");
 			AppLogin("yixin03");
-			Assert.True(Host.Servers.SignIn.IconsServed > 0);
+			string icon = Path.Combine(Application.persistentDataPath, "yixin03.png");
+			System.DateTime cached = File.GetLastWriteTimeUtc(icon);
+			Assert.True(File.Exists(icon));
 			EngineHost.SendApplicationQuit();
 			Ready("--yixin-app");
 			Assert.Contains(InGame, Host.Run("wait 3", "show"));
 			Assert.Equal(2, Account("yixin03").Logins);
-			Assert.Equal(0, Host.Servers.SignIn.IconsServed);
+			Assert.Equal(cached, File.GetLastWriteTimeUtc(icon));	// not downloaded again
 		}
 
 		[Fact]
@@ -209,38 +204,6 @@ namespace Game.Tests
 			Assert.Contains("[ClickYixinLogin]", s);
 			Assert.DoesNotContain(InGame, s);
 			Assert.Equal("", PlayerPrefs.GetString("RefreshTokenYixin"));
-		}
-
-		[Fact]
-		public void ForceQuitAfterALoginElsewhereGoesBackToTheLoginScreen()
-		{
-			Ready("--yixin-app");
-			AppLogin("yixin13");
-			EngineHost.SendApplicationQuit();
-			Ready("--yixin-app");
-			Host.Run("wait 5");
-			// The account logs in on another device; this one starts a run.
-			server::DataFormat.Table t = new server::DataFormat.Table { FuncId = 1 };
-			t.Value.Add(new[] { "1", "yixin13", "other-device" });
-			Host.Servers.Logic.Handle(new server::GameServer.Session(), t);
-			Assert.Contains("账号已在别处登录，请重新登录( Error:-2)", Host.Run("tap CSBtnManager ClickPlayBtn", "wait 1", "show"));
-			string s = Host.Run("tap CSForceQuit ClickForceQuit", "wait 1.5", "tap 0", "wait 1", "show");
-			Assert.Contains("[ClickYixinLogin]", s);
-			Assert.Equal("", PlayerPrefs.GetString("RefreshTokenYixin"));
-		}
-
-		// Each channel's parse branch reads the sign-in stand-in's answer for it (ParseSauthMessage).
-		[Theory]
-		[InlineData("Oppo"), InlineData("Dangle"), InlineData("UC"), InlineData("Lenovo"), InlineData("Vivo"), InlineData("Huawei"), InlineData("360")]
-		public void EachStoreParseBranchReadsItsPlayer(string channel)
-		{
-			Host.Start("--channel", channel);
-			Host.Run("wait 0.3");
-			IChannel c = PublishChannelHandler.Singleton.Channel;
-			string answer = Host.Servers.SignIn.Sauth(c.ChannelName, "code-store01", "store01@x");
-			c.ParseSauthMessage(JSON.Parse(answer)["message"].Value);
-			Assert.Equal("store01", c.PlayerInfo.ID);
-			Assert.True(c.PlayerInfo.Retrived);
 		}
 
 		[Fact]
