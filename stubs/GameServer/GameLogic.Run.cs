@@ -7,6 +7,17 @@ namespace GameServer
 	{
 		// The first lesson's reward (the school lists it as 勾玉+5 声望+10).
 		const int LessonJade = 5, LessonFame = 10;
+		// Titles (TitleSystem, CSGlobalData.Types.cs): the fame each starts at; the titles whose next one takes exam 1-4 (CSNinjaTitle.ClickTitleExam).
+		static readonly uint[] TitleFame = { 0, 100, 500, 1500, 3000, 6000, 10000, 16000, 25000, 40000 };
+		static readonly int[] ExamTitle = { 1, 2, 4, 6 };
+
+		/// <summary>Adds fame; the title rises with it, up to a title whose next one takes an exam.</summary>
+		void AddFame(uint fame)
+		{
+			s.Fame += fame;
+			while (s.Title < TitleFame.Length - 1 && Array.IndexOf(ExamTitle, s.Title) < 0 && s.Fame >= TitleFame[s.Title + 1])
+				s.Title++;
+		}
 
 		/// <summary>
 		/// The continues of a finished run, from its partner field (CSNinja.8.cs: 0 none, n continues

@@ -97,8 +97,9 @@ namespace GameServer
 			case 13:
 				if (!s.Passed.Contains(I(a, 1)) && !s.Unlocked.Contains(I(a, 1))) s.Unlocked.Add(I(a, 1));
 				return One(0);
-			case 14: { // PassTutorial: the first pass gives the lesson's reward; each answer carries the totals
-				if (!s.Passed.Contains(I(a, 1))) { s.Passed.Add(I(a, 1)); s.Jade += LessonJade; s.Fame += LessonFame; }
+			case 14: { // PassTutorial: the first pass gives the lesson's reward, a taken exam the next title; each answer carries the totals
+				if (!s.Passed.Contains(I(a, 1))) { s.Passed.Add(I(a, 1)); s.Jade += LessonJade; AddFame(LessonFame); }
+				if (s.Exam > 0) { s.Title++; s.Exam = 0; AddFame(0); }
 				s.Unlocked.Remove(I(a, 1));
 				return One(0, s.Fame, s.Title, s.Jade, s.Coins);
 			}
@@ -394,7 +395,7 @@ namespace GameServer
 			s.Hammers += r.Hammer;
 			s.Feathers += r.Feather;
 			s.Pieces += r.Pieces;
-			s.Fame += r.Fame;
+			AddFame(r.Fame);
 			s.OpenItems[0] += r.OpenRush;
 			s.OpenItems[1] += r.Scroll;
 			s.OpenItems[2] += r.Thunder;
