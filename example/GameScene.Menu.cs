@@ -120,12 +120,13 @@ namespace Example
 			Board("ObjNextTitle", "NextTitle", "ClickCloseNextTitle");
 			if (ninja.TrFinalBoard == null)
 				ninja.TrFinalBoard = Tr("TrFinalBoard", ui, false);	// the run's final board, hidden at the menu
-			// The new-title board (CSNinja.ObjTitleUp, and ObjNewTitle after the exam run), its accept button scaled in by a tween.
-			Scripts["ObjTitleUp"] = typeof(CSNewTitle);
+			// The new-title board (CSNinja.ObjTitleUp, ObjLevelUp when a reply raises the title, and ObjNewTitle after the exam run),
+			// its accept button scaled in by a tween.
+			Scripts["ObjTitleUp"] = Scripts["ObjLevelUp"] = typeof(CSNewTitle);
 			Sizes["ObjTitleReward"] = 10;
 			Parts["TrNewTitle"] = typeof(CSTitleControl);
 			Texts["StrSwordHint"] = new[] { "解锁移雷剑", "解锁凡尊印" };
-			foreach (string name in new[] { "ObjTitleUp", "ObjNewTitle" })
+			foreach (string name in new[] { "ObjTitleUp", "ObjLevelUp", "ObjNewTitle" })
 				Board<CSNewTitle>(name, "NewTitle", n => (n.TrBtnAccept = Button("TrBtnAccept", n.transform, "ClickCloseNewTitle")).localScale = Vector3.zero);
 			// The leftover test buttons: the word test's text, the head logo's holder.
 			menu.strWord = "ShowWord";
