@@ -197,8 +197,11 @@ namespace Game.Tests
 			Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "tap CSNinjaTitle ClickTitleExam", "wait 0.5");
 			Assert.Equal(900UL, Me.Coins);                                        // the exam's 100 coins
 			Assert.True(PublicHolder.Instance.GlobalData.isTitleExam);
-			Until("[ClickPauseBtn]", 8);
-			Assert.Contains("BtnFinish/Text: [ClickFinishFirstTutorial]", Until("ObjResultFail/Text", 45));
+			// Played to the course's end: double jumps over the saw and the spider, under the bamboo, up and over the blade and the bomb.
+			Host.Run("wait 12.8", "touch 700 300", "wait 0.3", "touch 700 300", "wait 2.2", "touch 700 300", "wait 0.3", "touch 700 300", "wait 1.1",
+				"touch 100 300", "wait 5.1", "touch 700 300", "wait 0.3", "touch 700 300", "wait 2.2", "touch 700 300", "wait 0.3", "touch 700 300");
+			Assert.DoesNotContain("ObjResultFail", Until("BtnFinish/Text: [ClickFinishFirstTutorial]", 6));  // passed
+			Assert.Contains("TrNewTitle/STTitleName: 中忍", Host.Run("tap CSFirstPassTutorial ClickFinishFirstTutorial", "wait 3", "show")); // the exam's title
 		}
 
 		[Fact]
