@@ -182,7 +182,7 @@ namespace Game.Tests
 		[Fact]
 		public void TitleExamShortOfCoinsIsRefusedThenPaidItRunsToItsResult()
 		{
-			ReturningGuestWith(p => { p.Title = 2; p.Fame = 1500; p.Coins = 50; });
+			ReturningGuestWith(p => { p.Title = 2; p.Fame = 1500; p.Coins = 50; p.TitleMissions = new int[4]; });   // 下忍 who opened the school: no level reached
 			Assert.Contains("TrNoMoney/STExamName: 中忍考试", Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "show"));
 			Assert.Contains("STShowWord: 忍币不足", Host.Run("tap CSNinjaTitle ClickTitleExam", "wait 0.5", "show"));    // the server's -2
 			Assert.Contains("ObjBuyCoin(Clone)", Host.Run("tap CSNinjaTitle ClickTitleExam", "wait 0.5", "show"));     // now the local check
@@ -202,6 +202,7 @@ namespace Game.Tests
 				"touch 100 300", "wait 5.1", "touch 700 300", "wait 0.3", "touch 700 300", "wait 2.2", "touch 700 300", "wait 0.3", "touch 700 300");
 			Assert.DoesNotContain("ObjResultFail", Until("BtnFinish/Text: [ClickFinishFirstTutorial]", 6));  // passed
 			Assert.Contains("TrNewTitle/STTitleName: 中忍", Host.Run("tap CSFirstPassTutorial ClickFinishFirstTutorial", "wait 3", "show")); // the exam's title
+			Assert.True(Me.TitleMissions[0] % 2 == 1);                            // 中忍 opens the first title-mission level
 		}
 
 		[Fact]
