@@ -197,9 +197,9 @@ namespace Game.Tests
 			Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "tap CSNinjaTitle ClickTitleExam", "wait 0.5");
 			Assert.Equal(900UL, Me.Coins);                                        // the exam's 100 coins
 			Assert.True(PublicHolder.Instance.GlobalData.isTitleExam);
-			// Played to the course's end: double jumps over the saw and the spider, under the bamboo, up and over the blade and the bomb.
-			Host.Run("wait 12.8", "touch 700 300", "wait 0.3", "touch 700 300", "wait 2.2", "touch 700 300", "wait 0.3", "touch 700 300", "wait 1.1",
-				"touch 100 300", "wait 5.1", "touch 700 300", "wait 0.3", "touch 700 300", "wait 2.2", "touch 700 300", "wait 0.3", "touch 700 300");
+			// Played to the course's end: a double jump over the saw, under the line past the spider and the bamboo, up, double jumps over the blade and the bomb.
+			Host.Run("wait 13", "touch 700 300", "wait 0.3", "touch 700 300", "wait 2.3", "touch 100 300", "wait 2.5", "touch 700 300",
+				"wait 3.9", "touch 700 300", "wait 0.3", "touch 700 300", "wait 2.2", "touch 700 300", "wait 0.3", "touch 700 300");
 			Assert.DoesNotContain("ObjResultFail", Until("BtnFinish/Text: [ClickFinishFirstTutorial]", 6));  // passed
 			Assert.Contains("TrNewTitle/STTitleName: 中忍", Host.Run("tap CSFirstPassTutorial ClickFinishFirstTutorial", "wait 3", "show")); // the exam's title
 			Assert.True(Me.TitleMissions[0] % 2 == 1);                            // 中忍 opens the first title-mission level
