@@ -203,8 +203,10 @@ namespace Example
 			Label("Text", hint.ObjResult.transform, "训练结束");
 			Button("BtnRetry", hint.ObjResult.transform, "ClickRetryFirstTutorial");
 			Button("BtnFinish", hint.ObjResult.transform, "ClickFinishFirstTutorial");
-			hint.ObjResultFail = Go("ObjResultFail", hint.ObjResult.transform, false);
+			hint.ObjResultFail = Go("ObjResultFail", tut.transform, false);
 			Label("Text", hint.ObjResultFail.transform, "失败了");
+			Button("BtnRetry", hint.ObjResultFail.transform, "ClickRetryTutorial");
+			Button("BtnBack", hint.ObjResultFail.transform, "BackToTutorialScene");
 			Sizes["ObjFingers"] = 3;
 			Fill(hint, tut.transform);
 			ninja.ObjTutorial = tut;

@@ -407,6 +407,7 @@ public class CSRankBonus : MonoBehaviour
 		if(preTab != null && PublicHolder.Instance.GlobalData.Title.ResetTitleAndFame(preTab.Value[0][1], preTab.Value[0][2]))
 		{
 			CSNinja.singleNinja.InitLevelUp();
+			PublicHolder.Instance.GlobalData.isLoadingTitleUp = true;
 			
 			PublicHolder.Instance.GlobalData.isLevelUpRequireRankUpdate = true;
 		}

@@ -15,7 +15,7 @@ public class CSTutorialHint : MonoBehaviour
 	public GameObject ObjPassCondition;
 	public CCNumericSprite STCurrentCoin;
 	public GameObject ObjResult;		// carries CSFirstPassTutorial
-	public GameObject ObjResultFail;
+	public GameObject ObjResultFail;	// retry or back, no pass
 
 	private float mResumeAt;
 
@@ -95,7 +95,7 @@ public class CSTutorialHint : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ends the lesson (isDead: the ninja died in it) and shows the result board.
+	/// Ends the lesson: a death shows the fail board, a pass the result board that reports it.
 	/// </summary>
 	public void ShowResult(bool isDead)
 	{
@@ -103,27 +103,29 @@ public class CSTutorialHint : MonoBehaviour
 		ObjPassCondition.SetActive(false);
 		PublicHolder.Instance.GlobalData.theGameState = GameState.GameOver;
 		ObjResultFail.SetActive(isDead);
-		ObjResult.SetActive(true);
+		ObjResult.SetActive(!isDead);
 	}
 
 	public void ClickRetryTutorial()
 	{
 		ObjResult.SetActive(false);
+		ObjResultFail.SetActive(false);
 		CSNinja.singleNinja.GameOverInitial();
 		CSBtnManager.singleBtnManager.GamePlay();
 	}
 
 	/// <summary>
-	/// Back to the menu; a lesson taken from the school goes back to the school.
+	/// Back to the menu (after the first lesson or a title exam); a lesson taken from the school goes back to the school.
 	/// </summary>
 	public void BackToTutorialScene()
 	{
-		bool isFirstPlay = CSNinja.singleNinja.isFirstPlayGame;
+		bool isSchoolLesson = !CSNinja.singleNinja.isFirstPlayGame && !PublicHolder.Instance.GlobalData.isTitleExam;
 		ObjResult.SetActive(false);
+		ObjResultFail.SetActive(false);
 		PublicHolder.Instance.GlobalData.theGameState = GameState.GameMenu;
 		CSBtnManager.singleBtnManager.EndSceneMenuShow();
 		// The menu drops the old school at the end of this frame; the new one opens a moment later.
-		if (!isFirstPlay)
+		if (isSchoolLesson)
 			CSBtnManager.singleBtnManager.Invoke("ClickTutorial", 0.1f);
 	}
 }

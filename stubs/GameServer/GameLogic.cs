@@ -90,7 +90,9 @@ namespace GameServer
 			case 6: return One(DelFriend(U(a, 1)));
 			case 7: GiveEnergy(U(a, 1)); return One(0);
 			case 8: s.EnergyRemind = I(a, 1) != 0; return One(0);
-			case 9: return MessageRows(I(a, 1));
+			case 9: // also read by the menu after each run (NinjaAtMenu): an exam not passed in its run is over
+				s.Exam = 0;
+				return MessageRows(I(a, 1));
 			case 10: return ExecMessage(I(a, 1), a[2], a[3]);
 			case 11: s.Energy += s.Messages.RemoveAll(m => m.Type == Codes.MsgEnergy); return One(s.Energy, EnergySeconds());
 			case 13:

@@ -288,12 +288,13 @@ namespace Game.Tests
 			Assert.DoesNotContain("NewTitle", s);
 			Assert.Contains("ObjNinjaTitle(Clone)/Title: NinjaTitle", s); // the title panel opens after the board
 			Assert.Equal("1", PlayerPrefs.GetString("isShowNewTitleHint")); // set "0" by the board, seen once the panel opens
-			// Fame reaching 100 by a rank reward raises the title: the level-up board, closed, shows 忍生 on the panel.
+			// Fame reaching 100 by a rank reward raises the title: the level-up board, closed, goes on with the login pop-ups.
 			Player().Fame = 70;
 			Player().PendingRank = 1;
 			Restart();
 			s = Host.Run("tap CSRankBonus ClickConfirmScore", "wait 1", "tap CSRankBonus ClickAcceptRankBonus", "wait 3", "tap CSNewTitle ClickCloseNewTitle", "wait 1", "show");
-			Assert.Contains("TrCurrentTitle/STTitleName: 忍生", s);
+			Assert.Contains("ObjGoToAppStore(Clone)", s);  // the rate prompt
+			Assert.Contains("TrYourTitle/STTitleName: 忍生", s);
 		}
 
 		[Fact]

@@ -202,6 +202,13 @@ namespace Game.Tests
 			Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "tap CSNinjaTitle ClickTitleExam", "wait 0.5");
 			Assert.Equal(900UL, Me.Coins);                                        // the exam's 100 coins
 			Assert.True(PublicHolder.Instance.GlobalData.isTitleExam);
+			// A death: the fail board, no pass; back goes to the menu, the title kept and the exam over.
+			Assert.DoesNotContain("ObjResult/", Until("BtnBack/Text: [BackToTutorialScene]", 40));
+			Assert.DoesNotContain("ObjSchool", Host.Run("tap CSTutorialHint BackToTutorialScene", "wait 2", "show"));
+			Assert.Equal(2, Me.Title);
+			Assert.Equal(0, Me.Exam);
+			Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "tap CSNinjaTitle ClickTitleExam", "wait 0.5");
+			Assert.Equal(800UL, Me.Coins);                                        // taken again
 			// Played to the course's end: a double jump over the saw, under the line past the spider and the bamboo, up, double jumps over the blade and the bomb.
 			Host.Run("wait 13", "touch 700 300", "wait 0.3", "touch 700 300", "wait 2.3", "touch 100 300", "wait 2.5", "touch 700 300",
 				"wait 3.9", "touch 700 300", "wait 0.3", "touch 700 300", "wait 2.2", "touch 700 300", "wait 0.3", "touch 700 300");
