@@ -12,7 +12,8 @@ namespace Example
 			["tutorialHint"] = typeof(CSEndObject), ["item_upgradeTool"] = typeof(CSItem_useful),
 			["enemy_bamboo"] = typeof(CSEnemy_flyBamboo), ["enemy_bone"] = typeof(CSEnemy_RoadBone), ["enemy_blade"] = typeof(CSEnemy_Blade),
 			["item_fire"] = null, ["item_boost"] = null, ["item_thunder"] = null, ["item_roll"] = null, ["item_autoCoin"] = null,
-			["item_bigCoin"] = null, ["enemy_spider"] = null, ["enemy_saw"] = null, ["enemy_bomb"] = null, ["enemy_dart"] = null,
+			["item_bigCoin"] = null,
+			["enemy_spider"] = typeof(CSEnemy_Hazard), ["enemy_saw"] = typeof(CSEnemy_Hazard), ["enemy_bomb"] = typeof(CSEnemy_Hazard), ["enemy_dart"] = typeof(CSEnemy_Hazard),
 		};
 
 		static GameObject Piece(string tag, Type script)

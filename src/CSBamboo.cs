@@ -14,6 +14,11 @@ public class CSBamboo : MonoBehaviour
 		PSBamboo.DoAnim(1);
 	}
 
+	void RemoveFromList()
+	{
+		DestroySelf();
+	}
+
 	void DestroySelf()
 	{
 		PublicHolder.Instance.GlobalData.AllEnemys.Remove(gameObject);

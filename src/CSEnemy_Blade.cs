@@ -9,6 +9,11 @@ public class CSEnemy_Blade : MonoBehaviour
 	public GameObject theBlade;
 	public int Height;
 
+	void RemoveFromList()
+	{
+		DestroySelf();
+	}
+
 	void DestroySelf()
 	{
 		PublicHolder.Instance.GlobalData.AllEnemys.Remove(gameObject);

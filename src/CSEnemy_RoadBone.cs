@@ -20,6 +20,11 @@ public class CSEnemy_RoadBone : MonoBehaviour
 			DestroySelf();
 	}
 
+	void RemoveFromList()
+	{
+		DestroySelf();
+	}
+
 	void DestroySelf()
 	{
 		PublicHolder.Instance.GlobalData.AllEnemys.Remove(gameObject);

@@ -30,6 +30,11 @@ public class CSEnemy_flyBamAim : MonoBehaviour
 		}
 	}
 
+	void RemoveFromList()
+	{
+		DestroySelf();
+	}
+
 	void DestroySelf()
 	{
 		PublicHolder.Instance.GlobalData.AllEnemys.Remove(gameObject);

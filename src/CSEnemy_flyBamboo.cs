@@ -14,6 +14,11 @@ public class CSEnemy_flyBamboo : MonoBehaviour
 			transform.position += Vector3.left * flSpeed * CSNinja.adjustDeltaTime;
 	}
 
+	void RemoveFromList()
+	{
+		DestroySelf();
+	}
+
 	void DestroySelf()
 	{
 		PublicHolder.Instance.GlobalData.AllEnemys.Remove(gameObject);

@@ -1,5 +1,7 @@
 extern alias server;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Example;
 using server::GameServer;
@@ -26,8 +28,9 @@ namespace Game.Tests
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 					if (!f.IsLiteral && !f.IsInitOnly)
 						f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-				t.TypeInitializer?.Invoke(null, null);
 			}
+			CSEnemyInit.qCoins = new Queue<GameObject>();                   // a type initializer runs once a process, so its pools are made here
+			CSEnemyInit.qCoinTrail = new Queue<GameObject>();
 		}
 
 		// A guest who played the tutorial once, among other players, with the server's account changed first; the second start gets the menu.
@@ -167,6 +170,26 @@ namespace Game.Tests
 			Assert.Equal(0u, Me.BestScore);                                    // nothing uploaded
 		}
 	
+
+		[Fact]
+		public void ABoughtRushHornRushesAndEachHazardItPassesLeavesTheTrack()
+		{
+			ReturningGuestWith(p => p.OpenItems[0] = 1);                     // C7: a rush horn bought before
+			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
+			Until("TrGameUI/STScore:", 8);
+			FieldInfo rushing = typeof(CSNinja).GetField("isRushInputCtl", BindingFlags.Instance | BindingFlags.NonPublic);
+			Assert.True(CSNinja.isOpenRush);
+			HashSet<GameObject> seen = new HashSet<GameObject>();
+			for (int i = 0; i < 150 && (bool)rushing.GetValue(CSNinja.singleNinja); i++) {   // till the rush slows down
+				float passed = CSNinja.singleNinja.transform.position.x;        // a hazard left of here was passed a frame or more ago
+				Host.Run("wait 0.1");
+				foreach (GameObject g in PublicHolder.Instance.GlobalData.AllEnemys.Concat(PublicHolder.Instance.GlobalData.AllSmallEnemys)) {
+					Assert.False(g.activeSelf && g.transform.position.x < passed, g.name + " left behind the rushing ninja");
+					seen.Add(g);
+				}
+			}
+			Assert.Contains(seen, g => g == null);                            // the ones passed are off the track
+		}
 
 		[Fact]
 		public void ALoginElsewhereDuringTheRunEndsItInAForcedQuitBackToLoading()
