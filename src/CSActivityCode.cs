@@ -780,5 +780,6 @@ public class CSActivityCode : MonoBehaviour
         PublishChannelHandler.Singleton.EventPayNativeCallback -= HanlePayCallback;
         PublicHolder.Instance.NetworkCallback.NetStatusChangedEvent -= OnClickAcceptJade;
         PublicHolder.Instance.NetworkCallback.Callback_TakeAssetCardBonus_Event -= OnTakeAssetCardBonus;
+        PublicHolder.Instance.NetworkCallback.Callback_GetActivationReward_Event -= OnGetActivationReward;
     }
 }
