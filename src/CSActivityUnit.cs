@@ -145,6 +145,7 @@ public class CSActivityUnit : CCListItem
         PublicHolder.Instance.NetworkCallback.Callback_TakeSystemActivityReward_Event -= this.OnTakeSystemActivityReward;
 
         string sReceiveErr = string.Empty;
+        DicReward = new Dictionary<DailyRewardType, int>();
 
         string sTitleDialog = string.Empty;
         string sContentDialog = string.Empty;
@@ -273,8 +274,7 @@ public class CSActivityUnit : CCListItem
         }else{
             print(" get activity reward fail;..");
         }
-        // DicReward is never cleared, so entries from an earlier claim on this item would show
-        // again.
+        // DicReward is renewed for each reply, so only what this claim granted is shown.
         if(DicReward.Count > 0){
             GameObject tTemp = (GameObject)Instantiate(ObjReward);
             CSRewardDialog tScriptReward = tTemp.GetComponent<CSRewardDialog>();
