@@ -206,6 +206,8 @@ public class CSDailyMission : MonoBehaviour {
 	
 	public void ShowInMenu()
 	{
+		isShowInGameOver = false;
+		transform.localScale = Vector3.one;
 		ShowEnableBtn(0);
 		
 		transform.parent = Camera.mainCamera.transform;
