@@ -32,11 +32,14 @@ public class CSFirstPassTutorial : MonoBehaviour {
 	}
 	
 	private void OnUploadTutorialPassState(bool isSuccess){
+		PublicHolder.Instance.NetworkCallback.NetStatusChangedEvent -= this.OnUploadTutorialPassState;
 		if(isSuccess){
 			PublicHolder.Instance.NetworkCallback.Callback_PassTutorial_Event -= this.OnPassTutorial;
 			PublicHolder.Instance.NetworkCallback.Callback_PassTutorial_Event += this.OnPassTutorial;
 			CSCallBackEvent.singleCallBack.isShowWaitCircle = true;
 			PublicHolder.Instance.GlobalData.client.PassTutorial(PublicHolder.Instance.GlobalData.myId,0,true);		
+		}else{
+			OnPassTutorial(false,null);
 		}
 	}
 	
