@@ -24,6 +24,7 @@ public class CSFriend : CCListItem {
 	public Transform TrCoolDown;
     public SpriteText STNinjaLv;
 	protected CSGlobalData.FriendProperty mLastData = null;
+	private CSGlobalData.FriendProperty mIconRequestData = null;
 	public override void SetContent(object content, int dataIdx)
 	{
 		base.SetContent(content,dataIdx);
@@ -65,9 +66,10 @@ public class CSFriend : CCListItem {
 						else
 						{
 							TrYixinHead.renderer.enabled = false;
-							// The handler is removed again in OnYixinIconRetrievedOver; if the row
-							// is rebound to another friend before the icon arrives, the callback
-							// resolves SnID from the new data.
+							// The handler is removed again in OnYixinIconRetrievedOver; the callback
+							// resolves SnID from the friend recorded here, not from the current data.
+							ReleaseIconRequest();
+							mIconRequestData = fp;
 							PublishChannelHandler.Singleton.InGameFriends[fp.SnID].OnIconRetrived += OnYixinIconRetrievedOver;
 							PublishChannelHandler.Singleton.StartRetriveGuyProfileIcon(PublishChannelHandler.Singleton.InGameFriends[fp.SnID] , 64 , 64);
 						}
@@ -101,23 +103,38 @@ public class CSFriend : CCListItem {
 	/// </summary>
 	private void OnYixinIconRetrievedOver(Texture2D icon)
 	{
-		if(icon != null)
-		{
-			TrYixinHead.renderer.enabled = true;
-			TrYixinHead.renderer.material.mainTexture = icon;
-		}
-		else
-		{
-			TrYixinHead.renderer.enabled = false;
-		}
-		
-		CSGlobalData.FriendProperty fp = mDataHold as CSGlobalData.FriendProperty;
+		CSGlobalData.FriendProperty fp = mIconRequestData;
 		if(fp == null)
 		{
 			return;
 		}
-		PublishChannelHandler.Singleton.InGameFriends[fp.SnID].OnIconRetrived -= OnYixinIconRetrievedOver;
-		PublishChannelHandler.Singleton.InGameFriends[fp.SnID].IsGetIcon = true;
+		if(mDataHold == fp)
+		{
+			if(icon != null)
+			{
+				TrYixinHead.renderer.enabled = true;
+				TrYixinHead.renderer.material.mainTexture = icon;
+			}
+			else
+			{
+				TrYixinHead.renderer.enabled = false;
+			}
+		}
+		
+		if(PublishChannelHandler.Singleton.InGameFriends != null && PublishChannelHandler.Singleton.InGameFriends.ContainsKey(fp.SnID))
+		{
+			PublishChannelHandler.Singleton.InGameFriends[fp.SnID].IsGetIcon = true;
+		}
+		ReleaseIconRequest();
+	}
+
+	private void ReleaseIconRequest()
+	{
+		if(mIconRequestData != null && PublishChannelHandler.Singleton.InGameFriends != null && PublishChannelHandler.Singleton.InGameFriends.ContainsKey(mIconRequestData.SnID))
+		{
+			PublishChannelHandler.Singleton.InGameFriends[mIconRequestData.SnID].OnIconRetrived -= OnYixinIconRetrievedOver;
+		}
+		mIconRequestData = null;
 	}
 	public override void RefeshItemContent()
 	{
