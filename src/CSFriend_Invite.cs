@@ -38,9 +38,16 @@ public class CSFriend_Invite : CCListItem {
 				}
 				else
 				{
-					// The icon is requested once; IsGetIcon is set when it arrives, so rebinding
-					// the row later uses the cached texture.
-					guyInfo.OnIconRetrived += OnYixinIconRetrievedOver;
+					// The icon is requested once; IsGetIcon is set when it arrives while this row
+					// still shows the contact, so rebinding the row later uses the cached texture.
+					CSSocialGuyInfo requestedGuy = guyInfo;
+					guyInfo.OnIconRetrived += delegate(Texture2D icon)
+					{
+						if(object.ReferenceEquals(mDataHold, requestedGuy))
+						{
+							OnYixinIconRetrievedOver(icon);
+						}
+					};
 					PublishChannelHandler.Singleton.StartRetriveGuyProfileIcon(guyInfo , 64 , 64);
 				}
 			}
