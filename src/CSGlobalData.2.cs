@@ -681,7 +681,14 @@ public partial class CSGlobalData : MonoBehaviour
         }
         else
         {
-            Debug.Log(" fail on get login reward" + tab.Value[0][0]);
+            if (null != tab && null != tab.Value && tab.Value.Count > 0)
+            {
+                Debug.Log(" fail on get login reward" + tab.Value[0][0]);
+            }
+            else
+            {
+                Debug.Log(" fail on get login reward");
+            }
         }
 
         if (mIsSystemLoading)
