@@ -514,9 +514,9 @@ public partial class CSGlobalData : MonoBehaviour
 
             // Once the running total reaches the unlock cost, the pieces are capped at that cost
             // and the ninja unlocks. True is returned only on the call that unlocks.
-            if ((iHavePiece + iPiece) >= iUnlockCost)
+            if ((iHavePiece + iPiece) >= UnlockCost)
             {
-                iHavePiece = iUnlockCost;
+                iHavePiece = UnlockCost;
                 Unlock();//解鎖角色
                 return true;
             }
