@@ -648,14 +648,14 @@ public partial class CSGlobalData : MonoBehaviour
 
 		public void AddNotify(NotifyMe me)
 		{
-			// Wrapping the delegate in me.Invoke means removal in DelNotify must pass an equal
+			// The delegate is stored as given, so removal in DelNotify must pass an equal
 			// delegate to match.
-			valueChange += new NotifyMe(me.Invoke);
+			valueChange += me;
 		}
 
 		public void DelNotify(NotifyMe me)
 		{
-			valueChange -= new NotifyMe(me.Invoke);
+			valueChange -= me;
 		}
 
 		public void OnChange()
@@ -769,6 +769,7 @@ public partial class CSGlobalData : MonoBehaviour
 			
 			if (UseJade2(uFromJade, "7"))
 			{
+				PublicHolder.Instance.GlobalData.Energy.AddEnergy(iToEnergy);
 				return true;
 			}
 			
@@ -1222,7 +1223,7 @@ public partial class CSGlobalData : MonoBehaviour
 		/// <param name="OnBonusOccur">On bonus occur.</param>
 		public void RegisterBonusOccurEvent(BonusOccur OnBonusOccur)
 		{
-			BonusOccurEvent += new BonusOccur(OnBonusOccur.Invoke);
+			BonusOccurEvent += OnBonusOccur;
 		}
 		
 		/// <summary>
@@ -1231,7 +1232,7 @@ public partial class CSGlobalData : MonoBehaviour
 		/// <param name="OnBonusOccur">On bonus occur.</param>
 		public void IgnoreBonusOccurEvent(BonusOccur OnBonusOccur)
 		{
-			BonusOccurEvent -= new BonusOccur(OnBonusOccur.Invoke);
+			BonusOccurEvent -= OnBonusOccur;
 		}
 		
 		private void TriggerWhenBonusOccur(uint iBonus)
