@@ -181,6 +181,7 @@ public partial class CSGlobalData : MonoBehaviour
                 {
                     PublicHolder.Instance.GlobalData.listNinjaAvail.Add(name);
                 }
+                listNinja[i] = -1;
             }
             for (int i = 0; i < listSword.Length; i++)
             {
@@ -198,12 +199,14 @@ public partial class CSGlobalData : MonoBehaviour
                 {
                     PublicHolder.Instance.GlobalData.listSwordAvail.Add(name);
                 }
+                listSword[i] = -1;
             }
 
             if (!PublicHolder.Instance.GlobalData.listDragonAvail.Contains(dragon) && dragon != DragonName.BlackBat)
             {
                 PublicHolder.Instance.GlobalData.listDragonAvail.Add(dragon);
             }
+            dragon = DragonName.BlackBat;
         }
 
         private void UpdateSuccessRate()
@@ -1067,7 +1070,7 @@ public partial class CSGlobalData : MonoBehaviour
                 if (type == DMType.Score)
                 {
                     int iCurrentScore = (int)CSNinja.singleNinja.Score_Total;
-                    if (iCurrentScore >= mcurrentAmount)
+                    if (iCurrentScore >= target)
                         return true;
                     else
                         return false;
@@ -1075,7 +1078,7 @@ public partial class CSGlobalData : MonoBehaviour
                 else
                 {
                     float iCurrentDist = CSNinja.singleNinja.flDistance;
-                    if (iCurrentDist >= mcurrentAmount)
+                    if (iCurrentDist >= target)
                         return true;
                     else
                         return false;
