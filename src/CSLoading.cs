@@ -691,8 +691,11 @@ public class CSLoading : MonoBehaviour {
 		
 		if (isSuccess)
 			mIsReady = true;		//进入游戏场景
-		else
+		else {
 			Debug.Log("Load Game From Server Failed!");
+			theDialogType = DialogType.NotNetAfterMaintenance;
+			isCheckDialogType = true;
+		}
 	}
 
 	private void ClickHideDialog() {
