@@ -687,14 +687,15 @@ public class CSMsgControl : MonoBehaviour {
 	//after execute message
 	void OnExecSysMessage(bool isSuccess, Table tab){
 		print("on exec message");
-		print(tab.Value[0][0]);
+		if (tab != null && tab.Value != null && tab.Value.Count > 0)
+			print(tab.Value[0][0]);
 		
 		CSCallBackEvent.singleCallBack.isHideWaitCircle = true;
 		
 		PublicHolder.Instance.NetworkCallback.Callback_ExecMessage_Event -= OnExecSysMessage;
 		// The message only counts as executed when the first column reads exactly "0" after
 		// trimming. The UI work is left to Update through isExeMsgSuccess.
-		if (isSuccess && tab != null && tab.Value[0][0].Trim().Equals("0")){
+		if (isSuccess && tab != null && tab.Value != null && tab.Value.Count > 0 && tab.Value[0][0].Trim().Equals("0")){
 			isExeMsgSuccess = true;
 		}
 	}
