@@ -13,10 +13,10 @@ public class CSMsgUnit : CCListItem{
     public Transform TrHeadLogo, TrSystemLogo;
 
     /// <summary>
-    /// Channel id of the sender, kept so the icon callback can unsubscribe from the same friend
-    /// entry it subscribed to.
+    /// Channel id of the sender of the currently bound message.
     /// </summary>
     private string snID;
+    private string iconSnID;
     public CSGlobalData.MsgUnit Msg
     {
         get { return this.mDataHold as CSGlobalData.MsgUnit; }
@@ -38,6 +38,7 @@ public class CSMsgUnit : CCListItem{
     public override void SetContent(object content, int dataIdx)
     {
         base.SetContent(content, dataIdx);
+        UnsubscribeIcon();
         CSGlobalData.MsgUnit temp = this.mDataHold as CSGlobalData.MsgUnit;
         if (temp == null)
             return;
@@ -64,6 +65,7 @@ public class CSMsgUnit : CCListItem{
                     {
                         // Icon not fetched yet: subscribe first, then start the 64x64 fetch, so a
                         // callback raised during the fetch is still caught.
+                        this.iconSnID = this.snID;
                         PublishChannelHandler.Singleton.InGameFriends[this.snID].OnIconRetrived += OnYixinIconRetrievedOver;
                         PublishChannelHandler.Singleton.StartRetriveGuyProfileIcon(PublishChannelHandler.Singleton.InGameFriends[this.snID], 64, 64);
                     }
@@ -102,10 +104,16 @@ public class CSMsgUnit : CCListItem{
         CSGlobalData.MsgUnit temp = this.mDataHold as CSGlobalData.MsgUnit;
         if (temp == null)
             return;
-        // Unsubscribe uses the stored snID, so it must still match the entry subscribed in
-        // SetContent.
-        PublishChannelHandler.Singleton.InGameFriends[this.snID].OnIconRetrived -= this.OnYixinIconRetrievedOver;
+        // Unsubscribe uses the id stored when subscribing in SetContent.
+        UnsubscribeIcon();
 
+    }
+
+    private void UnsubscribeIcon()
+    {
+        if (this.iconSnID != null && PublishChannelHandler.Singleton != null && PublishChannelHandler.Singleton.InGameFriends != null && PublishChannelHandler.Singleton.InGameFriends.ContainsKey(this.iconSnID))
+            PublishChannelHandler.Singleton.InGameFriends[this.iconSnID].OnIconRetrived -= this.OnYixinIconRetrievedOver;
+        this.iconSnID = null;
     }
     public void UpdateView()
     {
