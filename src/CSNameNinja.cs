@@ -16,6 +16,7 @@ public class CSNameNinja : MonoBehaviour {
     public bool isReNameNinja = false;
     public CSSetting csSetting;
     public Transform TrCloseBtn;
+    private string pendingNickName = string.Empty;
 	// Use this for initialization
 	void Start () 
 	{
@@ -167,7 +168,7 @@ public class CSNameNinja : MonoBehaviour {
         if (CSBtnManager.singleBtnManager.isBtnNotWork || (isReNameNinja && ninjaName == PublicHolder.Instance.GlobalData.myNickName))
             return;
         CSBtnManager.singleBtnManager.DisableBtn(5);
-        PublicHolder.Instance.GlobalData.myNickName = ninjaName.Trim();
+        pendingNickName = ninjaName.Trim();
         // If the heartbeat fails, reconnect and continue from NetStatusChangedEvent; removing
         // before adding keeps a single subscription.
         if (!PublicHolder.Instance.GlobalData.client.HeartBeat())
@@ -194,7 +195,7 @@ public class CSNameNinja : MonoBehaviour {
             CSCallBackEvent.singleCallBack.isShowWaitCircle = true;
             PublicHolder.Instance.NetworkCallback.Callback_SetNickname_Event -= OnSetNickname;
             PublicHolder.Instance.NetworkCallback.Callback_SetNickname_Event += OnSetNickname;
-            PublicHolder.Instance.GlobalData.client.SetNickname(PublicHolder.Instance.GlobalData.myId, PublicHolder.Instance.GlobalData.myNickName);
+            PublicHolder.Instance.GlobalData.client.SetNickname(PublicHolder.Instance.GlobalData.myId, pendingNickName);
         }
     }
 
@@ -219,6 +220,7 @@ public class CSNameNinja : MonoBehaviour {
                 case 0://成功赋予昵称
                     // On first naming the dialog closes and loading continues; on rename the cost
                     // and bank are refreshed.
+                    PublicHolder.Instance.GlobalData.myNickName = pendingNickName;
                     PublicHolder.Instance.GlobalData.iSetNickNameCount++;
                     if (!isReNameNinja)
                     {

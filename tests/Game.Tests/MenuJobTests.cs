@@ -56,6 +56,11 @@ namespace Game.Tests
 			Assert.Contains("7DaysReward", Name("Hanzo"));
 			Host.Run("tap CS7DaysReward ClickConfirmGetReward", "wait 0.5", "tap CSOnlineNotice ClickCloseNotice", "wait 1",
 				"tap CSBtnManager ClickSetting", "wait 0.5", "tap CSSetting ClickChangeNickName", "wait 0.3");
+			Assert.Contains("STShowWord: 对不起，您的名字不合法", Name("影丸"));
+			// A refused rename leaves the name as it was.
+			Assert.Contains("ObjNinjaTitle(Clone)/STName: Hanzo", Host.Run("tap CSNameNinja ClickNameNinja", "wait 0.5", "tap CSSetting ClickCloseSetting",
+				"wait 0.5", "tap CSBtnManager ClickOpenMenuTitle", "wait 1", "show"));
+			Host.Run("tap CSNinjaTitle ClickCloseNinjaTitle", "wait 0.5", "tap CSBtnManager ClickSetting", "wait 0.5", "tap CSSetting ClickChangeNickName", "wait 0.3");
 			Assert.Contains("STShowWord: 恭喜你，更改名字成功！", Name("Jin"));
 			// The third name costs 300 jade: with 10 the not-enough prompt opens.
 			Assert.Contains("ObjBuyCoin(Clone)/STBuyDes: 勾玉不够", Host.Run("tap CSSetting ClickChangeNickName", "wait 0.5", "show"));
