@@ -11,8 +11,8 @@ public partial class CSNinja : MonoBehaviour
 		// 超出范围返回
 		if ((!isRankList && (_idx < 0 || _idx >= PublicHolder.Instance.GlobalData.AllFriends.Count)) ||
 			(isRankList && (_idx < 0 || _idx >= PublicHolder.Instance.GlobalData.AllCompetitions.Count)) ||
-			PublicHolder.Instance.GlobalData.AllFriends.Count == 0 ||
-			PublicHolder.Instance.GlobalData.AllCompetitions.Count == 0)
+			(!isRankList && PublicHolder.Instance.GlobalData.AllFriends.Count == 0) ||
+			(isRankList && PublicHolder.Instance.GlobalData.AllCompetitions.Count == 0))
 			return ;
 
 		// No window is opened while isBonus is set.
