@@ -83,6 +83,7 @@ namespace Example
 			Transform game = ninja.TrGameUI;
 			Transform area = Tr("ScreenArea", game);
 			area.tag = "screenArea";
+			area.gameObject.layer = LayerMask.NameToLayer("screenArea");
 			area.localPosition = new Vector3(0, 0, 10);
 			area.gameObject.AddComponent<BoxCollider>().size = new Vector3(400, 240, 1);
 			ninja.STScore = Add<CCNumericSprite>("STScore", game);

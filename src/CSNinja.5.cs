@@ -844,7 +844,7 @@ public partial class CSNinja : MonoBehaviour
 						Vector3 lineStart = this.myTrans.position;
 						Vector3 lineEnd = UnityEngine.Camera.main.transform.position + this.ThunderSecondStage[this.iSecondStage];
 						this.myTrans.position = new Vector3(lineEnd.x, lineEnd.y, lineStart.z);
-						GameObject thunderLine = UnityEngine.Object.Instantiate(this.thuLine, this.myTrans.position, Quaternion.identity) as GameObject;
+						GameObject thunderLine = UnityEngine.Object.Instantiate(this.thuLine, (this.myTrans.position + lineStart) / 2f, Quaternion.identity) as GameObject;
 						thunderLine.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan2(this.myTrans.position.y - lineStart.y, this.myTrans.position.x - lineStart.x) * 57.29578f);
 						thunderLine.GetComponent<BoxCollider>().size = new Vector3((this.myTrans.position - lineStart).magnitude + 160f, 50f, 10f);
 						thunderLine.GetComponent<LineRenderer>().SetPosition(0, lineStart);
@@ -916,7 +916,7 @@ public partial class CSNinja : MonoBehaviour
 						// A touch counts only if the ray hits a collider tagged screenArea. The
 						// right half of the screen jumps or flips up, and the left half flips
 						// down.
-						if (Physics.Raycast(ray, out raycastHit, float.PositiveInfinity, ~LayerMask.NameToLayer("screenArea")) && raycastHit.collider.tag == "screenArea")
+						if (Physics.Raycast(ray, out raycastHit, float.PositiveInfinity, 1 << LayerMask.NameToLayer("screenArea")) && raycastHit.collider.tag == "screenArea")
 						{
 							if (this.prePos.x > (float)(Screen.width / 2))
 							{
