@@ -771,12 +771,12 @@ public partial class CSNinja : MonoBehaviour
         iTween.ValueTo(gameObject, iTween.Hash(
             "from", Score_Base, "to", Score_Total,
             "time", 2.0f, "delay", 0.5f,
-            "onupdate", "UpdateScore"
+            "onupdate", "UpdateScoreFloat"
             ));
         iTween.ValueTo(gameObject, iTween.Hash(
             "from", Score_Total - Score_Base, "to", 0,
             "time", 2.0f, "delay", 0.5f,
-            "onupdate", "UpdateAddScore", "oncomplete", "ShowPerformAnim", "oncompletetarget", gameObject
+            "onupdate", "UpdateAddScoreFloat", "oncomplete", "ShowPerformAnim", "oncompletetarget", gameObject
             ));
         // The sound is timed to the 0.5 second tween delay and is cancelled if the player skips.
         Invoke("PlayResultGetScore", 0.5f);
@@ -790,6 +790,16 @@ public partial class CSNinja : MonoBehaviour
     private void UpdateAddScore(int iNewScore)
     {
         STScoreAdd.Text = iNewScore.ToString();
+    }
+
+    private void UpdateScoreFloat(float flNewScore)
+    {
+        UpdateScore((int)flNewScore);
+    }
+
+    private void UpdateAddScoreFloat(float flNewScore)
+    {
+        UpdateAddScore((int)flNewScore);
     }
 
     /// <summary>
