@@ -470,11 +470,12 @@ public class CSRankBonus : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Drops both network handlers so a late reply cannot reach a destroyed panel.
+	/// Drops both network handlers and the icon handler so a late reply cannot reach a destroyed panel.
 	/// </summary>
 	void OnDestroy()
 	{
 		PublicHolder.Instance .NetworkCallback .NetStatusChangedEvent -= OnClickAcceptRankBonus;
 		PublicHolder.Instance.NetworkCallback.Callback_GetCompetitionReward_Event -= OnGetCompetitionReward;
+		PublishChannelHandler.Singleton.PlayerInfo.OnIconRetrived -= OnYixinIconRetrievedOver;
 	}
 }
