@@ -434,7 +434,7 @@ public class CSSetting : MonoBehaviour {
     {
         // One server call per session, and only when the reminder value really changed. The byte
         // is 0 or 1.
-        if( preFanTuanRemin != PublicHolder.Instance.GlobalData.isFanTuanRemindOn )
+        if( ( preFanTuanRemin != PublicHolder.Instance.GlobalData.isFanTuanRemindOn ) && ( null != PublicHolder.Instance.GlobalData.client ) )
         {
             PublicHolder.Instance.GlobalData.client.HintWhenEnergyFull( PublicHolder.Instance.GlobalData.myId , ( byte ) ( PublicHolder.Instance.GlobalData.isFanTuanRemindOn ) , false ) ;
         }
