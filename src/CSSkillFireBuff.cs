@@ -138,7 +138,7 @@ public class CSSkillFireBuff : MonoBehaviour {
                 {
                     isDestroy = true;
                     Destroy(this.gameObject, DismissTime + 0.5f);
-                    TrNinja.GetComponent<CSNinja>().CircleChangeToColor(SwordName.LieYanDao, false);
+                    (TrNinja != null ? TrNinja : CSNinja.singleNinja.transform).GetComponent<CSNinja>().CircleChangeToColor(SwordName.LieYanDao, false);
                 }
 			}
 			else
