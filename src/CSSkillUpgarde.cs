@@ -100,7 +100,7 @@ public class CSSkillUpgarde : MonoBehaviour
         PublicHolder.Instance.GlobalData.flCurSkill += coinValue;
         // Clamped to intBaseSkill; e.g. base 100, at 95 plus 10 caps at 100 and marks the skill
         // ready.
-        if (PublicHolder.Instance.GlobalData.flCurSkill > PublicHolder.Instance.GlobalData.intBaseSkill)
+        if (PublicHolder.Instance.GlobalData.flCurSkill >= PublicHolder.Instance.GlobalData.intBaseSkill)
         {
             PublicHolder.Instance.GlobalData.flCurSkill = PublicHolder.Instance.GlobalData.intBaseSkill;
             PublicHolder.Instance.GlobalData.isSkillReady = true;
