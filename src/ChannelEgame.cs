@@ -760,10 +760,17 @@ public class ChannelEgame : IChannel
 
     /// <summary>
     /// Asks the pay server for an order. The text fields are Base64 encoded, and the playerID is
-    /// the game ID, not the messaging-app ID. Throws if productName is not in mGoodsFromServer.
+    /// the game ID, not the messaging-app ID. A productName not in mGoodsFromServer ends the order.
     /// </summary>
     IEnumerator doTrade(string productName)
     {
+        if (!mGoodsFromServer.ContainsKey(productName))
+        {
+            PublishChannelHandler.Singleton.FirePayNativeCallBackEvent(CCChannelPayStatus.PayStatus_PayFail, "没有此商品，请尝试重新登录.");
+            mCurrentOrder = null;
+            yield break;
+        }
+
         ChannelOrderInfo srcOrder = mGoodsFromServer[productName];
 
         string postUrl = PublishChannelHandler.Singleton.PayServerUrl + "/tradeRequest?";
