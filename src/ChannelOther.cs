@@ -868,7 +868,7 @@ public class ChannelOther : IChannel
     
     public bool hasLogin ()
 	{
-		return PublishChannelHandler.Singleton.AnrdoidPlguinInstance.Call<bool> ("ResetCommonProp");
+		return PublishChannelHandler.Singleton.AnrdoidPlguinInstance.Call<bool> ("HasLogin");
 	} 
     
     public string getChannel ()
