@@ -362,9 +362,10 @@ public class ChannelYixin : IChannel {
         {
             JSONNode rootNode = JSON.Parse(hs_post.text);
 
-            // Only the full list is cleared; the in-game and not-in-game maps are not, so entries
-            // from an earlier fetch stay in them.
+            // All three maps are cleared, so no entries from an earlier fetch stay in them.
             mAllYixinFriends.Clear();
+            mInGameFriends.Clear();
+            mNotInGameFriends.Clear();
 
             foreach (JSONNode friendNode in rootNode["list"].Childs)
             {
