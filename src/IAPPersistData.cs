@@ -183,15 +183,39 @@ public class IAPPersistData
             // Same comma rule as the list writer: no trailing comma after the last pair.
             if(i < sourceData.Values.Count - 1)
             {
-	            sb.AppendLine("\"" + pair.Key + "\": \"" + pair.Value + "\",");
+	            sb.AppendLine("\"" + pair.Key + "\": \"" + EscapeJsonValue(pair.Value) + "\",");
 			}
 			else
 			{
-				sb.AppendLine("\"" + pair.Key + "\": \"" + pair.Value + "\"");
+				sb.AppendLine("\"" + pair.Key + "\": \"" + EscapeJsonValue(pair.Value) + "\"");
 			}
 			i++;
         }
         sb.AppendLine("}");
+        return sb.ToString();
+    }
+
+    private static string EscapeJsonValue(string value)
+    {
+        if (value == null) return string.Empty;
+        var sb = new StringBuilder();
+        foreach (char c in value)
+        {
+            switch (c)
+            {
+                case '\\': sb.Append("\\\\"); break;
+                case '"': sb.Append("\\\""); break;
+                case '\n': sb.Append("\\n"); break;
+                case '\r': sb.Append("\\r"); break;
+                case '\t': sb.Append("\\t"); break;
+                case '\b': sb.Append("\\b"); break;
+                case '\f': sb.Append("\\f"); break;
+                default:
+                    if (c < ' ') sb.Append("\\u" + ((int)c).ToString("x4"));
+                    else sb.Append(c);
+                    break;
+            }
+        }
         return sb.ToString();
     }
     #endregion
