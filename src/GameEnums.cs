@@ -70,7 +70,7 @@ public enum DictionarySkillTime
 	MoYanDao,
 }
 
-// Same order as the ListOpenInt slots (CSNinja.3.cs AddOpenItem).
+// Same order as the ListOpenInt slots (CSNinja.Skills.cs AddOpenItem).
 public enum ItemName
 {
 	OpenRush,
@@ -154,7 +154,7 @@ public enum TitleName
 
 #region missions, messages, tutorials
 
-// Index into SingleDailyAmout; the two switches of CSGlobalData.6.cs list them in this order.
+// Index into SingleDailyAmout; the two switches of CSGlobalData.Missions.cs list them in this order.
 public enum DMType
 {
 	Distance,
@@ -266,7 +266,7 @@ public enum GameMode
 	Normal,
 	Tutorial,
 	Battle,
-	Single = Normal,	// the single-player run: pickups, continues and missions count in it (CSNinja.7.cs)
+	Single = Normal,	// the single-player run: pickups, continues and missions count in it (CSNinja.Collision.cs)
 	Adventure,
 }
 

@@ -10,7 +10,7 @@ namespace GameServer
 		// Titles (TitleSystem, CSGlobalData.Types.cs): the fame each starts at; the titles whose next one takes exam 1-4 (CSNinjaTitle.ClickTitleExam).
 		static readonly uint[] TitleFame = { 0, 100, 500, 1500, 3000, 6000, 10000, 16000, 25000, 40000 };
 		static readonly int[] ExamTitle = { 1, 2, 4, 6 };
-		// Title-mission levels (CSGlobalData.7.cs): the title each opens at (TitleFinished), its missions' first index and count.
+		// Title-mission levels (CSGlobalData.Messages.cs): the title each opens at (TitleFinished), its missions' first index and count.
 		static readonly int[] LevelTitle = { 3, 5, 7, 8 }, LevelStart = { 10, 18, 25, 30 }, LevelCount = { 8, 7, 5, 4 };
 
 		/// <summary>
@@ -27,7 +27,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The continues of a finished run, from its partner field (CSNinja.8.cs: 0 none, n continues
+		/// The continues of a finished run, from its partner field (CSNinja.GameOver.cs: 0 none, n continues
 		/// with a friend first, 4 + n with a stranger first): a stranger costs 100 coins, each own
 		/// ninja after the first continue its jade (CSNinja.ninjaPrice).
 		/// </summary>
