@@ -23,7 +23,7 @@ namespace Example
 			return c;
 		}
 
-		/// <summary>The menu's pop-ups and panels (jobs B1-B14), with their titles and buttons.</summary>
+		/// <summary>The menu's pop-ups and panels, with their titles and buttons.</summary>
 		static partial void BuildMenu(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
 			// The reward dialog: four slots, each shown when a reward fills it.

@@ -47,7 +47,7 @@ namespace Example
 			c.flEnlargeFactor = 1.2f;
 		}
 
-		/// <summary>The shop's boards and panels (jobs C1-C9), with their titles and buttons.</summary>
+		/// <summary>The shop's boards and panels, with their titles and buttons.</summary>
 		static partial void BuildShop(CSNinja ninja, CSBtnManager menu, Transform ui)
 		{
 			Sizes["PSBuyBtnState"] = 3;
@@ -88,7 +88,7 @@ namespace Example
 			ShopBoard<CSDragonControl>("ObjDragon", (c, t) => Strip(c, t, 4),
 				"ClickDragon1", "ClickDragon2", "ClickDragon3", "ClickDragon4", "ClickChooseDragon", "ClickFeedDragon",
 				"ClickDragonBackToShop", "ClickShowJade", "ClickShowCoins");
-			// The lucky-egg box (C8): closed, then opened, then closed again.
+			// The lucky-egg box: closed, then opened, then closed again.
 			CSOnEnable box = Add<CSOnEnable>("TrTreasureBox", ui);
 			box.gameObject.SetActive(false);
 			box.TrEnableContainer = ui;

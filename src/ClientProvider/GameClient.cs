@@ -206,7 +206,7 @@ namespace ClientProvider
 			}
 		}
 
-		#region Requests (protocol.md §1.3)
+		#region Requests
 		public void PlayerLogin(byte snType, string snId, string deviceInfo, bool r = true) { Send(1, r, snType, snId, deviceInfo); }
 		public void InitSystem(uint id, bool r = true) { Send(2, r, id); }
 		public void GetFriendInfo(uint id, bool r = true) { Send(3, r, id); }
@@ -285,7 +285,7 @@ namespace ClientProvider
 		public void FeedDragon(uint id, byte dragon, bool r = true) { Send(77, r, id, dragon); }
 		public void GetDragonFeedReward(uint id, byte dragon, bool r = true) { Send(78, r, id, dragon); }
 		public void GetServerInfo(object channel, int kind, string deviceInfo, bool r = true) { Send(80, r, channel, kind, deviceInfo); }
-		/// <summary>The run report: the 91 values of protocol.md §1.4 in call order, then the reply-required flag.</summary>
+		/// <summary>The run report: its 91 values in call order, then the reply-required flag.</summary>
 		public void FinishGame3(params object[] values)
 		{
 			Send(81, (bool)values[values.Length - 1], values[..^1]);

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Channel logins (A3, A4, A5, A8, A10) and the device's part (F2, F3, F6, F7): the messenger's web and
+	/// Channel logins and the device's part: the messenger's web and
 	/// app logins, saved tokens, the store SDKs' callbacks, the login dialogs and the bind in game.
 	/// </summary>
 	public class ChannelJobTests : JobTest

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The main menu and its daily content (jobs B1-B14), from the example's start as a returning guest.</summary>
+	/// <summary>The main menu and its daily content, from the example's start as a returning guest.</summary>
 	public class MenuJobTests : JobTest
 	{
 		// Names the ninja on the name board the login chain opens first.
@@ -24,7 +24,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B1_LoginPopUpsOpenOneAfterTheOther()
+		public void LoginPopUpsOpenOneAfterTheOther()
 		{
 			GuestLogin();
 			Play(Me(), 1000);	// a run on the first day: its pool's rank is paid once the day closes
@@ -45,7 +45,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B3_NameRefusedNamesAndRenames()
+		public void NameRefusedNamesAndRenames()
 		{
 			ReturningGuest();
 			Assert.Contains("STShowWord: 您的名字不能为空", Host.Run("tap CSNameNinja ClickNameBoardOK", "wait 0.2", "show"));
@@ -67,7 +67,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B2_ANewDayInsideOneSessionComesWithTheNextRunsStart()
+		public void ANewDayInsideOneSessionComesWithTheNextRunsStart()
 		{
 			AtMenu();
 			Host.Run("clock 24", "tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn", "wait 9",
@@ -79,7 +79,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B4_SevenDayRewardPaysDayOneThenDayTwoOnTheNextDay()
+		public void SevenDayRewardPaysDayOneThenDayTwoOnTheNextDay()
 		{
 			ReturningGuest();
 			Name("Hanzo");
@@ -106,7 +106,7 @@ namespace Game.Tests
 		static server::GameServer.PlayerState Player() { return Host.Servers.Logic.Players.Find(0, SystemInfo.deviceUniqueIdentifier); }
 
 		[Fact]
-		public void B5_ForumAndCustomerCentreOpenTheirPagesAndHistoryItsUrl()
+		public void ForumAndCustomerCentreOpenTheirPagesAndHistoryItsUrl()
 		{
 			AtMenu();
 			string s = Host.Run("tap CSBtnManager ClickSetting", "wait 0.5", "tap CSSetting ClickGameForun", "wait 0.5", "show");
@@ -118,7 +118,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B11_SettingsKeepTheirStateAndTheReminderReachesTheServer()
+		public void SettingsKeepTheirStateAndTheReminderReachesTheServer()
 		{
 			AtMenu();
 			string s = Host.Run("tap CSBtnManager ClickSetting", "wait 0.5", "tap CSSetting ClickChangeMusicOnOffState",
@@ -139,10 +139,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B6_DailyMissionPaysOnceFromThePanelAndFromTheTreasureBox()
+		public void DailyMissionPaysOnceFromThePanelAndFromTheTreasureBox()
 		{
 			AtMenu();
-			Player().DmCurrent = 2000; // what the run would have counted (the run is issue 8's)
+			Player().DmCurrent = 2000; // what the run would have counted
 			string s = Host.Run("tap CSBtnManager ClickMission", "wait 1", "tap CSDailyMission ClickMission", "show");
 			Assert.Contains("STMissionDescribe: 从现在起，累计跑2000 m", s);
 			Assert.Contains("STMissionState: 领取奖励", s);
@@ -159,7 +159,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B7_ActivityRewardOpensTheRewardDialogAndTheRowGoes()
+		public void ActivityRewardOpensTheRewardDialogAndTheRowGoes()
 		{
 			AtMenu();
 			string s = Host.Run("tap CSBtnManager ClickMission", "wait 1", "show");
@@ -173,7 +173,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B8_MailboxPaysEnergyAndGiftsAndAnswersAFriendRequest()
+		public void MailboxPaysEnergyAndGiftsAndAnswersAFriendRequest()
 		{
 			AtMenu();
 			uint kage = Other("影丸", 0), sakura = Other("小樱", 0), tsuki = Other("月影", 0);
@@ -204,7 +204,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B9_ActivationCodePaysOnceAndRefusesWrongAndUsedCodes()
+		public void ActivationCodePaysOnceAndRefusesWrongAndUsedCodes()
 		{
 			AtMenu();
 			string me = Player().Id.ToString();
@@ -218,10 +218,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B10_MonthlyCardPaysItsJadeOnceAndAGuestIsAskedToBind()
+		public void MonthlyCardPaysItsJadeOnceAndAGuestIsAskedToBind()
 		{
 			AtMenu();
-			Player().CardDays = 30; // a card bought before (a guest cannot pay; the channel login is issue 9's)
+			Player().CardDays = 30; // a card bought before (a guest cannot pay)
 			Player().CardJade = 100;
 			Restart();
 			string s = Host.Run("tap CSBtnManager ClickActivityCode", "wait 0.5", "show");
@@ -235,7 +235,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B10_AChannelAccountsCardStaysUnpaidUntilThePayServerMarksItPaid()
+		public void AChannelAccountsCardStaysUnpaidUntilThePayServerMarksItPaid()
 		{
 			Host.Start("--yixin-app");
 			Host.Servers.Logic.Players.Login(1, "carol").Passed.Add(0);	// played before
@@ -252,7 +252,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B12_SchoolListsTutorialsAndFromTitleTwoItsTitleMissions()
+		public void SchoolListsTutorialsAndFromTitleTwoItsTitleMissions()
 		{
 			AtMenu();
 			string s = Host.Run("tap CSBtnManager ClickTutorialOnMenu", "wait 1", "show");
@@ -277,7 +277,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B13_TitlePanelNextTitleAndTheNewTitleBoard()
+		public void TitlePanelNextTitleAndTheNewTitleBoard()
 		{
 			AtMenu();
 			string s = Host.Run("tap CSBtnManager ClickOpenMenuTitle", "wait 0.5", "show");
@@ -303,7 +303,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B14_RatePromptAtLoginUntilRatedAndRatingPaysOnce()
+		public void RatePromptAtLoginUntilRatedAndRatingPaysOnce()
 		{
 			AtMenu();
 			Assert.Contains("ObjGoToAppStore(Clone)/Title: GoToAppStore", Host.Run("show"));

@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The run (jobs D1-D7, B13's exam): the tutorial, normal and speed runs, continues, the score
+	/// The run (and the title exam): the tutorial, normal and speed runs, continues, the score
 	/// upload and forced quits, through the real scripts and the stand-in servers.
 	/// </summary>
 	public class RunJobTests : JobTest
@@ -113,7 +113,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("[ClickSkipBtn]", s);
 			Assert.Equal(900UL, PublicHolder.Instance.GlobalData.Bank.Coins);
 			Assert.NotEqual(s, Host.Run("wait 1", "show"));                    // the score runs on
-			// E6: at the end the final board names the stranger, who can be asked to be a friend.
+			// At the end the final board names the stranger, who can be asked to be a friend.
 			Until("STContinueName: 雷鸣", 50);
 			Assert.Contains("己向玩家 雷鸣 发送邀请", Host.Run("tap CSContinueInfo ClickAddNetFriend", "wait 1.5", "show"));
 			Assert.Contains(Host.Servers.Logic.Players.Find(0, "device-雷鸣").Messages, m => m.Type == Codes.MsgFriendConfirm && m.Sender == Me.Id);
@@ -144,7 +144,7 @@ namespace Game.Tests
 		public void PlayJumpsUsesABoughtThunderPausesResumesAndQuitsWithoutUpload()
 		{
 			ReturningGuestWith(p => p.OpenItems[3] = 1);                     // a fire ball bought before
-			Host.Run("tap CSNinja ClickOpenItem2", "wait 1");                  // C7: a thunder ball for 800 coins
+			Host.Run("tap CSNinja ClickOpenItem2", "wait 1");                  // a thunder ball for 800 coins
 			Assert.Equal(1, Me.OpenItems[2]);
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			Assert.Contains("ObjOpenBtns2/Text: [ClickOpenBtn2]", Until("TrGameUI/STScore:", 8));
@@ -174,7 +174,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABoughtRushHornRushesAndEachHazardItPassesLeavesTheTrack()
 		{
-			ReturningGuestWith(p => p.OpenItems[0] = 1);                     // C7: a rush horn bought before
+			ReturningGuestWith(p => p.OpenItems[0] = 1);                     // a rush horn bought before
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			Until("TrGameUI/STScore:", 8);
 			FieldInfo rushing = typeof(CSNinja).GetField("isRushInputCtl", BindingFlags.Instance | BindingFlags.NonPublic);

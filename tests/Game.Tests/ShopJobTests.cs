@@ -9,7 +9,7 @@ using PlayerState = server::GameServer.PlayerState;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The shop (jobs C1-C9) from the menu of a returning player: the example's boards, the real
+	/// The shop from the menu of a returning player: the example's boards, the real
 	/// scripts and the stand-in servers keeping the bank, ninjas, swords, dragons and items.
 	/// </summary>
 	public class ShopJobTests : JobTest
@@ -33,7 +33,7 @@ namespace Game.Tests
 		static string Buy(int offer) { return Host.Run("tap CSBtnManager ClickShowJade", "wait 0.3", "tap CSBuyDialog ClickBuyView" + offer, "tap CSBuyDialog ClickConfirmBuyJade", "wait 0.8", "show"); }
 
 		[Fact]
-		public void C1_GuestSeesTheGoodsAndIsAskedToBindYixin()
+		public void GuestSeesTheGoodsAndIsAskedToBindYixin()
 		{
 			Menu();
 			string s = Host.Run("tap CSBtnManager ClickShowJade", "wait 0.3", "show");
@@ -48,7 +48,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C1_ChannelAccountPaysOnlyForAnOrderThePayServerMarksPaid()
+		public void ChannelAccountPaysOnlyForAnOrderThePayServerMarksPaid()
 		{
 			Assert.Contains("STJade: 10", Menu(null, "yx7"));
 			Buy(0);
@@ -64,7 +64,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C2_JadeToCoinsDoublesTheFirstExchangeThenTooLittleJadeOpensThePrompt()
+		public void JadeToCoinsDoublesTheFirstExchangeThenTooLittleJadeOpensThePrompt()
 		{
 			Menu();
 			string s = Host.Run("tap CSBtnManager ClickShowCoins", "wait 0.3", "tap CSBuyDialog ClickBuyView0", "show");
@@ -82,7 +82,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C3_RiceBallsCost20JadeAndTheReminderReachesTheServer()
+		public void RiceBallsCost20JadeAndTheReminderReachesTheServer()
 		{
 			Menu(p => { p.Energy = 2; p.Jade = 30; });
 			string s = Host.Run("tap CSBtnManager ClickShowSoul", "wait 0.3", "show");
@@ -94,7 +94,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C3_TooLittleJadeOpensThePromptAndClosingSendsTheReminder()
+		public void TooLittleJadeOpensThePromptAndClosingSendsTheReminder()
 		{
 			Menu(p => p.Energy = 2);
 			string s = Host.Run("tap CSBtnManager ClickShowSoul", "wait 0.3", "tap CSEnergyControl ClickFunTuanBtn", "wait 0.8",
@@ -112,7 +112,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C4_UnlockAndUpgradeANinjaThenTheMenuShowsItsLevel()
+		public void UnlockAndUpgradeANinjaThenTheMenuShowsItsLevel()
 		{
 			Menu(p => p.Coins = 40000);
 			Host.Run("tap CSBtnManager ClickCharacter", "wait 1.2", "tap CSCharacterControl ClickCharacter3", "wait 1.5",
@@ -126,7 +126,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C4_TheServerRefusesAShortageAndTheClientRollsBack()
+		public void TheServerRefusesAShortageAndTheClientRollsBack()
 		{
 			Menu();
 			Player.Coins = 0;  // spent elsewhere since the login
@@ -139,7 +139,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C5_HammersBoughtWithJadeUpgradeTheSwordAndATitleSwordNamesItsTitle()
+		public void HammersBoughtWithJadeUpgradeTheSwordAndATitleSwordNamesItsTitle()
 		{
 			Menu(p => p.Jade = 30);
 			string s = Host.Run("tap CSBtnManager ClickWeapon", "wait 1.2", "tap CSWeaponControl ClickUpgradWepon", "wait 0.3", "show");
@@ -153,7 +153,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C5_TheServerAppliesTheSwordPricesAndRollsBackWhatIsShort()
+		public void TheServerAppliesTheSwordPricesAndRollsBackWhatIsShort()
 		{
 			Menu(p => { p.Coins = 20200; p.Jade = 300; p.Hammers = 1; });
 			Host.Run("tap CSBtnManager ClickWeapon", "wait 1.2", "tap CSWeaponControl ClickWeapon2", "wait 1.5", "tap CSWeaponControl ClickChooseWeapon", "wait 0.3",
@@ -167,7 +167,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C6_UnlockSelectAndFeedADragonThenCollectTheRewardWhenTheTimeIsOver()
+		public void UnlockSelectAndFeedADragonThenCollectTheRewardWhenTheTimeIsOver()
 		{
 			Menu(p => p.Jade = 700);
 			Host.Run("tap CSBtnManager ClickDragon", "wait 1.2", "tap CSDragonControl ClickDragon3", "wait 1.5", "tap CSDragonControl ClickChooseDragon", "wait 0.5");
@@ -188,7 +188,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C7_SkillBallsCostCoinsAndTheServerRefusesWhatIsShort()
+		public void SkillBallsCostCoinsAndTheServerRefusesWhatIsShort()
 		{
 			Menu();
 			string s = Host.Run("tap CSNinja ClickOpenItem0", "wait 0.5", "show");
@@ -203,7 +203,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C8_TheFirstEggOfTheDayIsFreeTheNextCostsCoinsAndClosingAppliesThePrize()
+		public void TheFirstEggOfTheDayIsFreeTheNextCostsCoinsAndClosingAppliesThePrize()
 		{
 			Menu();
 			string s = Host.Run("tap CSBtnManager ClickTreasureOnMenu2", "wait 0.5", "show");
@@ -218,7 +218,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C9_ThePromptOpensThePurchaseViewOfWhatIsShortOrCloses()
+		public void ThePromptOpensThePurchaseViewOfWhatIsShortOrCloses()
 		{
 			Menu(p => p.Coins = 100);
 			string s = Host.Run("tap CSNinja ClickOpenItem1", "wait 0.3", "tap CSBuyCoin ClickBuyDialog", "wait 0.3", "show");

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The social jobs (E1-E8): the device's returning guest among other players, each made as the
+	/// The social jobs: the device's returning guest among other players, each made as the
 	/// game makes them (another device's guest logging in, naming itself, playing a run).
 	/// </summary>
 	public class SocialJobTests : JobTest
@@ -22,7 +22,7 @@ namespace Game.Tests
 		static string Friends() { return Host.Run("tap CSNinja UpdateRankCompetition", "wait 1", "tap CSNinja UpdateFriendList", "wait 1", "show"); }
 
 		[Fact]
-		public void E1FriendListInScoreOrderCardAndDelete()
+		public void FriendListInScoreOrderCardAndDelete()
 		{
 			GuestLogin();
 			Befriend(Other("Kaede", 3000));
@@ -45,7 +45,7 @@ namespace Game.Tests
 		static int Gifts(uint p) { return Send(p, 9, "", "0").FindAll(r => r[0] == "0").Count; }
 
 		[Fact]
-		public void E2GiftOnAFriendsRowReachesHisMailboxOnceIn90Minutes()
+		public void GiftOnAFriendsRowReachesHisMailboxOnceIn90Minutes()
 		{
 			GuestLogin();
 			uint kaede = Other("Kaede", 3000);
@@ -60,7 +60,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void E2RefusingGiftsOnTheOwnRowStopsThem()
+		public void RefusingGiftsOnTheOwnRowStopsThem()
 		{
 			GuestLogin();
 			uint kaede = Other("Kaede", 3000);
@@ -81,7 +81,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void E3AddByTypedIdPutsARequestInTheOtherMailbox()
+		public void AddByTypedIdPutsARequestInTheOtherMailbox()
 		{
 			ReturningGuest();
 			uint kaede = Other("Kaede", 0);
@@ -93,7 +93,7 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void E7RankPoolCountdownsAndTheRewardOnceTheClockPassesThePoolsEnd()
+		public void RankPoolCountdownsAndTheRewardOnceTheClockPassesThePoolsEnd()
 		{
 			GuestLogin();
 			Other("Kaede", 3000);
@@ -111,7 +111,7 @@ namespace Game.Tests
 			Assert.Matches("STCDTimeLeft: 0[0-9]秒", Host.Run("tap CSNinja UpdateRankCompetition", "wait 0.7", "show"));
 			s = Host.Run("wait 8", "tap CSRankBonus ClickConfirmScore", "wait 1", "show");
 			Assert.Contains("STCoinAdd: +3000", s);
-			Assert.Equal("", Host.Run("tap CSRankBonus ClickShareBtn", "wait 0.8", "tap CSShareLogic ClickCloseShareBtn")); // E8 from the reward
+			Assert.Equal("", Host.Run("tap CSRankBonus ClickShareBtn", "wait 0.8", "tap CSShareLogic ClickCloseShareBtn")); // a share from the reward
 			s = Host.Run("tap CSRankBonus ClickAcceptRankBonus", "wait 0.5", "show");
 			Assert.Contains("STCoin: " + Host.Servers.Logic.Players.Find(Me()).Coins, s);
 			s = Host.Run("tap CSNinja UpdateRankCompetition", "wait 1.5", "show");
@@ -133,7 +133,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void E8ShareCapturesTheScreenForThePluginAndCountsForTheShareActivity()
+		public void ShareCapturesTheScreenForThePluginAndCountsForTheShareActivity()
 		{
 			ReturningGuest();
 			Host.Run("tap CSNinja ClickShareBtn", "wait 0.8");
@@ -147,7 +147,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void E4AGuestAskedToInviteContactsGetsTheBindPrompt()
+		public void AGuestAskedToInviteContactsGetsTheBindPrompt()
 		{
 			ReturningGuest();
 			string s = Host.Run("tap CSBtnManager ClickAddFriendWithID", "wait 1", "tap CSAddFriend ClickChangeToYixinInvite", "wait 0.5", "show");
@@ -165,7 +165,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void E5AMessengerAccountsStartAddsItsContactsWhoPlay()
+		public void AMessengerAccountsStartAddsItsContactsWhoPlay()
 		{
 			AppLoginOnItsDevice("alice");
 			AppLoginOnItsDevice("bob");
@@ -175,7 +175,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void E4InvitingAContactPays500CoinsOnceAndASecondInviteIsRefused()
+		public void InvitingAContactPays500CoinsOnceAndASecondInviteIsRefused()
 		{
 			AppLoginOnItsDevice("bob");
 			UnityEngine.EngineHost.SendApplicationQuit();

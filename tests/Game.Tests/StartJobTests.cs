@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The start (jobs A1, A2, A6-A9): the example's scenes, the real scripts and the stand-in
+	/// The start: the example's scenes, the real scripts and the stand-in
 	/// servers, driven by typed lines as a player would.
 	/// </summary>
 	public class StartJobTests : JobTest
