@@ -272,9 +272,9 @@ public class CSWeaponControl : MonoBehaviour
 					this.CheckListPos();
 					// Drag moves the strip at 0.4 of finger movement; a 100 px finger move shifts
 					// it 40 units.
-					float num = (Input.mousePosition.x - this.curMousePos) * 0.4f;
+					float dragX = (Input.mousePosition.x - this.curMousePos) * 0.4f;
 					this.curMousePos = Input.mousePosition.x;
-					this.TrItemsContainer.transform.localPosition += new Vector3(num, 0f, 0f);
+					this.TrItemsContainer.transform.localPosition += new Vector3(dragX, 0f, 0f);
 					if (this.TrItemsContainer.localPosition.x > (float)this.IRightValue)
 					{
 						this.TrItemsContainer.localPosition = new Vector3((float)this.IRightValue, this.TrItemsContainer.localPosition.y, this.TrItemsContainer.localPosition.z);
@@ -449,19 +449,19 @@ public class CSWeaponControl : MonoBehaviour
 			base.Invoke("CheckWeaponPos", 0.1f);
 			return -1;
 		}
-		bool flag = false;
+		bool isCentred = false;
 		for (int i = 0; i < this.ListSelectItems.Count; i++)
 		{
 			// Centred means at least half the enlargement, i.e. scale >= 1 + flEnlargeFactor/2.
 			if (this.ListSelectItems[i].transform.localScale.x >= 1f + this.flEnlargeFactor * 0.5f)
 			{
 				this.iListPos = i;
-				flag = true;
+				isCentred = true;
 				this.isTreasureMove = true;
 				break;
 			}
 		}
-		if (!flag)
+		if (!isCentred)
 		{
 			// With nothing centred, the strip snaps to whichever end it is nearer, judged by the
 			// midpoint of the scroll range.
@@ -507,7 +507,7 @@ public class CSWeaponControl : MonoBehaviour
 		this.ListSelectItems.Clear();
 		this.ListIntItems.Clear();
 		this.CheckWeaponLockState(true);
-		bool flag = false;
+		bool isTitleSwordListed = false;
 		this.ListIntItems = new List<int>();
 		for (int j = 0; j < PublicHolder.Instance.GlobalData.SwordKind; j++)
 		{
@@ -524,10 +524,10 @@ public class CSWeaponControl : MonoBehaviour
 					{
 						// Among locked title swords only the first in index order is listed, so
 						// the player sees one next title goal at a time.
-						if (!flag)
+						if (!isTitleSwordListed)
 						{
 							this.iTitleSwordIdx = (int)PublicHolder.Instance.GlobalData.swordHandler.Name;
-							flag = true;
+							isTitleSwordListed = true;
 							this.ListIntItems.Add(j);
 							if (CSDataTool.Instance.GetString("SwordNewState", "0", true) == "1")
 							{
@@ -740,13 +740,13 @@ public class CSWeaponControl : MonoBehaviour
 				{
 					openShopMenuIndex = 2;
 				}
-				string promptText2 = string.Concat(new object[]
+				string piecesText = string.Concat(new object[]
 				{
 					PublicHolder.Instance.GlobalData.swordHandler.HavePiece,
 					"/",
 					PublicHolder.Instance.GlobalData.swordHandler.UnlockCost
 				});
-				CSBtnManager.singleBtnManager.ShowNotEnoughLv(promptText2, true, openShopMenuIndex, false);
+				CSBtnManager.singleBtnManager.ShowNotEnoughLv(piecesText, true, openShopMenuIndex, false);
 			}
 			else
 			{
@@ -1044,17 +1044,17 @@ public class CSWeaponControl : MonoBehaviour
 		}
 		PublicHolder.Instance.GlobalData.swordHandler.HandleSword((SwordName)this.iWeapon);
 		// UpgradeSword returns 0 on success, 1 when coins are short and 2 when hammers are short.
-		int num = PublicHolder.Instance.GlobalData.swordHandler.UpgradeSword();
-		if (num == 0)
+		int upgradeResult = PublicHolder.Instance.GlobalData.swordHandler.UpgradeSword();
+		if (upgradeResult == 0)
 		{
 			this.OnUpgradeWeapon();
 		}
-		else if (num == 1)
+		else if (upgradeResult == 1)
 		{
 			iLackMoneyHint = 1;
 			SyncWeaponInfo();
 		}
-		else if (num == 2)
+		else if (upgradeResult == 2)
 		{
 			iLackMoneyHint = 2;
 			SyncWeaponInfo();
@@ -1209,13 +1209,13 @@ public class CSWeaponControl : MonoBehaviour
 			default:
 				break;
 		}
-		bool flag = true;
+		bool isUpgradable = true;
 		if (PublicHolder.Instance.GlobalData.swordHandler.IsMaxLevel)
 		{
 			this.TrWepMaxHide.localScale = Vector3.zero;
 			this.TrWepMax.transform.localScale = Vector3.one;
 			this.TrWepUpgrade.localScale = Vector3.zero;
-			flag = false;
+			isUpgradable = false;
 		}
 		else
 		{
@@ -1244,28 +1244,28 @@ public class CSWeaponControl : MonoBehaviour
 			}
 			else
 			{
-				flag = false;
+				isUpgradable = false;
 				this.STTotalCoin.FontColor = Color.red;
 				this.PSWepUpHint[1].DoAnim(1);
 			}
 			uint hammerCost = (uint)swordUpgradeCost.HammerCost;
-			uint num = PublicHolder.Instance.GlobalData.Treasure.TreasureAmount(TreasureName.Hammer);
+			uint hammers = PublicHolder.Instance.GlobalData.Treasure.TreasureAmount(TreasureName.Hammer);
 			this.STHammerNeed.Text = "/" + hammerCost.ToString();
-			this.STHammerCurrent.Text = num.ToString();
-			if (num >= hammerCost)
+			this.STHammerCurrent.Text = hammers.ToString();
+			if (hammers >= hammerCost)
 			{
 				this.PSWepUpHint[0].DoAnim(0);
 				this.STHammerCurrent.FontColor = Color.white;
 			}
 			else
 			{
-				flag = false;
+				isUpgradable = false;
 				this.STHammerCurrent.FontColor = Color.red;
 				this.PSWepUpHint[0].DoAnim(1);
 			}
 		}
 		// The upgrade button animates only when not maxed and both coins and hammers suffice.
-		if (flag)
+		if (isUpgradable)
 		{
 			this.TrWepUpgradeBtn.animation.Play();
 			return;
