@@ -481,7 +481,7 @@ public class CSDragonControl : MonoBehaviour {
         {
             // Items are placed IitemSpace apart before the scale pass below, since that pass reads
             // their world positions.
-            ListSelectItems[i].transform.localPosition = new Vector3((int)0 + i * IitemSpace, 0, 0);
+            ListSelectItems[i].transform.localPosition = new Vector3(0 + i * IitemSpace, 0, 0);
         }
 
         for (int i = 0; i < ListSelectItems.Count; i++)

@@ -631,7 +631,7 @@ public partial class CSGlobalData : MonoBehaviour
         public bool IsMaxLevel { get { return np.IsMaxLevel; } }
         public NinjaUpgradeCost NextLevelCost { get { return np.NextLevelCost; } }
         public NinjaUpgradeCost GetNextLevelCost() { return np.NextLevelCost; }
-        public byte NinjaMaxLevel { get { return (byte)np.MaxLevel; } }
+        public byte NinjaMaxLevel { get { return np.MaxLevel; } }
         public byte NinjaStar { get { return np.NinjaStar; } }
 
         public NinjaName NinjaName { get { return np.Name; } }

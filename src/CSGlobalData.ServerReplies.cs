@@ -993,7 +993,7 @@ public partial class CSGlobalData : MonoBehaviour
                     if (null == isFriend)
                     {
                         this.mListOfContinueNinja.Add(new ContinueNinjaProperty((uint)(_id), _nickname,
-                            _Ninja, (byte)(_ve), _Sword, (byte)(__ve), _Dragon));
+                            _Ninja, _ve, _Sword, __ve, _Dragon));
                     }
                     else
                     {

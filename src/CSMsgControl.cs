@@ -372,7 +372,7 @@ public class CSMsgControl : MonoBehaviour {
 						}
 						
 						if (_vPaper > 0){
-							AddRewardToDic(DailyRewardType.Paper, (int)(_vPaper));
+							AddRewardToDic(DailyRewardType.Paper, _vPaper);
 						}
 						
 						if (_vWind > 0){
@@ -384,7 +384,7 @@ public class CSMsgControl : MonoBehaviour {
 						}
 						
 						if (_vThunder > 0){
-							AddRewardToDic(DailyRewardType.Thunder, (int)_vThunder);
+							AddRewardToDic(DailyRewardType.Thunder, _vThunder);
 						}
 						
 						if (_vOpenRush > 0){

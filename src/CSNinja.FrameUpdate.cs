@@ -1435,7 +1435,7 @@ public partial class CSNinja : MonoBehaviour
 			{
 				// Jumps rise until preYValue + intYLimit: 70 for the first jump and 50 for later
 				// ones. The first jump climbs at twice the speed multiplier.
-				if (this.myTrans.position.y < (float)this.preYValue + (float)this.intYLimit)
+				if (this.myTrans.position.y < this.preYValue + (float)this.intYLimit)
 				{
 					this.speed = iTween.FloatUpdate(this.speed, 35f, 20f);
 					if (this.jumpCount.Value == 1)

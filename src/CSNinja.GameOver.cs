@@ -435,7 +435,7 @@ public partial class CSNinja : MonoBehaviour
                 (byte)globalHandler.SingleDailyAmout[(int)DailyMissionHandler.SingleType.Count_PracticeTimes],
                 (uint)TotalFlyTime,
             //------------搭档参数12 个-----//
-                 DistanceRound, isNetFriend == true ? friendId : UserId, (uint)ContinueTransNum,
+                 DistanceRound, isNetFriend == true ? friendId : UserId, ContinueTransNum,
                 firstInfo.NinjaID, firstInfo.NInjaLv, firstInfo.NinjaSword, firstInfo.NinjaSwordLv, firstInfo.Distance,
                 secondInfo.NinjaID, secondInfo.NInjaLv, secondInfo.NinjaSword, secondInfo.NinjaSwordLv, secondInfo.Distance,
                 thirdInfo.NinjaID, thirdInfo.NInjaLv, thirdInfo.NinjaSword, thirdInfo.NinjaSwordLv, thirdInfo.Distance,

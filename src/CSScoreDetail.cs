@@ -26,8 +26,8 @@ public class CSScoreDetail : MonoBehaviour
 		transform.localPosition = vPosOnCamera;
 
 		// Fills the level bar from the fame left against the gap between two levels.
-		TrNinjaLevel.GetComponent<CSProgress>().ShowProgress((float)PublicHolder.Instance.GlobalData.Title.LevelFameLeft,
-			(float)PublicHolder.Instance.GlobalData.Title.FameGapBetween2Level, false);
+		TrNinjaLevel.GetComponent<CSProgress>().ShowProgress(PublicHolder.Instance.GlobalData.Title.LevelFameLeft,
+			PublicHolder.Instance.GlobalData.Title.FameGapBetween2Level, false);
 		STNinjaLve.Text = PublicHolder.Instance.GlobalData.Title.CurrentLevelIndex.ToString();
 	}
 	

@@ -402,9 +402,9 @@ public class CSWeaponControl : MonoBehaviour
 	/// </summary>
 	private void CheckListPos()
 	{
-		if ((float)this.TrItemsContainer.localPosition.x <= (float)this.IRightValue)
+		if (this.TrItemsContainer.localPosition.x <= (float)this.IRightValue)
 		{
-			if ((float)this.TrItemsContainer.localPosition.x >= (float)this.ILeftValue)
+			if (this.TrItemsContainer.localPosition.x >= (float)this.ILeftValue)
 			{
 				for (int i = 0; i < this.ListSelectItems.Count; i++)
 				{
@@ -425,13 +425,13 @@ public class CSWeaponControl : MonoBehaviour
 				}
 			}
 		}
-		if ((float)this.TrItemsContainer.localPosition.x > (float)this.IRightValue)
+		if (this.TrItemsContainer.localPosition.x > (float)this.IRightValue)
 		{
 			// Hitting either end also ends inertia in that direction.
 			this.isSpeedDown = false;
 			this.TrItemsContainer.localPosition = new Vector3((float)this.IRightValue, this.TrItemsContainer.localPosition.y, this.TrItemsContainer.localPosition.z);
 		}
-		if ((float)this.TrItemsContainer.localPosition.x < (float)this.ILeftValue)
+		if (this.TrItemsContainer.localPosition.x < (float)this.ILeftValue)
 		{
 			this.isSpeedUp = false;
 			this.TrItemsContainer.localPosition = new Vector3((float)this.ILeftValue, this.TrItemsContainer.localPosition.y, this.TrItemsContainer.localPosition.z);
@@ -465,7 +465,7 @@ public class CSWeaponControl : MonoBehaviour
 		{
 			// With nothing centred, the strip snaps to whichever end it is nearer, judged by the
 			// midpoint of the scroll range.
-			if ((float)this.TrItemsContainer.localPosition.x > (float)(this.ILeftValue + this.IRightValue) * 0.5f)
+			if (this.TrItemsContainer.localPosition.x > (float)(this.ILeftValue + this.IRightValue) * 0.5f)
 			{
 				this.iListPos = 0;
 			}

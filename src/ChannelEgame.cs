@@ -199,7 +199,7 @@ public class ChannelEgame : IChannel
             PublicHolder.Instance.NetworkCallback.Callback_AddFriendWithSocialNetwork_Event -= OnAddYixinFriendToOurSystem;
             PublicHolder.Instance.NetworkCallback.Callback_AddFriendWithSocialNetwork_Event += OnAddYixinFriendToOurSystem;
 
-            PublicHolder.Instance.GlobalData.client.AddFriendWithSocialNetwork((uint)PublicHolder.Instance.GlobalData.myId, (uint)PublicHolder.Instance.GlobalData.mySnType, yixinSnIdToAdd, true);
+            PublicHolder.Instance.GlobalData.client.AddFriendWithSocialNetwork(PublicHolder.Instance.GlobalData.myId, (uint)PublicHolder.Instance.GlobalData.mySnType, yixinSnIdToAdd, true);
         }
         else
             SubYixinFriendToOurSystem();
@@ -233,7 +233,7 @@ public class ChannelEgame : IChannel
             PublicHolder.Instance.NetworkCallback.Callback_DelFriend_Event -= OnSubYixinFriendToOurSystem;
             PublicHolder.Instance.NetworkCallback.Callback_DelFriend_Event += OnSubYixinFriendToOurSystem;
 
-            PublicHolder.Instance.GlobalData.client.DelFriend((uint)PublicHolder.Instance.GlobalData.myId, friendIdToSub, true);
+            PublicHolder.Instance.GlobalData.client.DelFriend(PublicHolder.Instance.GlobalData.myId, friendIdToSub, true);
         }
         else if (isFriendInfoChanged)
         {
