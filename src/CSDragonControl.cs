@@ -979,9 +979,9 @@ public class CSDragonControl : MonoBehaviour {
     //This function is for check whether dragon is locked
     public void CheckDragonLockState()
     {
-        // A ninja with no dragon (value 0) falls back to the black dragon before the badges are
+        // A ninja with no dragon falls back to the black dragon before the badges are
         // drawn.
-        if ((int)PublicHolder.Instance.GlobalData.ninjaInUse.DragonName == 0)
+        if (PublicHolder.Instance.GlobalData.ninjaInUse.DragonName == DragonName.Nothing)
         {
             PublicHolder.Instance.GlobalData.ninjaInUse.ChangeDragon(DragonName.BlackDragon);
         }

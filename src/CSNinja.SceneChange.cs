@@ -683,7 +683,7 @@ public partial class CSNinja : MonoBehaviour {
     /// </summary>
     void OnApplicationPause()
     {
-        if ((int)PublicHolder.Instance.GlobalData.theGameMode == 0 && Time.timeScale != 0 && PublicHolder.Instance.GlobalData.theGameState == GameState.Gaming)
+        if (PublicHolder.Instance.GlobalData.theGameMode == GameMode.Normal && Time.timeScale != 0 && PublicHolder.Instance.GlobalData.theGameState == GameState.Gaming)
         {
             CSBtnManager.singleBtnManager.ClickPauseBtn();
         }

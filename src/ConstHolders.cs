@@ -76,7 +76,7 @@ public static class TitleType
 // Titles needed for the 1st, 2nd and 3rd revive with an own ninja.
 public static class Title
 {
-	public const TitleName Title3 = (TitleName)3;
-	public const TitleName Title5 = (TitleName)5;
-	public const TitleName Title6 = (TitleName)6;
+	public const TitleName Title3 = TitleName.ZhongRen;
+	public const TitleName Title5 = TitleName.ShangRen;
+	public const TitleName Title6 = TitleName.ShangeRenZhen;
 }
