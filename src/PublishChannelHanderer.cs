@@ -306,7 +306,7 @@ public class PublishChannelHandler : MonoBehaviour
         form.AddField("platform", PlatfromName);
         form.AddField("refresh_token", mChannel.RefreshToken);
 
-        string postUrl = "http://203.0.113.13:9000/oauth";
+        string postUrl = "https://203.0.113.13:9000/oauth";
         
         WWW www = new WWW(postUrl, form);
         yield return www;
@@ -421,7 +421,7 @@ public class PublishChannelHandler : MonoBehaviour
         }
 
 
-        string postUrl = "http://203.0.113.13:9000/sauth";
+        string postUrl = "https://203.0.113.13:9000/sauth";
         
         WWW www = new WWW(postUrl, form);
 
