@@ -333,6 +333,9 @@ public class CSContinueNinjaLogic : MonoBehaviour
 	private void OnContinueCharacter()
 	{
 		print(" on continue character");
+		// Set before the branches so the countdown stops while payment is pending; a synchronous
+		// AfterContinueCharacter clears it again.
+		CSNinja.singleNinja.isContinueForCoin = true;
 		if(PublicHolder.Instance.GlobalData.theGameMode == GameMode.Tutorial)
 		{
 			if(PublicHolder.Instance.GlobalData.Tutorial.CheckIfTutorial() == false || PublicHolder.Instance.GlobalData.isTitleExam)
@@ -363,10 +366,6 @@ public class CSContinueNinjaLogic : MonoBehaviour
 		{
 			AfterContinueCharacter();
 		}
-		
-		// Set after the branches so the countdown stops while payment is pending; a synchronous
-		// AfterContinueCharacter has already cleared it, and this sets it again.
-		CSNinja.singleNinja.isContinueForCoin = true;
 	}
 	
 	private void BeforeContinueCharacter( bool isSuccess )
