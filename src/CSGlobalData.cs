@@ -104,8 +104,8 @@ public partial class CSGlobalData : MonoBehaviour {
     }
 
     /// <summary>
-    /// Login is started at once in both branches. When the switch is confirmed, OnSwitchAccount
-    /// starts a second login after the server replies. The handler is kept subscribed once, so a
+    /// Without the switch, login starts at once. When the switch is confirmed, OnSwitchAccount
+    /// starts the login after the server replies. The handler is kept subscribed once, so a
     /// repeated call does not queue a second reply handler.
     /// </summary>
     public void SwitchAccount(bool isConfirmed) {
@@ -115,8 +115,9 @@ public partial class CSGlobalData : MonoBehaviour {
 
             client.SwitchAccount(DeviceInfo, mySnType, mySnId, true);
         }
-
-        PlayerLoginEntry();
+        else {
+            PlayerLoginEntry();
+        }
     }
 
     private void OnSwitchAccount(bool isSuccess, DataFormat.Table tab) {
@@ -160,9 +161,7 @@ public partial class CSGlobalData : MonoBehaviour {
             }
         }
         else {
-            // Failure still reads tab.Value[0][0]. This needs a non-null table with at least one
-            // row.
-            Debug.LogError("Login Failed:" + tab.Value[0][0]);
+            Debug.LogError("Login Failed:" + (tab != null && tab.Value.Count > 0 ? tab.Value[0][0] : ""));
         }
     }
 

@@ -120,6 +120,7 @@ namespace Game.Tests
 			Assert.Contains("[ClickTransferSure]", s);
 			Assert.Contains(InGame, Host.Run("tap CSLoading ClickTransferSure", "wait 4", "show"));
 			Assert.Equal(guest, Account("yixin05").Id);
+			Assert.Equal(2, Account("yixin05").Logins);	// the guest's first, then one after the switch
 			Assert.Null(Host.Servers.Logic.Players.Find(0, SystemInfo.deviceUniqueIdentifier));
 		}
 
