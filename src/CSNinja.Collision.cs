@@ -152,8 +152,8 @@ public partial class CSNinja : MonoBehaviour {
 					}		
 					CSCoin_Trail csCoin_Trail=objCoin_Trail.GetComponent<CSCoin_Trail>();
 					
-					// Trails carry no coin value here; this pickup only plays the effect.
-					csCoin_Trail.CoinValue=0;
+					// Each of the ten trails is worth one coin, as a big coin's in CSCoin.
+					csCoin_Trail.CoinValue=1;
 					csCoin_Trail.target=TrCoinDes;
 					csCoin_Trail.ResetCoinTrail();
 				}

@@ -154,7 +154,8 @@ public class CSSkillFireBuff : MonoBehaviour {
                             continue;
 						if ( !fire.MarkAsDead )
 						{
-							fire.FindTarget();
+							// A replacement fire waits out its cooldown before it looks for a target.
+							if ( !fire.IsInCD ) fire.FindTarget();
 						}
 						else
 						{

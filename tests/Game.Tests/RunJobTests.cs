@@ -148,11 +148,29 @@ namespace Game.Tests
 			Assert.Equal(1, Me.OpenItems[2]);
 			Host.Run("tap CSBtnManager ClickNormalNextBtn", "wait 0.6", "tap CSBtnManager ClickPlayBtn");
 			Assert.Contains("ObjOpenBtns2/Text: [ClickOpenBtn2]", Until("TrGameUI/STScore:", 8));
+			CSEnemyInit track = UnityEngine.Object.FindObjectOfType<CSEnemyInit>();   // a big coin on the track: ten coins of one
+			UnityEngine.Object.Instantiate(Array.Find(track.Prefabs, p => p.CompareTag("item_bigCoin")), CSNinja.singleNinja.transform.position, Quaternion.identity);
+			Host.Run("wait 1");
+			Assert.Equal(1.5f, CSNinja.singleNinja.CoinNum, 2);
 			Host.Run("touch 700 300", "wait 0.2");
 			Assert.True(CSNinja.singleNinja.transform.position.y > CSNinja.singleNinja.flUpYvalue);   // a jump
 			string s = Host.Run("tap CSBtnManager ClickOpenBtn2", "tap CSBtnManager ClickOpenBtn1", "wait 0.3", "show");
 			Assert.DoesNotContain("[ClickOpenBtn2]", s);
 			Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(typeof(CSSkillFire)));   // the fires circle the ninja
+			// With enemies in reach each fire throws; its replacement waits out its cooldown before it throws.
+			List<GameObject> near = new List<GameObject>();
+			for (int i = 0; i < 12; i++)
+				near.Add(new GameObject("enemy") { transform = { position = CSNinja.singleNinja.transform.position + Vector3.right * (20 + 10 * i) } });
+			PublicHolder.Instance.GlobalData.AllSmallEnemys.AddRange(near);
+			CSSkillFire fresh = null;
+			for (int i = 0; i < 60 && fresh == null; i++) {
+				Host.Run("wait 0.05");
+				fresh = UnityEngine.Object.FindObjectsOfType(typeof(CSSkillFire)).Cast<CSSkillFire>().FirstOrDefault(f => f.gameObject.activeSelf && f.IsInCD);
+			}
+			Assert.NotNull(fresh);
+			Host.Run("wait 0.3");
+			Assert.False(fresh.MarkAsDead);
+			near.ForEach(UnityEngine.Object.Destroy);
 			PublicHolder.Instance.GlobalData.isSkillReady = true;              // the sword's skill charged
 			Host.Run("tap CSBtnManager ClickWeaponAttack", "wait 0.5");
 			Assert.Equal(0.1f, Time.timeScale);                                // the skill's slow motion
