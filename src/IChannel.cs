@@ -562,9 +562,9 @@ public class IChannel : MonoBehaviour {
     public static string DecodeBase64(string code)
     {
         string decodedStr = string.Empty;
-        byte[] bytes = Convert.FromBase64String(code);
         try
         {
+            byte[] bytes = Convert.FromBase64String(code);
             decodedStr = Encoding.UTF8.GetString(bytes);
         }
         catch
