@@ -706,6 +706,7 @@ public partial class CSGlobalData : MonoBehaviour
                 iActivityId = 0;
             }
             mActivityId = iActivityId;
+            DateTime.TryParseExact(_endValid, "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out mEndValid);
             mActivityTitle = _msgTitle;
             mActivityContent = _msgContent;
 

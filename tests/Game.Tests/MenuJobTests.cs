@@ -165,6 +165,7 @@ namespace Game.Tests
 			string s = Host.Run("tap CSBtnManager ClickMission", "wait 1", "show");
 			Assert.Contains("CSActivityUnit(Clone)/STTitle: 新手礼包", s);
 			Assert.Contains("CSActivityUnit(Clone)/STTitle: 累计奔跑", s);
+			Assert.Equal(Host.Servers.Logic.Now.Date.AddDays(30), PublicHolder.Instance.GlobalData.ActSystem.ListOfActivity[0].EndValid);	// the server's end date
 			s = Host.Run("tap CSActivityUnit ClickReadActivityBtn", "wait 1", "show");
 			Assert.Contains("TrRewards0/STRewardDes: 忍币 x300", s);
 			Assert.Contains("TrRewards1/STRewardDes: 铁锤 x2", s);
